@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+
+namespace RenlaLor.Models
+{
+    /// <summary>
+    ///  class model for GRN
+    /// </summary>
+    public class GrnModel
+    {
+        /// <summary>
+        /// OrderId is assigned by SQLite on insert and is the key GrnItems.OrderId refers to.
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
+        public int OrderId { get; set; }
+        /// <summary>
+        /// OrderDate takes the device's local time when the object is built; CreatedDate and
+        /// UpdatedDate stay at DateTime.MinValue until set.
+        /// </summary>
+        public DateTime OrderDate { get; set; } = DateTime.Now;
+        public DateTime CreatedDate { get; set; }
+        public string SelectedSupplier { get; set; }
+        public int TotalQty { get; set; }
+        public decimal NettTotal { get; set; }
+        public decimal TaxTotal { get; set; }
+        public decimal GrandTotal { get; set; }
+        public string Agent { get; set; }
+
+        public string DocNo { get; set; }
+        public string Description { get; set; }
+
+        public string Addr1 { get; set; }
+        public string Addr2 { get; set; }
+
+        public string Addr3 { get; set; }
+
+        public string Addr4 { get; set; }
+
+        public string Phone1 { get; set; }
+
+        public string Phone2 { get; set; }
+
+        public string Fax1 { get; set; }
+        public string Fax2 { get; set; }
+
+        public string Note { get; set; }
+
+        public string Remarks { get; set; }
+        /// <summary>
+        /// The one-to-many list is typed ItemData, not GrnItems, so SQLiteNetExtensions resolves it
+        /// through ItemData's own foreign key; cascade All inserts, reads and deletes those
+        /// children with the header.
+        /// </summary>
+        [OneToMany (CascadeOperations = CascadeOperation.All)]
+        public List<ItemData> SelectedItems { get; set; }
+
+        public int CompanyId { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        public bool SyncDone { get; set; }
+    }
+}

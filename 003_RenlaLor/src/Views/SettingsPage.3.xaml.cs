@@ -1,0 +1,22 @@
+using Rfid.StarBoard;
+using RenlaLor.Models;
+using RenlaLor.ViewModels;
+using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RenlaLor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : ContentPage
+    {
+        /// <summary>
+        /// The layout and any bindings come from the compiled XAML; this class adds no behaviour of
+        /// its own.
+        /// </summary>
+        public SettingsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
