@@ -1,5 +1,4 @@
 using JsonDataClass;
-using RenlaLor.Helper;
 using RenlaLor.Models;
 using System;
 

@@ -1,6 +1,5 @@
 using FreshMvvm;
 using RenlaLor.Models;
-using RenlaLor.Pages.GrnTransactionFolder;
 using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;

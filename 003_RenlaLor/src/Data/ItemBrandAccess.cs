@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RenlaLor.Models;
 using SQLite;
-using Xamarin.CommunityToolkit.Helpers;
 
 namespace RenlaLor.Data
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using RenlaLor.Models;
-using RenlaLor.Pages.Services;
 
 namespace RenlaLor.Data
 {

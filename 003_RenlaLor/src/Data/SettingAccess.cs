@@ -4,7 +4,6 @@ using RenlaLor.Models;
 using System.Collections.ObjectModel;
 using SQLite;
 using System.IO;
-using RenlaLor.Helper;
 
 namespace RenlaLor.Data
 {

@@ -1,8 +1,6 @@
-using RenlaLor.Utils;
 using SQLite;
 using System;
 using System.ComponentModel;
-using Realms;
 using SQLiteNetExtensions.Attributes;
 
 namespace RenlaLor.Models

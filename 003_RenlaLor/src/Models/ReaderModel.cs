@@ -4,9 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
-using Com.Rscja;
 using Com.Rscja.Deviceapi;
-using Com.Rscja.Deviceapi.Interfaces;
 
 
 namespace RenlaLor.Models
@@ -217,7 +215,7 @@ namespace RenlaLor.Models
         }
 
       /// <summary>
-      /// Power comes from GlobalSettings; the default true uses the cycle-count power. It does
+      /// Power comes from GlobalSettings; the default true uses the stock-count power. It does
       /// nothing when the reader is off, and SDK errors are ignored.
       /// </summary>
       [MethodImplAttribute(MethodImplOptions.Synchronized)]
@@ -228,7 +226,7 @@ namespace RenlaLor.Models
               try
               {
                   if (maxPower)
-                      uhfAPI.SetPower(Helpers.GlobalSettings.CycleCountPower);
+                      uhfAPI.SetPower(Helpers.GlobalSettings.StockCountPower);
                   else
                       uhfAPI.SetPower(Helpers.GlobalSettings.OperationPower);
               }

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace RenlaLor.Models

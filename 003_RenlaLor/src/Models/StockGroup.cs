@@ -24,7 +24,7 @@ namespace RenlaLor.Models
         string imageBinStr = string.Empty;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged(string propertyName)
         { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); }
 
         private int _id;

@@ -1135,7 +1135,7 @@ namespace RenlaLor.Services
                 var request = new RestRequest("V2/Dorvanix/StockCount/CheckStockCountEpc", Method.Get);
                 // 5000 ms, or 5 seconds, applies to this request only and overrides the client's
                 // 60-second ceiling.
-                request.Timeout = 5000;
+                request.Timeout = TimeSpan.FromMilliseconds(5000);
                 request.AddBody(epcList);
 
                 var response = restClient.Execute(request);

@@ -1,0 +1,24 @@
+using RenlaLor.Models;
+
+namespace RenlaLor.Data
+{
+    public class ItemLocationAccess
+    {
+        static object collisionLock = new object();
+
+        public ItemLocationAccess()
+        {
+            GlobalVariables.DBConn.database.CreateTable<ItemLocation>();
+        }
+
+        public void DeleteAllItemsPurge()
+        {
+            lock (collisionLock)
+            {
+                // Drops the locations of every user; the table is recreated at once, empty.
+                GlobalVariables.DBConn.database.DropTable<ItemLocation>();
+                GlobalVariables.DBConn.database.CreateTable<ItemLocation>();
+            }
+        }
+    }
+}
