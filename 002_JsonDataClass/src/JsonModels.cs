@@ -55,6 +55,11 @@ namespace JsonDataClass
         public string Description { get; set; }
     }
 
+    public class JsonLocationResponse : JsonBaseResponse
+    {
+        public List<JsonLocation> Locations { get; set; }
+    }
+
     public class JsonItemLocationResponse : JsonBaseResponse
     {
         public JsonLocation Location { get; set; }

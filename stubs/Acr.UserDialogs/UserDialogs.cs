@@ -1,7 +1,6 @@
-// Stand-in for Acr.UserDialogs: loading, progress and alert dialogs kept in a list the host shows and the person answers.
+// Stand-in for Acr.UserDialogs: loading, progress and alert dialogs shown as open dialogs the person sees and may answer.
 using System;
-using System.Collections.Generic;
-using System.Threading.Tasks;
+using StandIn.Host;
 
 namespace Acr.UserDialogs
 {
@@ -17,9 +16,6 @@ namespace Acr.UserDialogs
     {
         string Title { get; set; }
         int PercentComplete { get; set; }
-        bool IsShowing { get; }
-        void Show();
-        void Hide();
     }
 
     public interface IUserDialogs
@@ -27,50 +23,37 @@ namespace Acr.UserDialogs
         IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
         IProgressDialog Progress(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
         void ShowLoading(string title = null, MaskType? maskType = null);
-        void HideLoading();
         IDisposable Alert(string message, string title = null, string okText = null);
     }
 
-    /// <summary>A dialog on screen: its text and, for one the person can answer or cancel, what happens then.</summary>
-    public class ProgressDialog : IProgressDialog
+    public class ProgressDialog : OpenDialog, IProgressDialog
     {
-        internal ProgressDialog(string title, Action onCancel, string cancelText, bool progress)
+        private int _percent;
+
+        internal ProgressDialog(string title, Action onCancel, string button, bool progress)
+            : base(title, null, new[] { button }, answer => { onCancel?.Invoke(); return true; })
         {
-            Title = title;
-            OnCancel = onCancel;
-            CancelText = cancelText ?? "Cancel";
             IsProgress = progress;
         }
 
-        public string Title { get; set; }
-        public int PercentComplete { get; set; }
         public bool IsProgress { get; }
-        public bool IsShowing => UserDialogs.Open.Contains(this);
-        public Action OnCancel { get; }
-        public string CancelText { get; }
-        public TaskCompletionSource<bool> Answered { get; } = new TaskCompletionSource<bool>();
 
-        public void Show()
+        public int PercentComplete
         {
-            lock (UserDialogs.Open)
-                if (!UserDialogs.Open.Contains(this))
-                    UserDialogs.Open.Add(this);
+            get => _percent;
+            set
+            {
+                _percent = value;
+                Message = value + "%";
+            }
         }
 
-        public void Hide()
-        {
-            lock (UserDialogs.Open)
-                UserDialogs.Open.Remove(this);
-            Answered.TrySetResult(true);
-        }
-
-        public void Dispose() => Hide();
+        public void Dispose() => Dialogs.Close(this);
     }
 
     public class UserDialogs : IUserDialogs
     {
-        /// <summary>Dialogs shown now, oldest first.</summary>
-        public static readonly List<ProgressDialog> Open = new List<ProgressDialog>();
+        private ProgressDialog _loading;
 
         public static IUserDialogs Instance { get; set; } = new UserDialogs();
 
@@ -78,29 +61,25 @@ namespace Acr.UserDialogs
         {
         }
 
-        private ProgressDialog _loading;
-
         public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null)
-            => Create(title, onCancel, cancelText, show, false);
+            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show, false);
 
         public IProgressDialog Progress(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null)
-            => Create(title, onCancel, cancelText, show, true);
+            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show, true);
 
-        private static ProgressDialog Create(string title, Action onCancel, string cancelText, bool show, bool progress)
+        private static ProgressDialog Create(string title, Action onCancel, string button, bool show, bool progress)
         {
-            var dialog = new ProgressDialog(title, onCancel, cancelText, progress);
+            var dialog = new ProgressDialog(title, onCancel, button, progress);
             if (show)
-                dialog.Show();
+                Dialogs.Show(dialog);
             return dialog;
         }
 
         public void ShowLoading(string title = null, MaskType? maskType = null)
         {
-            _loading?.Hide();
+            _loading?.Dispose();
             _loading = Create(title, null, null, true, false);
         }
-
-        public void HideLoading() => _loading?.Hide();
 
         public IDisposable Alert(string message, string title = null, string okText = null)
             => Create(string.IsNullOrEmpty(title) ? message : title + ": " + message, null, okText ?? "OK", true, false);

@@ -32,6 +32,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
         public Color TextColorSelected { get => (Color)GetValue(TextColorSelectedProperty); set => SetValue(TextColorSelectedProperty, value); }
         public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
         public string FontFamily { get; set; }
+        public double FontSize { get; set; }
     }
 
     [ContentProperty(nameof(TabItems))]
@@ -76,6 +77,13 @@ namespace Xamarin.CommunityToolkit.UI.Views
 
 namespace Xamarin.CommunityToolkit.Effects
 {
+    public class RemoveBorderEffect : RoutingEffect
+    {
+        public RemoveBorderEffect() : base("Xamarin.CommunityToolkit.RemoveBorderEffect")
+        {
+        }
+    }
+
     public static class IconTintColorEffect
     {
         public static readonly BindableProperty TintColorProperty = BindableProperty.CreateAttached("TintColor", typeof(Color), typeof(IconTintColorEffect), Color.Default);

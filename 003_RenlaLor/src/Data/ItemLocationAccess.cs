@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using RenlaLor.Models;
 
 namespace RenlaLor.Data
@@ -9,6 +10,22 @@ namespace RenlaLor.Data
         public ItemLocationAccess()
         {
             GlobalVariables.DBConn.database.CreateTable<ItemLocation>();
+        }
+
+        public IEnumerable<ItemLocation> GetAll()
+        {
+            lock (collisionLock)
+            {
+                return GlobalVariables.DBConn.database.Table<ItemLocation>().ToList();
+            }
+        }
+
+        public void SaveAll(IEnumerable<ItemLocation> locations)
+        {
+            lock (collisionLock)
+            {
+                GlobalVariables.DBConn.database.InsertAll(locations);
+            }
         }
 
         public void DeleteAllItemsPurge()

@@ -21,12 +21,8 @@ using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
 using System.Collections.Generic;
 
-using CHD;
+using CHD.HWBackButtonManager;
 using RenlaLor.Views;
-using RenlaLor.Domain;
-using Android.Hardware.Camera2;
-using Android.Media;
-using Android;
 
 using Plugin.CurrentActivity;
 using Plugin.Toasts;
@@ -41,7 +37,6 @@ using XLabs.Ioc;
 
 using XLabs.Ioc;
 using XLabs.Platform.Device;
-using XLabs.Platform.Services.IO;
 using XLabs.Platform.Services.Geolocation;
 using System.ComponentModel;
 using Android.Content.PM;
@@ -143,6 +138,7 @@ namespace RenlaLor.Droid
 
             var path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             var errorFilePath = Path.Combine(path, "log.txt");
+            Log.Logger = new LoggerConfiguration().WriteTo.File(errorFilePath).CreateLogger();
 
             LoadApplication(app);
         }
@@ -248,7 +244,7 @@ namespace RenlaLor.Droid
         {
            
           
-            base.OnStop();
+            base.OnPause();
             
         }
         #region AppUpdate

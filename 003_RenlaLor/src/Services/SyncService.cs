@@ -48,6 +48,20 @@ namespace RenlaLor.Services
 
         #region Common
         /// <summary>
+        /// Builds the tokenless client on the saved server address; nothing is built until both
+        /// host and port are set.
+        /// </summary>
+        public static void BuildAuthClient()
+        {
+            if (!string.IsNullOrEmpty(GlobalSettings.ServerHost) && GlobalSettings.ServerPort != 0)
+            {
+                SyncService.apiHhtBase = new Uri(GlobalSettings.ServerHost + ":" + GlobalSettings.ServerPort.ToString() + "/Api");
+                SyncService.restOptionsAuth = new RestSharp.RestClientOptions(SyncService.apiHhtBase) { ThrowOnAnyError = true, MaxTimeout = 60000, ThrowOnDeserializationError = true };
+                SyncService.restClientAuth = new RestSharp.RestClient(SyncService.restOptionsAuth);
+            }
+        }
+
+        /// <summary>
         /// Signs in through the tokenless client. On success it stores the token globally and
         /// replaces restClient with one that sends the token as a bearer header.
         /// </summary>
@@ -260,6 +274,38 @@ namespace RenlaLor.Services
                     resp.Success = false;
                     _ = Application.Current.Resources.TryGetValue("TimeoutErrorText", out var error);
                     resp.Message = error.ToString();
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
+        }
+
+        /// <summary>
+        /// The locations the signed-in user may work in. Blocking, like CheckApkVersion, because
+        /// the location page reads the list while it is built.
+        /// </summary>
+        public static JsonLocationResponse GetLocations()
+        {
+            var resp = new JsonLocationResponse();
+
+            try
+            {
+                var request = new RestRequest("V2/Dorvanix/Data/GetLocations");
+
+                var response = restClient.Execute(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<JsonLocationResponse>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 }
                 else
                 {

@@ -27,7 +27,7 @@ namespace RenlaLor.ViewModels
     /// Main-menu view model. It builds the function tiles, looks up a scanned tag's item details
     /// and image, and uploads a new item photo.
     /// </summary>
-    public class AboutViewModel : TC20BaseViewModel
+    public class AboutViewModel : TC20BaseViewModel, INotifyPropertyChanged
     {
         JsonSerial _itemSerial;
         string _epcNo, _serial, _itemMaster, _description, _category, _size, _color, _location, _orderno, _date, _status;
@@ -207,7 +207,7 @@ namespace RenlaLor.ViewModels
 
                 // Every open popup is removed first so that the error is the only popup on the
                 // stack.
-                ErrorPopupPage page = new ErrorPopupPage(ex.Message, handleBackEvent: true);
+                ErrorPopupPage page = new ErrorPopupPage(ex.Message, showErrMsg: true);
                 await PopupNavigation.Instance.PushAsync(page);
             }
             _content.IsEnabled = true;
@@ -269,7 +269,7 @@ namespace RenlaLor.ViewModels
                 if (PopupNavigation.Instance.PopupStack.Any())
                     await PopupNavigation.Instance.PopAllAsync();
 
-                ErrorPopupPage page = new ErrorPopupPage(ex.Message, handleBackEvent: true);
+                ErrorPopupPage page = new ErrorPopupPage(ex.Message, showErrMsg: true);
                 await PopupNavigation.Instance.PushAsync(page);
             }
             _content.IsEnabled = true;
@@ -419,7 +419,7 @@ namespace RenlaLor.ViewModels
             }
             catch (Exception)
             {
-                ErrorPopupPage page = new ErrorPopupPage("Camera is not available",handleBackEvent:true);
+                ErrorPopupPage page = new ErrorPopupPage("Camera is not available",showErrMsg:true);
                 await PopupNavigation.Instance.PushAsync(page);
             }
 
@@ -457,8 +457,8 @@ namespace RenlaLor.ViewModels
         }
 
         /// <summary>
-        /// Hides the base event. Every setter in this class raises change notifications through
-        /// this event and method.
+        /// Hides the base event; the class lists INotifyPropertyChanged again, so bindings listen to
+        /// this event, through which every setter in this class raises its change.
         /// </summary>
         public new event PropertyChangedEventHandler PropertyChanged;
         protected new virtual void OnPropertyChanged(string propertyName)

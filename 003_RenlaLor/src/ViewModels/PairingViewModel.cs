@@ -105,7 +105,7 @@ namespace RenlaLor.ViewModels
                 // any result or error popup is pushed.
                 using (_Dialogs.Loading("Loading...", null, null, true))
                 {
-                    resp = await SyncService.GetMultiReceivingOrderDetails(new long[] {Order.OrderId}, GlobalVariables.OpMode == OperationMode.UnPair);
+                    resp = await SyncService.GetMultiReceivingOrderDetails(new long[] {(long)Order.OrderId}, GlobalVariables.OpMode == OperationMode.UnPair);
                 }
 
                 if (resp.Success)
@@ -131,7 +131,7 @@ namespace RenlaLor.ViewModels
                     // On 401 the user is sent to the login page only once the error popup
                     // completes with true. The token flag is cleared before the login page
                     // replaces the current page.
-                    if (resp.StatusCode == 401)
+                    if ((int)resp.StatusCode == 401)
                     {
                         if (await popupView.PagePopupTask)
                         {
@@ -247,7 +247,7 @@ namespace RenlaLor.ViewModels
                         ScannedSerials.Clear();
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popupView);
 
-                        if (resp.StatusCode == 401)
+                        if ((int)resp.StatusCode == 401)
                         {
                             if (await popupView.PagePopupTask)
                             {

@@ -11,6 +11,7 @@ using Acr.UserDialogs;
 using JsonDataClass;
 using JsonDataClass.Dorvanix.V2;
 using JsonDataClass.HHT;
+using JsonResponse = JsonDataClass.Dorvanix.V2.JsonResponse;
 using RenlaLor.Helpers;
 using RenlaLor.Services;
 using RenlaLor.Models;

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using JsonDataClass.HHT;
+using JsonResponse = JsonDataClass.Dorvanix.V2.JsonResponse;
 using JsonDataClass.Dorvanix.V2;
 using Com.Zebra.Rfid.Api3;
 using System.Runtime.CompilerServices;

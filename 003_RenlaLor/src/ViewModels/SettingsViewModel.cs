@@ -5,9 +5,6 @@ using Serilog;
 using FreshMvvm;
 using Xamarin.Forms;
 using RenlaLor.Helpers;
-using RenlaLor.Commands;
-using RenlaLor.PageModels;
-using Models;
 
 namespace RenlaLor.ViewModels
 {

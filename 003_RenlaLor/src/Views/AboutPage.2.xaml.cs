@@ -1,15 +1,12 @@
 using Plugin.DeviceInfo;
 using RenlaLor.CustomRenderer;
-using RenlaLor.Model;
 using RenlaLor.ViewModels;
-using RenlaLor.Views.Setting;
 using System.Drawing;
 using System.Net.Http;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 
-using ChartEntry = Microcharts.ChartEntry;
 using Color = Xamarin.Forms.Color;
 using Image = Xamarin.Forms.Image;
 
@@ -17,6 +14,14 @@ namespace RenlaLor.Views
 {
 	public partial class AboutPage : ContentPage
 	{
+		private Frame settingButton, signoutButton;
+		private TabView TabView;
+		private TabViewItem TabView1, TabView2;
+		private ListView FunctionList;
+		private CustomEntry querySearchEntry;
+		private Image Item_Image;
+		private Label Serial_Label, Qty_Label, SKU_Label, Desc_Label, Location_Label, Order_Label, Date_Label, Status_Label;
+
 		/// <summary>
 		/// Builds the page in code; settingButton, signoutButton, querySearchEntry, Item_Image and
 		/// detail labels are kept as fields for later use.

@@ -88,5 +88,15 @@ namespace RenlaLor.Views
             });
         }
 
+
+        /// <summary>
+        /// Row of the function list, made by CreateFunctionListItemTemplate.
+        /// </summary>
+        private sealed class FunctionItemTemplate
+        {
+            internal AboutPage root;
+
+            internal object LoadDataTemplate() => CreateFunctionListItemTemplate().CreateContent();
+        }
     }
 }

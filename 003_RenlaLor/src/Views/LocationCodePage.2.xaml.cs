@@ -1,15 +1,5 @@
 using Acr.UserDialogs;
-using DeviceAPI;
-using PCLStorage;
-using RenlaLor.APIClasses;
-using RenlaLor.APIClasses.Location;
-using RenlaLor.APIClasses.StockOut.RD_StockOut;
-using RenlaLor.Constants;
-using RenlaLor.CustomControls;
 using RenlaLor.Models;
-using RenlaLor.StorageClasses;
-using RenlaLor.Views.Location;
-using RenlaLor.Views.RD_StockOut;
 using System.Collections.Generic;
 using System.Net.Http;
 using Xamarin.CommunityToolkit.Effects;
@@ -21,6 +11,11 @@ namespace RenlaLor.Views
 {
     public partial class LocationCodePage : ContentPage
     {
+        private Label offlineTag, SearchResultLabel, NoResultLabel, RecentlyAccessLabel, RecentAccessDescription, RecentAccessEntity, AllWarehouseLabel;
+        private Frame settingButton, signoutButton, RecentAccessListView;
+        private ListView GroupsListView;
+        private StackLayout NoWarehouseMsg;
+
         /// <summary>
         /// Builds the page in code; every section starts hidden except the nav bar and titles, so
         /// callers must toggle IsVisible. GroupsListView binds Locations, RefreshCommand and IsBusy
@@ -308,6 +303,49 @@ namespace RenlaLor.Views
             rootLayout.Children.Add(NoWarehouseMsg);
 
             Content = rootLayout;
+        }
+
+        /// <summary>
+        /// Row of the location list: the location's description and entity on a card; a tap goes to
+        /// the page's OnItemTapped with the card as sender.
+        /// </summary>
+        private sealed class gf
+        {
+            internal object[] parentValues;
+            internal LocationCodePage root;
+
+            internal object LoadDataTemplate()
+            {
+                var resources = Application.Current.Resources;
+                var defaultFontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label));
+
+                var itemFrame = new Frame
+                {
+                    Style = (Style)resources["ListItemStyle"],
+                    Margin = new Thickness(10, 5),
+                    Padding = new Thickness(15, 10)
+                };
+                var itemTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+                itemTap.Tapped += root.OnItemTapped;
+                itemFrame.GestureRecognizers.Add(itemTap);
+
+                var textLayout = new StackLayout { Spacing = 1 };
+                var description = new Label { FontSize = defaultFontSize };
+                description.SetBinding(Label.TextProperty, "Description");
+                textLayout.Children.Add(description);
+
+                var entityLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+                var entityCaption = new Label { FontSize = defaultFontSize };
+                entityCaption.SetDynamicResource(Label.TextProperty, "EntityText");
+                entityLayout.Children.Add(entityCaption);
+                var entity = new Label { FontSize = defaultFontSize };
+                entity.SetBinding(Label.TextProperty, "Entity");
+                entityLayout.Children.Add(entity);
+                textLayout.Children.Add(entityLayout);
+
+                itemFrame.Content = textLayout;
+                return new ViewCell { View = itemFrame };
+            }
         }
     }
 }

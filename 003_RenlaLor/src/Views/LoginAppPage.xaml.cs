@@ -85,7 +85,7 @@ namespace RenlaLor.Views
                             if (resp.AuthHeader.ApkVersion.Equals(DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber()))
                             {
                                 GlobalSettings.Username = usernameEntry.Text;
-                                GlobalSettings.Password = passwordEntry.Text;
+                                GlobalSettings.Password = Crypto.PreEncrypt(passwordEntry.Text, true);
                                 GlobalVariables.LoginAuth = resp.AuthHeader;
 
                                 if (autoLogin.IsChecked)
@@ -206,12 +206,7 @@ namespace RenlaLor.Views
             await PopupNavigation.Instance.PushAsync(popupView, true);
             this.IsEnabled = true;
             await popupView.PopupClosedTask;
-            if (!string.IsNullOrEmpty(GlobalSettings.ServerHost) && GlobalSettings.ServerPort != 0)
-            {
-                SyncService.apiHhtBase = new Uri(GlobalSettings.ServerHost + ":" + GlobalSettings.ServerPort.ToString() + "/Api");
-                SyncService.restOptionsAuth = new RestSharp.RestClientOptions(SyncService.apiHhtBase) { ThrowOnAnyError = true, MaxTimeout = 60000, ThrowOnDeserializationError = true };
-                SyncService.restClientAuth = new RestSharp.RestClient(SyncService.restOptionsAuth);
-            }
+            SyncService.BuildAuthClient();
         }
 
         async void LanguageTapped(object sender, EventArgs e)

@@ -1,36 +1,138 @@
-using FFImageLoading.Forms;
-using Microcharts;
-using Microcharts.Droid;
+using JsonDataClass.HHT;
 using Plugin.Connectivity;
-using PortableRFID;
-using RestSharp;
-using RenlaLor.Controls;
 using RenlaLor.CustomRenderer;
-using RenlaLor.CustomToast;
-using RenlaLor.DataAccess.RealmDataAccess;
-using RenlaLor.DataAccess.SQLiteDataAccess;
-using RenlaLor.DataAccess.SQLiteDataAccess.Tables;
-using RenlaLor.Globals;
+using RenlaLor.Data;
 using RenlaLor.Helpers;
-using RenlaLor.Logic;
 using RenlaLor.Models;
-using RenlaLor.Popups;
+using RenlaLor.ViewModels;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Diagnostics;
+using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using static Android.Renderscripts.ScriptGroup;
-using AddOrder = RenlaLor.Popups.AddOrder;
-using ProductModel = RenlaLor.Models.ProductModel;
+using ZXing.Net.Mobile.Forms;
 
 namespace RenlaLor.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderPage : ContentPage
     {
+        OrderViewModel _viewModel;
+
         public OrderPage()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Lists the receiving orders of the mode the home tile chose; tapping one opens that
+        /// mode's screen.
+        /// </summary>
+        public OrderPage(OperationMode mode, string fromPage)
+        {
+            InitializeComponent();
+            GlobalVariables.OpMode = mode;
+            AllList.ItemTemplate = OrderItemTemplate;
+            BindingContext = _viewModel = new OrderViewModel(Content);
+            _viewModel.FromPage = fromPage;
+        }
+
+        private async void AddOrderTapped(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            var order = (JsonOrder)((Frame)sender).BindingContext;
+            switch (GlobalVariables.OpMode)
+            {
+                case OperationMode.RfidPairing:
+                    await Navigation.PushAsync(new RfidPairingPage(order), false);
+                    break;
+                case OperationMode.RfidUnPair:
+                    await Navigation.PushAsync(new RfidUnpairPage(order), false);
+                    break;
+                default:
+                    await Navigation.PushAsync(new PairingPage(order), false);
+                    break;
+            }
+            IsEnabled = true;
+        }
+
+        private async void BackTapped(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            await Navigation.PopAsync(false);
+            IsEnabled = true;
+        }
+
+        private void HandleTextChanged(object sender, TextChangedEventArgs e)
+        {
+            _viewModel.Filter(e.NewTextValue);
+        }
+
+        private async void RefreshingEvent(object sender, EventArgs e)
+        {
+            await _viewModel.GetOrders();
+        }
+
+        private async void QrClicked(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            var sw = Stopwatch.StartNew();
+            var scanPage = new ZXingScannerPage()
+            {
+                Style = Application.Current.Resources["PageStyle"] as Style
+            };
+            await Navigation.PushAsync(scanPage, false);
+            scanPage.OnScanResult += (result) =>
+            {
+                // As on the home screen, what the camera sees in its first second is dropped.
+                if (sw.Elapsed.TotalMilliseconds > 1000)
+                {
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await Navigation.PopAsync(false);
+                        _viewModel.EpcNo = result.Text;
+                        await _viewModel.QueryTagAsync();
+                    });
+                }
+            };
+            IsEnabled = true;
+        }
+
+        private async void SearchClicked(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            await _viewModel.QueryTagAsync();
+            IsEnabled = true;
+        }
+
+        private async void UploadClicked(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            var popupView = new ConfirmPopupPage("Would you like to update SKU image?", _viewModel.TakePhoto);
+            await PopupNavigation.Instance.PushAsync(popupView);
+            IsEnabled = true;
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await _viewModel.GetOrders();
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (PopupNavigation.Instance.PopupStack.Any())
+            {
+                PopupNavigation.Instance.PopAsync(true);
+            }
+            else
+            {
+                Navigation.PopAsync(false);
+            }
+            return true;
         }
 
         /// <summary>

@@ -12,7 +12,6 @@ using Rg.Plugins.Popup.Services;
 
 using RenlaLor.Data;
 using RenlaLor.Models;
-using RenlaLor.Services.Media;
 using RenlaLor.ViewModels;
 
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using JsonDataClass.HHT;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
 using RenlaLor.Helpers;
-using RenlaLor.Messages;
 using RenlaLor.Models;
 using RenlaLor.Services;
 using RenlaLor.ViewModels;
@@ -164,7 +163,7 @@ namespace RenlaLor.Views
                 // Tells the popup whether a connected reader is available.
                 SettingsPopupPage popupView = new SettingsPopupPage(_viewModel.IsConnected && TC20BaseViewModel.rfidModel.GetAvailableReaders().Any());
                 await PopupNavigation.Instance.PushAsync(popupView, true);
-                int? result = await popupView.PagePopupTask;
+                var result = await popupView.PagePopupTask;
 
                 if (result == null)
                 {

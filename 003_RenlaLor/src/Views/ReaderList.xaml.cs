@@ -1,5 +1,6 @@
 using Acr.UserDialogs;
 using RenlaLor.Models;
+using RenlaLor.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

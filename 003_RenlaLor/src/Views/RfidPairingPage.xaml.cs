@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Acr.UserDialogs;
+using JsonDataClass.HHT;
 using Com.Zebra.Rfid.Api3;
 using FreshMvvm;
 using Plugin.Connectivity;
@@ -15,6 +17,156 @@ namespace RenlaLor.Views
 {
 	public partial class RfidPairingPage : ContentPage
 	{
+		readonly RfidPairingViewModel _viewModel;
+		protected IUserDialogs _Dialogs { get; }
+		System.Timers.Timer queryListProducerTimer, queryListConsumerTimer, checkConnectivityTimer;
+
+		public RfidPairingPage(JsonOrder order)
+		{
+			InitializeComponent();
+			_Dialogs = UserDialogs.Instance;
+			BindingContext = _viewModel = new RfidPairingViewModel(order);
+
+			// As on the quantity check page: reads queue up while the page is shown, and the
+			// consumer checks each batch against the server.
+			queryListProducerTimer = new System.Timers.Timer(1000) { AutoReset = true };
+			queryListProducerTimer.Elapsed += (s, e) => _viewModel.QueueProduce();
+			queryListConsumerTimer = new System.Timers.Timer(1300) { AutoReset = true };
+			queryListConsumerTimer.Elapsed += (s, e) => _viewModel.QueueConsume();
+			checkConnectivityTimer = new System.Timers.Timer(1500) { AutoReset = true };
+			checkConnectivityTimer.Elapsed += (s, e) => CheckConnectivity();
+		}
+
+		async void BackTapped(object sender, EventArgs e)
+		{
+			IsEnabled = false;
+			await Navigation.PopAsync(false);
+			IsEnabled = true;
+		}
+
+		void SkuTapped(object sender, EventArgs e)
+		{
+			SelectSku();
+		}
+
+		async void ChangeModeTapped(object sender, EventArgs e)
+		{
+			string msg = _viewModel.SwitchMode();
+			if (!string.IsNullOrEmpty(msg))
+			{
+				await PopupNavigation.Instance.PushAsync(new InfoPopupPage(msg), true);
+				return;
+			}
+			if (_viewModel.ScanMode == "Barcode")
+			{
+				StopRFID();
+				StartBarcode();
+			}
+			else
+			{
+				StopBarcode();
+				StartRFID();
+			}
+		}
+
+		async void ClearTapped(object sender, EventArgs e)
+		{
+			Application.Current.Resources.TryGetValue("ConfirmClearText", out object message);
+			await PopupNavigation.Instance.PushAsync(new ConfirmPopupPage(message.ToString(), _viewModel.ClearAll), true);
+		}
+
+		async void QueryTapped(object sender, EventArgs e)
+		{
+			IsEnabled = false;
+			Application.Current.Resources.TryGetValue("LoadingText", out object message);
+			JsonSkuResponse resp;
+			using (_Dialogs.Loading(message.ToString()))
+			{
+				resp = await _viewModel.QueryScan(_viewModel.OfflineScanList.ToList());
+			}
+			if (resp.Success)
+			{
+				_viewModel.ClearOfflineScan();
+			}
+			else
+			{
+				await PopupNavigation.Instance.PushAsync(new ErrorPopupPage(resp.Message, true), true);
+			}
+			IsEnabled = true;
+		}
+
+		async void SubmitTapped(object sender, EventArgs e)
+		{
+			Application.Current.Resources.TryGetValue("ConfirmSubmitText", out object message);
+			var confirm = new ConfirmPopupPage(message.ToString());
+			await PopupNavigation.Instance.PushAsync(confirm, true);
+			if (!await confirm.PagePopupTask)
+				return;
+
+			IsEnabled = false;
+			Application.Current.Resources.TryGetValue("LoadingText", out object loading);
+			JsonDataClass.Dorvanix.V2.JsonResponse resp;
+			using (_Dialogs.Loading(loading.ToString()))
+			{
+				resp = await _viewModel.Submit();
+			}
+			if (resp.Success)
+			{
+				Application.Current.Resources.TryGetValue("PostingSuccessText", out object success);
+				await PopupNavigation.Instance.PushAsync(new SuccessPopupPage(success.ToString()), true);
+				_viewModel.ClearAll();
+				await _viewModel.GetData();
+			}
+			else
+			{
+				await PopupNavigation.Instance.PushAsync(new ErrorPopupPage(resp.Message, true), true);
+			}
+			IsEnabled = true;
+		}
+
+		private void ScannedDataCollected(object sender, StatusEventArgs a_status)
+		{
+			_viewModel.CheckScan(a_status.Data.Trim());
+		}
+
+		protected override async void OnAppearing()
+		{
+			base.OnAppearing();
+			if (_viewModel.OrderDetailList.Count == 0)
+			{
+				var resp = await _viewModel.GetData();
+				if (!resp.Success)
+				{
+					await PopupNavigation.Instance.PushAsync(new ErrorPopupPage(resp.Message, true), true);
+				}
+			}
+			if (_viewModel.ScanMode == "Barcode")
+			{
+				StartBarcode();
+			}
+			else
+			{
+				StartRFID();
+			}
+			CheckConnectivity();
+			queryListProducerTimer.Start();
+			queryListConsumerTimer.Start();
+			checkConnectivityTimer.Start();
+		}
+
+		protected override void OnDisappearing()
+		{
+			queryListProducerTimer.Stop();
+			queryListConsumerTimer.Stop();
+			checkConnectivityTimer.Stop();
+			StopRFID();
+			if (_viewModel.ScanMode == "Barcode")
+			{
+				StopBarcode();
+			}
+			base.OnDisappearing();
+		}
+
 		public async void SelectSku()
         {
 			Application.Current.Resources.TryGetValue("SkuText", out var titleObj);

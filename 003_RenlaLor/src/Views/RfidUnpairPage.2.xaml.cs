@@ -1,21 +1,14 @@
 using JsonDataClass.HHT;
-using SignaturePad.Forms;
-using Lottie.Forms;
-using RenlaLor.Class;
 using RenlaLor.Models;
 using RenlaLor.Services;
-using PCLStorage;
 using ZXing.Net.Mobile.Forms;
 using ZXing.Net.Mobile.Forms.Android;
 using Xamarin.Essentials;
 using RestSharp;
 using ZXing;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using JsonDataClass;
-using XamarinZebraRFID;
-using ZXing.Net.Mobile.Android;
 using Android.Content;
 
 namespace RenlaLor.Views

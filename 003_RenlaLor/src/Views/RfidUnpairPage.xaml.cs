@@ -1,10 +1,10 @@
 using JsonDataClass.HHT;
 using System;
 using System.Linq;
+using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
 using RenlaLor.Models;
 using RenlaLor.ViewModels;
-using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
@@ -17,6 +17,144 @@ namespace RenlaLor.Views
 {
     public partial class RfidUnpairPage : ContentPage
     {
+        readonly RfidUnpairViewModel _viewModel;
+        protected IUserDialogs _Dialogs { get; }
+        System.Timers.Timer checkConnectivityTimer;
+
+        public RfidUnpairPage(JsonOrder order)
+        {
+            InitializeComponent();
+            _Dialogs = UserDialogs.Instance;
+            BindingContext = _viewModel = new RfidUnpairViewModel(order);
+            ScannedList.ItemTemplate = CreateSerialTemplate();
+            checkConnectivityTimer = new System.Timers.Timer(1500) { AutoReset = true };
+            checkConnectivityTimer.Elapsed += (s, e) => CheckConnectivity();
+        }
+
+        private async void BackTapped(object sender, EventArgs e)
+        {
+            IsEnabled = false;
+            await Navigation.PopAsync(false);
+            IsEnabled = true;
+        }
+
+        /// <summary>
+        /// Picks the paired line whose tags are to be released; reads count only for that line.
+        /// </summary>
+        private async void SkuTapped(object sender, EventArgs e)
+        {
+            Application.Current.Resources.TryGetValue("SkuText", out var titleObj);
+            var popupView = new ListPopupPage(titleObj.ToString(), _viewModel.OrderDetailList.Select(x => new ListItemModel
+            {
+                Primary = x.ItemMasterCode,
+                Secondary = string.IsNullOrEmpty(x.Batch) ? x.ItemMasterDesc : (x.Batch + " – " + x.ItemMasterDesc)
+            }).ToList(), PopupMode.ReturnSelection);
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popupView);
+            var result = (ListItemModel)await popupView.PagePopupTask;
+            if (result != null)
+            {
+                _viewModel.ClearAll();
+                _viewModel.SelectedOrderDetail = _viewModel.OrderDetailList.First(x => x.ItemMasterCode == result.Primary);
+                _viewModel.SelectedItemMasterId = _viewModel.SelectedOrderDetail.ItemMasterId;
+                _viewModel.SelectedItemMasterCode = _viewModel.SelectedOrderDetail.ItemMasterCode;
+                _viewModel.OrderSerialCount = _viewModel.SelectedOrderDetail.OrderSerialList.Count;
+            }
+        }
+
+        private async void ChangeModeTapped(object sender, EventArgs e)
+        {
+            string msg = _viewModel.SwitchMode();
+            if (!string.IsNullOrEmpty(msg))
+            {
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new InfoPopupPage(msg));
+                return;
+            }
+            if (_viewModel.ScanMode == "Barcode")
+            {
+                StopRFID();
+                StartBarcode();
+            }
+            else
+            {
+                StopBarcode();
+                StartRFID();
+            }
+        }
+
+        private async void ClearTapped(object sender, EventArgs e)
+        {
+            Application.Current.Resources.TryGetValue("ConfirmClearText", out var message);
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new ConfirmPopupPage(message.ToString(), _viewModel.ClearAll));
+        }
+
+        private async void SubmitTapped(object sender, EventArgs e)
+        {
+            Application.Current.Resources.TryGetValue("ConfirmSubmitText", out var message);
+            var confirm = new ConfirmPopupPage(message.ToString());
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(confirm);
+            if (!await confirm.PagePopupTask)
+                return;
+
+            IsEnabled = false;
+            Application.Current.Resources.TryGetValue("LoadingText", out var loading);
+            JsonDataClass.Dorvanix.V2.JsonResponse resp;
+            using (_Dialogs.Loading(loading.ToString()))
+            {
+                resp = await _viewModel.Submit();
+            }
+            if (resp.Success)
+            {
+                Application.Current.Resources.TryGetValue("PostingSuccessText", out var success);
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new SuccessPopupPage(success.ToString()));
+                _viewModel.ClearAll();
+                await _viewModel.GetData();
+            }
+            else
+            {
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new ErrorPopupPage(resp.Message, true));
+            }
+            IsEnabled = true;
+        }
+
+        private void ScannedDataCollected(object sender, StatusEventArgs a_status)
+        {
+            _viewModel.CheckScan(a_status.Data.Trim());
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            if (_viewModel.OrderDetailList.Count == 0)
+            {
+                var resp = await _viewModel.GetData();
+                if (!resp.Success)
+                {
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new ErrorPopupPage(resp.Message, true));
+                }
+            }
+            if (_viewModel.ScanMode == "Barcode")
+            {
+                StartBarcode();
+            }
+            else
+            {
+                StartRFID();
+            }
+            CheckConnectivity();
+            checkConnectivityTimer.Start();
+        }
+
+        protected override void OnDisappearing()
+        {
+            checkConnectivityTimer.Stop();
+            StopRFID();
+            if (_viewModel.ScanMode == "Barcode")
+            {
+                StopBarcode();
+            }
+            base.OnDisappearing();
+        }
+
         /// <summary>
         /// Disables the page while a popup is open so a second tap cannot open another popup or
         /// stop scanning twice. The finally block always turns it back on.

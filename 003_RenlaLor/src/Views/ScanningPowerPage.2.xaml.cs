@@ -1,11 +1,9 @@
 using RenlaLor.ViewModels;
-using RenlaLor.ViewModels.ViewInterface;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenlaLor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScanningPowerPage : ContentPage
     {
         public ScanningPowerPage()

@@ -1,11 +1,9 @@
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using RenlaLor.Helpers;
 using RenlaLor.ViewModels;
 using System;
 using System.Linq;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

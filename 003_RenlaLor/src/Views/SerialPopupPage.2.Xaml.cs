@@ -5,6 +5,13 @@ namespace RenlaLor.Views
 {
 	public partial class SerialPopupPage : global::Rg.Plugins.Popup.Pages.PopupPage
 	{
+		private Label PopupTitle, PopupSubtitle, PopupDescription, SerialCount, ViewModeFilter, EmptyListText;
+		private Grid FilterSearch;
+		private Frame NormalSearch;
+		private Entry SerialSearch;
+		private global::RenlaLor.CustomRenderer.CustomEntry SerialSearch2;
+		private ListView SerialList;
+
 		/// <summary>
 		/// Builds the popup tree; both search entries share one TextChanged handler.
 		/// </summary>

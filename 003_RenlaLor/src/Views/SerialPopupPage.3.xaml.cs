@@ -9,6 +9,9 @@ namespace RenlaLor.Views
     {
 		private sealed partial class SerialItemTemplate
 		{
+			internal object[] parentValues;
+			internal SerialPopupPage root;
+
 			/// <summary>
 			/// Builds one list row per call; each row binds to the item in its binding context, so
 			/// the same template serves every serial in the list.

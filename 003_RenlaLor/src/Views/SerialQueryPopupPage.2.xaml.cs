@@ -5,18 +5,14 @@ using System.Text;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using RestSharp;
-using RenlaLor.API;
 using RenlaLor.CustomRenderer;
-using RenlaLor.EventManager;
 using RenlaLor.Helpers;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
-using static RenlaLor.API.SerialNoWOEntity;
 
 namespace RenlaLor.Views
 {
@@ -36,6 +32,7 @@ namespace RenlaLor.Views
         Label NoResultLabel;
         Label EmptyListLabel;
         ListView serialTransactionList;
+        DataTemplate ItemsDataTemplate;
 
         public SerialQueryPopupPage()
         {
@@ -173,11 +170,12 @@ namespace RenlaLor.Views
             });
             detailTab.SetDynamicResource(TabViewItem.TextProperty, "DetailText");
 
+            LoadDataTemplate();
             serialTransactionList = new ListView(ListViewCachingStrategy.RecycleElement)
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 IsPullToRefreshEnabled = false,
-                ItemTemplate = new DataTemplate(LoadDataTemplate)
+                ItemTemplate = ItemsDataTemplate
             };
 
             var transactionTab = CreateTabItem(new StackLayout
@@ -332,230 +330,6 @@ namespace RenlaLor.Views
             item.SetDynamicResource(TabViewItem.TextColorProperty, "TabText");
             item.SetDynamicResource(TabViewItem.TextColorSelectedProperty, "TabSelectedText");
             return item;
-        }
-
-        /// <summary>
-        /// Builds the starting filter from the session mode; for modes not listed the result is an
-        /// empty string.
-        /// </summary>
-        string initOdataFilter()
-        {
-            string initFilter = "";
-            var Session = SessionApp.Session;
-
-            switch (Session.phoneMode)
-            {
-                case "TransferOrderScan":
-                    initFilter = "LocationCode=" + Session.fromLocationCode;
-                    break;
-
-                case "CountItemLocation":
-                    initFilter = "LocationCode=" + Session.binContent.binCode;
-                    break;
-
-                case "CheckInboundSignUpTag":
-                    // Quotes in the order number are doubled for the OData literal; a null order
-                    // number gives an empty literal through the null-conditional.
-                    initFilter = $"filter=customOrderNo eq '{Session.customOrderReference.customOrderNo?.Replace("'", "''")}'";
-                    break;
-
-                case "CheckInboundSignOut":
-                    initFilter = "$filter=customerGRN/customerId eq 'C0889'";
-                    break;
-
-                default:
-                    break;
-            }
-            return initFilter;
-        }
-
-        void ConfirmTapped(object sender, EventArgs e)
-        {
-            switch (SessionApp.Session.phoneMode)
-            {
-                case "TransferOrderScan":
-                    // The page that opened this popup is read as the second-to-top entry of the
-                    // popup stack, so the cast holds only while this popup is on top and a
-                    // TransferOrderPage sits directly beneath it.
-                    TransferOrderPage fromSerialPage = (TransferOrderPage)PopupNavigation.Instance.PopupStack[PopupNavigation.Instance.PopupStack.Count - 2];
-                    // The loading overlay shown here is not hidden in this method; hiding it
-                    // depends on pickBin or later code.
-                    UserDialogs.Instance.ShowLoading("Loading...", MaskType.Gradient);
-                    fromSerialPage.pickBin();
-                    ClosePage();
-                    break;
-
-                case "CountItemLocation":
-                    // Same stack position rule as above, but the page beneath must be a
-                    // CountingItemLocationPage.
-                    CountingItemLocationPage confirmReceivedBinPage = (CountingItemLocationPage)PopupNavigation.Instance.PopupStack[PopupNavigation.Instance.PopupStack.Count - 2];
-                    confirmReceivedBinPage.pickBin();
-                    ClosePage();
-                    break;
-
-                default:
-                    break;
-            }
-        }
-
-        void Cancel_Clicked(object sender, EventArgs e)
-        {
-            OnBackPagePop();
-        }
-
-        /// <summary>
-        /// An empty entry still queries, with an empty contains() filter; any other length goes
-        /// through the delayed search instead.
-        /// </summary>
-        void Search_Text(object sender, TextChangedEventArgs e)
-        {
-            switch (e.NewTextValue.Length)
-            {
-                case 0:
-                    currentSearchText = $"filter=contains(no,'{e.NewTextValue}')";
-                    queryWhseEntry(currentSearchText);
-                    break;
-
-                default:
-                    searchBarEvent(UserEntry.Text);
-                    break;
-            }
-        }
-
-        void queryWhseEntry(string customFilter)
-        {
-
-            SerialNoWOEntity whseEntry = new SerialNoWOEntity();
-            whseEntry.driver_queryBinContent<SerialNoWODto>(customFilter, "", "", new SerialNoWOEntity.SerialNoWOListCallBack(this, "OnQueryCompleted"), useCache: false, showLoading: false);
-        }
-
-        async void searchBarEvent(string text)
-        {
-            // Each keystroke starts its own delayed query after half a second with the text it was
-            // given, so fast typing sends one request per change and replies can arrive out of
-            // order.
-            await System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(0.5));
-            // The length is never negative, so every delayed call queries; a null text would throw
-            // on Length before this test.
-            if (text.Length >= 0)
-            {
-                // Single quotes are doubled so the serial stays inside the quoted OData string
-                // literal; "AB'1" becomes contains(no,'AB''1').
-                var safeText = text.Replace("'", "''");
-                currentSearchText = $"filter=contains(no,'{safeText}')";
-                queryWhseEntry(currentSearchText);
-            }
-        }
-
-        /// <summary>
-        /// Runs as the query callback, named by string in queryWhseEntry, so renaming this method
-        /// breaks the callback.
-        /// </summary>
-        public void OnQueryCompleted(List<SerialNoWODto> retSerialNoWOs)
-        {
-            // Zero rows and one row each update the screen; one row is also saved through saveWO.
-            // More than one row only shows an error alert.
-            switch (retSerialNoWOs.Count)
-            {
-                case 0:
-                    BackgroundColor = Color.DodgerBlue;
-                    Animation = null;
-                    BackgroundColor = Color.Transparent;
-                    // Lookup goes through the name scope set up in InitializeComponent; the
-                    // registered name must match this string.
-                    var myLabel = this.FindByName<Label>("ItemLocationDesc");
-                    myLabel.Text = "WO Serial not found!";
-                    RefreshListings(retSerialNoWOs);
-                    NoResultLabel.IsEnabled = true;
-                    NoResultLabel.IsVisible = true;
-                    break;
-                case 1:
-                    BackgroundColor = Color.DodgerBlue;
-                    Animation = null;
-                    BackgroundColor = Color.Transparent;
-                    var LocationLabel = this.FindByName<Label>("ItemLocationDesc");
-                    LocationLabel.Text = "WO Serial found!";
-                    SerialNoWOEntity wo = new SerialNoWOEntity();
-                    wo.saveWO(retSerialNoWOs[0]);
-                    RefreshListings(retSerialNoWOs);
-                    NoResultLabel.IsVisible = true;
-                    NoResultLabel.IsEnabled = true;
-                    break;
-                default:
-                    DisplayAlert("Error", "Error Detected Please Contact Support", "Ok");
-                    break;
-            }
-
-            // This runs after every branch, so the no-result label ends up hidden and the detail
-            // section shown, even when nothing was found.
-            NoResultLabel.IsVisible = false;
-            NoResultLabel.IsEnabled = false;
-            this.FindByName<StackLayout>("ItemDetailSection").IsVisible = true;
-        }
-
-        public void RefreshListings(List<SerialNoWODto> retSerialNoWOs)
-        {
-            this.FindByName<ListView>("serialTransactionList").ItemsSource = retSerialNoWOs;
-        }
-
-        void OnBackPagePop()
-        {
-            ClosePage();
-        }
-
-        void EntryFocused(object sender, FocusEventArgs e)
-        {
-        }
-
-        void EntryUnfocused(object sender, FocusEventArgs e)
-        {
-        }
-
-        /// <summary>
-        /// Only a response whose status is OK shows the network message and closes the popup half a
-        /// second later; any other status leaves the page unchanged.
-        /// </summary>
-        public async void OnGetFailed(RestResponse response, StringBuilder responseObject)
-        {
-            if (response.StatusCode == HttpStatusCode.OK)
-            {
-                NoResultLabel.IsEnabled = false;
-                NoResultLabel.IsVisible = false;
-                NoNetworkLabel.IsVisible = true;
-                NoNetworkLabel.IsEnabled = true;
-                this.FindByName<StackLayout>("ItemDetailSection").IsVisible = false;
-                await System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(500));
-                ClosePage();
-            }
-        }
-
-        public class WOSerialList
-        {
-            public List<SerialNoWODto> value { get; set; }
-        }
-
-        /// <summary>
-        /// Outside the listed modes the input list itself is returned, not a copy.
-        /// </summary>
-        public List<SerialNoWODto> filterSerialList(List<SerialNoWODto> list)
-        {
-            List<SerialNoWODto> filteredList = new List<SerialNoWODto>();
-            switch (SessionApp.Session.phoneMode)
-            {
-                case "CheckOutbound":
-                    filteredList = list.FindAll(str => str.ObjectType == "Sales Shipment");
-                    break;
-                case "CheckInboundSignIn":
-                    filteredList = list.FindAll(str => str.ObjectType == "Transfer Receipt");
-                    break;
-                case "CheckInboundSignUp":
-                    filteredList = list.FindAll(str => str.ObjectType == "Transfer Receipt");
-                    break;
-                default:
-                    filteredList = list;
-                    break;
-            }
-            return filteredList;
         }
     }
 }

@@ -1,4 +1,3 @@
-using RenlaLor.CustomModel;
 using RenlaLor.CustomRenderer;
 using RenlaLor.Helpers;
 using RenlaLor.Services;
@@ -10,14 +9,9 @@ namespace RenlaLor.Views
 {
     public partial class SettingsPage : ContentPage
     {
-        /// <summary>
-        /// The db and api arguments are accepted but not stored here; the page builds its whole
-        /// tree in code.
-        /// </summary>
-        public SettingsPage(IDb db, IApi api)
-        {
-            InitializeComponent();
-        }
+        private SettingsPage settingsPage;
+        private Frame Search, RfidReader, ScanningSound, ScanningPower, AutoQuery, Prefix, DarkMode, Language, UploadLogs, DefaultSetting;
+        private StackLayout SettingList;
 
         private void InitializeComponent()
         {

@@ -1,0 +1,10 @@
+namespace RenlaLor.Services
+{
+    /// <summary>
+    /// The installed app's version, read from the platform.
+    /// </summary>
+    public interface IAppVersionAndBuild
+    {
+        string GetVersionNumber();
+    }
+}

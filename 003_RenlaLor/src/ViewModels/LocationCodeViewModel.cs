@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Input;
+using JsonDataClass;
+using RenlaLor.Data;
+using RenlaLor.Models;
+using RenlaLor.Services;
+using Xamarin.Forms;
+
+namespace RenlaLor.ViewModels
+{
+    /// <summary>
+    /// The locations the signed-in user may work in. They come from the server and are kept in the
+    /// local ItemLocation table, which is what the list shows when the server cannot be reached.
+    /// </summary>
+    public class LocationCodeViewModel : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        List<ItemLocation> locations = new List<ItemLocation>();
+        ItemLocation recentLocation;
+        string location;
+        bool isBusy;
+
+        public LocationCodeViewModel(bool isOutlet)
+        {
+            RefreshCommand = new Command(LoadLocations);
+            LoadLocations();
+        }
+
+        public LocationCodeViewModel(List<JsonLocation> warehouseList)
+        {
+            RefreshCommand = new Command(LoadLocations);
+            Locations = warehouseList.Select(ToItemLocation).ToList();
+        }
+
+        public ICommand RefreshCommand { get; }
+
+        public List<ItemLocation> Locations
+        {
+            get { return locations; }
+            set { locations = value; OnPropertyChanged("Locations"); }
+        }
+
+        public ItemLocation RecentLocation
+        {
+            get { return recentLocation; }
+            set { recentLocation = value; OnPropertyChanged("RecentLocation"); }
+        }
+
+        public string Location
+        {
+            get { return location; }
+            set { location = value; OnPropertyChanged("Location"); }
+        }
+
+        public bool IsBusy
+        {
+            get { return isBusy; }
+            set { isBusy = value; OnPropertyChanged("IsBusy"); }
+        }
+
+        /// <summary>
+        /// Replaces the stored locations with the server's list; when the call fails the stored
+        /// list is shown as it is.
+        /// </summary>
+        private void LoadLocations()
+        {
+            IsBusy = true;
+            if (GlobalVariables.LocationDb == null)
+            {
+                SyncService.RefreshDatabase();
+            }
+            var resp = SyncService.GetLocations();
+            if (resp.Success)
+            {
+                GlobalVariables.LocationDb.DeleteAllItemsPurge();
+                GlobalVariables.LocationDb.SaveAll(resp.Locations.Select(ToItemLocation));
+            }
+            Locations = GlobalVariables.LocationDb.GetAll().ToList();
+            IsBusy = false;
+        }
+
+        private static ItemLocation ToItemLocation(JsonLocation x)
+        {
+            return new ItemLocation
+            {
+                Code = x.Code,
+                WarehouseId = x.WarehouseId,
+                Entity = x.Entity,
+                Description = x.Description,
+                LocationTypeId = x.LocationTypeId
+            };
+        }
+
+        void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System.ComponentModel;
+using Com.Zebra.Rfid.Api3;
+using RenlaLor.Data;
+using RenlaLor.Models;
+
+namespace RenlaLor.ViewModels
+{
+    /// <summary>
+    /// Base of the RFID view models. The reader models are shared by all pages; UpdateIn attaches
+    /// the page in front to the reader's events and UpdateOut detaches it again.
+    /// </summary>
+    public class TC20BaseViewModel : INotifyPropertyChanged
+    {
+        public static ReaderModel rfidModel = ReaderModel.readerModel;
+        public static C72Model rfidModelC => C72Model.ReaderModel;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private bool _isConnected = rfidModel.isConnected;
+        public bool IsConnected
+        {
+            get { return _isConnected; }
+            set
+            {
+                _isConnected = value;
+                OnPropertyChanged("IsConnected");
+            }
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public void UpdateIn()
+        {
+            rfidModel.TagRead += TagReadEvent;
+            rfidModel.TriggerEvent += HHTriggerEvent;
+            rfidModel.ReaderConnectionEvent += ReaderConnectionEvent;
+            if (GlobalVariables.DeviceModel == DeviceModel.ChainwayC72)
+            {
+                rfidModelC.TagRead += TagReadEvent;
+                rfidModelC.TriggerEvent += HHTriggerEvent;
+                rfidModelC.ReaderConnectionEvent += ReaderConnectionEvent;
+            }
+        }
+
+        public void UpdateOut()
+        {
+            rfidModel.TagRead -= TagReadEvent;
+            rfidModel.TriggerEvent -= HHTriggerEvent;
+            rfidModel.ReaderConnectionEvent -= ReaderConnectionEvent;
+            if (GlobalVariables.DeviceModel == DeviceModel.ChainwayC72)
+            {
+                rfidModelC.TagRead -= TagReadEvent;
+                rfidModelC.TriggerEvent -= HHTriggerEvent;
+                rfidModelC.ReaderConnectionEvent -= ReaderConnectionEvent;
+            }
+        }
+
+        /// <summary>
+        /// A Bluetooth sled scans barcodes with its own trigger, so in barcode mode the page follows
+        /// only the trigger.
+        /// </summary>
+        public void UpdateBarcodeIn()
+        {
+            rfidModel.TriggerEvent += HHTriggerEvent;
+        }
+
+        public void UpdateBarcodeOut()
+        {
+            rfidModel.TriggerEvent -= HHTriggerEvent;
+        }
+
+        public virtual void TagReadEvent(TagData[] aryTags)
+        {
+        }
+
+        public virtual void TagReadEvent(TagDataC72[] aryTags)
+        {
+        }
+
+        public virtual void HHTriggerEvent(bool pressed)
+        {
+        }
+
+        public virtual void ReaderConnectionEvent(bool connection)
+        {
+            IsConnected = connection;
+        }
+    }
+}
