@@ -1,0 +1,234 @@
+// Stand-in for the person's eyes and fingers on the handheld's screen: describes what the app shows in front and acts on it by name or by text, on the main thread.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Forms;
+
+namespace StandIn.Host
+{
+    public static class Screen
+    {
+        /// <summary>The popup on top, else the page in front.</summary>
+        public static Page Front() => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? AndroidHost.VisiblePage();
+
+        /// <summary>Runs on the main thread, waits for the app to settle, and reports what went wrong.</summary>
+        public static T Do<T>(Func<T> action)
+        {
+            T result = default;
+            MainLoop.Current.Invoke(() => result = action()).GetAwaiter().GetResult();
+            MainLoop.Current.WaitIdle();
+            return result;
+        }
+
+        public static void Do(Action action) => Do(() => { action(); return true; });
+
+        private static Dictionary<Element, string> Names(Page page)
+        {
+            var names = new Dictionary<Element, string>();
+            for (var type = page.GetType(); type != null && type != typeof(Page); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && !names.ContainsKey(element))
+                        names[element] = field.Name;
+            return names;
+        }
+
+        private static IEnumerable<Element> Children(Element element)
+        {
+            switch (element)
+            {
+                case TabView tabs:
+                    return tabs.Content == null ? Enumerable.Empty<Element>() : new Element[] { tabs.Content };
+                case ContentPage page:
+                    return page.Content == null ? Enumerable.Empty<Element>() : new Element[] { page.Content };
+                case ScrollView scroll:
+                    return scroll.Content == null ? Enumerable.Empty<Element>() : new Element[] { scroll.Content };
+                case ContentView view:
+                    return view.Content == null ? Enumerable.Empty<Element>() : new Element[] { view.Content };
+                case Layout<View> layout:
+                    return layout.Children;
+                default:
+                    return Enumerable.Empty<Element>();
+            }
+        }
+
+        /// <summary>Every element the person can see, in screen order.</summary>
+        private static IEnumerable<Element> Visible(Element element)
+        {
+            if (element is VisualElement v && !v.IsVisible)
+                yield break;
+            yield return element;
+            foreach (var child in Children(element).ToList())
+                foreach (var e in Visible(child))
+                    yield return e;
+        }
+
+        private static IEnumerable<Element> Ancestors(Element e)
+        {
+            for (var p = e.Parent; p != null; p = p.Parent)
+                yield return p;
+        }
+
+        private static bool Tappable(Element e) =>
+            e is Button || e is ImageButton || e is Switch || e is CheckBox || e is TabViewItem
+            || (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+
+        private static string Text(Element e)
+        {
+            switch (e)
+            {
+                case Label label: return label.Text ?? label.FormattedText?.ToString();
+                case Button button: return button.Text;
+                case Entry entry: return entry.Text;
+                case Editor editor: return editor.Text;
+                case TabViewItem tab: return tab.Text;
+                default:
+                    // An icon-only control shows its picture, named by the image's file.
+                    var text = string.Join(" ", Visible(e).Skip(1).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)));
+                    return text != "" ? text : (Visible(e).OfType<Image>().FirstOrDefault()?.Source as FileImageSource)?.File;
+            }
+        }
+
+        /// <summary>The rows of a list as the person sees them, each made from the list's template.</summary>
+        public static List<View> Rows(ListView list)
+        {
+            var rows = new List<View>();
+            foreach (var item in (list.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>())
+            {
+                var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+                var content = template?.CreateContent();
+                View view = content is ViewCell cell ? cell.View : content as View;
+                if (content is TextCell textCell)
+                    view = new Label { Text = textCell.Text };
+                if (view == null)
+                    view = new Label { Text = item?.ToString() };
+                if (content is Element c)
+                    c.Parent = list;
+                view.BindingContext = item;
+                rows.Add(view);
+            }
+            return rows;
+        }
+
+        /// <summary>What the person sees: the page or popup, its title, the open dialogs, and each named or tappable element with its text and rows.</summary>
+        public static string Show() => Do(() =>
+        {
+            var page = Front();
+            var sb = new StringBuilder();
+            sb.AppendLine($"[{page?.GetType().Name}] {page?.Title}");
+            foreach (var dialog in Dialogs.Open)
+                sb.AppendLine("  dialog: " + dialog);
+            if (page == null)
+                return sb.ToString();
+            var names = Names(page);
+            foreach (var e in Visible(page).Skip(1))
+            {
+                names.TryGetValue(e, out var name);
+                if (e is ListView list)
+                {
+                    sb.AppendLine($"  list {name}:");
+                    var rows = Rows(list);
+                    for (int i = 0; i < rows.Count; i++)
+                        sb.AppendLine($"    {i + 1}. {Text(rows[i])}");
+                }
+                else if (e is TabView tabs)
+                    sb.AppendLine("  tabs: " + string.Join(" | ", tabs.TabItems.Select(t => (t.IsSelected ? "*" : "") + t.Text)));
+                else if (e is Switch sw)
+                    sb.AppendLine($"  switch {name}: {(sw.IsToggled ? "on" : "off")}");
+                else if (e is CheckBox box)
+                    sb.AppendLine($"  check {name}: {(box.IsChecked ? "on" : "off")}");
+                else if (e is Entry || e is Editor)
+                    sb.AppendLine($"  entry {name}: {Text(e)}");
+                else if (Tappable(e))
+                    sb.AppendLine($"  tap {name}: {Text(e)}");
+                else if (e is Label label && !string.IsNullOrEmpty(label.Text) && !Ancestors(e).Any(Tappable))
+                    sb.AppendLine($"  {(name == null ? "" : name + ": ")}{label.Text}");
+            }
+            return sb.ToString();
+        });
+
+        private static Element Find(Page page, string nameOrText)
+        {
+            var names = Names(page);
+            var visible = Visible(page).ToList();
+            return visible.FirstOrDefault(e => names.TryGetValue(e, out var n) && n == nameOrText)
+                ?? names.FirstOrDefault(n => n.Value == nameOrText).Key
+                ?? visible.Where(Tappable).FirstOrDefault(e => Text(e) == nameOrText)
+                ?? visible.FirstOrDefault(e => Text(e) == nameOrText)
+                ?? throw new InvalidOperationException($"Nothing called '{nameOrText}' on {page.GetType().Name}");
+        }
+
+        private static void Tap(Element e)
+        {
+            switch (e)
+            {
+                case Button button:
+                    ((IButtonController)button).SendClicked();
+                    return;
+                case ImageButton image:
+                    ((IButtonController)image).SendClicked();
+                    return;
+                case Switch sw:
+                    sw.IsToggled = !sw.IsToggled;
+                    return;
+                case CheckBox box:
+                    box.IsChecked = !box.IsChecked;
+                    return;
+                case TabViewItem tab:
+                    var tabs = (TabView)tab.Parent;
+                    tabs.SelectedIndex = tabs.TabItems.IndexOf(tab);
+                    return;
+            }
+            for (var target = e; target != null; target = target.Parent)
+            {
+                if (target is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(tap, new object[] { view });
+                    return;
+                }
+            }
+            throw new InvalidOperationException($"{e.GetType().Name} cannot be tapped");
+        }
+
+        public static void Tap(string nameOrText) => Do(() => Tap(Find(Front(), nameOrText)));
+
+        public static void Type(string name, string text) => Do(() =>
+        {
+            switch (Find(Front(), name))
+            {
+                case Entry entry: entry.Text = text; break;
+                case Editor editor: editor.Text = text; break;
+                case SearchBar bar: bar.Text = text; break;
+                case var other: throw new InvalidOperationException($"{other.GetType().Name} takes no text");
+            }
+        });
+
+        /// <summary>Taps row n (from 1) of a list: its tappable part if the row has one, else the row itself.</summary>
+        public static void Item(string name, int n) => Do(() =>
+        {
+            var list = Find(Front(), name) as ListView ?? throw new InvalidOperationException($"'{name}' is not a list");
+            var rows = Rows(list);
+            var row = rows[n - 1];
+            var tappable = Visible(row).FirstOrDefault(e => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (tappable != null)
+                Tap(tappable);
+            else
+                typeof(ListView).GetMethod("NotifyRowTapped", new[] { typeof(int), typeof(Cell) }).Invoke(list, new object[] { n - 1, null });
+        });
+
+        /// <summary>Answers the newest open dialog that takes this answer.</summary>
+        public static void Answer(string text) => Do(() =>
+        {
+            if (!Dialogs.Open.Reverse().Any(d => d.Answer(text)))
+                throw new InvalidOperationException($"No open dialog takes '{text}'");
+        });
+
+        /// <summary>The hardware back button.</summary>
+        public static void Back() => Do(() => AndroidHost.Activity.OnBackPressed());
+    }
+}

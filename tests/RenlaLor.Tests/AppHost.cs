@@ -1,0 +1,126 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using StandIn.Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RenlaLor.Tests
+{
+    /// <summary>
+    /// The server stand-in on a free port of 127.0.0.1, started from its build output with its
+    /// seed data, once for the whole run.
+    /// </summary>
+    public sealed class ServerFixture : IDisposable
+    {
+        private readonly Process _server;
+
+        public ServerFixture()
+        {
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "RenlaLor.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            var config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _server = Process.Start(new ProcessStartInfo("dotnet", $"{Path.Combine(root, "stubs/Server/bin/Server", config, "net10.0/Server.dll")} --port {Port}")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            });
+            AppHost.Until(() =>
+            {
+                using (var client = new TcpClient())
+                {
+                    try
+                    {
+                        client.Connect(IPAddress.Loopback, Port);
+                        return true;
+                    }
+                    catch (SocketException)
+                    {
+                        return false;
+                    }
+                }
+            });
+        }
+
+        public int Port { get; }
+        public string Url => "http://127.0.0.1:" + Port;
+
+        public void Dispose()
+        {
+            _server.Kill();
+        }
+    }
+
+    [CollectionDefinition("app")]
+    public class AppCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+
+    /// <summary>
+    /// Starts the app through MainActivity on the stand-in host, in a personal folder of its own,
+    /// and drives it as the person does in the launcher.
+    /// </summary>
+    public static class AppHost
+    {
+        public static void Start()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "renlalor-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            AndroidHost.Start(typeof(Droid.MainActivity).Assembly);
+        }
+
+        public static void Until(Func<bool> condition, int seconds = 15)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException();
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>Waits until the screen shows the text, and returns what it shows.</summary>
+        public static string WaitFor(string text, int seconds = 15)
+        {
+            string shown = null;
+            try
+            {
+                Until(() => (shown = Screen.Show()).Contains(text), seconds);
+            }
+            catch (TimeoutException)
+            {
+                Assert.Fail($"'{text}' never showed; the screen shows:\n{shown}");
+            }
+            return shown;
+        }
+
+        /// <summary>Points the app at the server stand-in through the login page's server popup.</summary>
+        public static void SetServer(string url)
+        {
+            Screen.Tap("Instance Selection");
+            Screen.Tap("Production");
+            Screen.Tap("Edit.png");
+            Screen.Type("firstEntry", url);
+            Screen.Tap("SAVE");
+            WaitFor("[LoginAppPage]");
+        }
+
+        public static void SignIn(string user, string password)
+        {
+            Screen.Type("usernameEntry", user);
+            Screen.Type("passwordEntry", password);
+            Screen.Tap("Login");
+        }
+    }
+}
