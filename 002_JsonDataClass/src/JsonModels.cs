@@ -32,6 +32,7 @@ namespace JsonDataClass
         public string Token { get; set; }
         public DateTime ValidTill { get; set; }
         public JsonLocation Location { get; set; }
+        public List<JsonLocation> Locations { get; set; }
         public int CompanyId { get; set; }
         public bool EnablePairing { get; set; }
         public bool IsRFID { get; set; }
@@ -53,11 +54,6 @@ namespace JsonDataClass
         public string Entity { get; set; }
         public int LocationTypeId { get; set; }
         public string Description { get; set; }
-    }
-
-    public class JsonLocationResponse : JsonBaseResponse
-    {
-        public List<JsonLocation> Locations { get; set; }
     }
 
     public class JsonItemLocationResponse : JsonBaseResponse

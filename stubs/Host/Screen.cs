@@ -23,6 +23,11 @@ namespace StandIn.Host
             T result = default;
             MainLoop.Current.Invoke(() => result = action()).GetAwaiter().GetResult();
             MainLoop.Current.WaitIdle();
+            // A loading dialog means the app is still at work; the person waits for it to close.
+            var end = DateTime.Now.AddSeconds(30);
+            while (Dialogs.Open.Any(d => d.Buttons.Count == 0 && !d.TakesText) && DateTime.Now < end)
+                System.Threading.Thread.Sleep(50);
+            MainLoop.Current.WaitIdle();
             return result;
         }
 
@@ -63,6 +68,12 @@ namespace StandIn.Host
             if (element is VisualElement v && !v.IsVisible)
                 yield break;
             yield return element;
+            if (element is TabView tabs)
+            {
+                // The tab strip shows every tab; only the selected tab's content is on screen.
+                foreach (var tab in tabs.TabItems.Where(t => !t.IsSelected))
+                    yield return tab;
+            }
             foreach (var child in Children(element).ToList())
                 foreach (var e in Visible(child))
                     yield return e;
@@ -90,7 +101,8 @@ namespace StandIn.Host
                 default:
                     // An icon-only control shows its picture, named by the image's file.
                     var text = string.Join(" ", Visible(e).Skip(1).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)));
-                    return text != "" ? text : (Visible(e).OfType<Image>().FirstOrDefault()?.Source as FileImageSource)?.File;
+                    var source = Visible(e).OfType<Image>().FirstOrDefault()?.Source;
+                    return text != "" ? text : source is FileImageSource file ? file.File : source != null ? "(picture)" : null;
             }
         }
 
@@ -146,7 +158,7 @@ namespace StandIn.Host
                     sb.AppendLine($"  entry {name}: {Text(e)}");
                 else if (Tappable(e))
                     sb.AppendLine($"  tap {name}: {Text(e)}");
-                else if (e is Label label && !string.IsNullOrEmpty(label.Text) && !Ancestors(e).Any(Tappable))
+                else if (e is Label label && !string.IsNullOrEmpty(label.Text) && !Ancestors(e).Any(a => Tappable(a) && !(a is TabViewItem)))
                     sb.AppendLine($"  {(name == null ? "" : name + ": ")}{label.Text}");
             }
             return sb.ToString();

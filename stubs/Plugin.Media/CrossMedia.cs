@@ -2,6 +2,7 @@
 using System.IO;
 using System.Threading.Tasks;
 using StandIn.Devices;
+using StandIn.Host;
 
 namespace Plugin.Media.Abstractions
 {
@@ -54,9 +55,14 @@ namespace Plugin.Media
     {
         public Task<bool> Initialize() => Task.FromResult(true);
 
+        /// <summary>The camera screen stays open until the person takes a picture (launcher `photo FILE`).</summary>
         public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            var file = await Camera.TakePhoto();
+            var photo = Camera.TakePhoto();
+            var screen = new OpenDialog("Camera", "take a picture", null, file => { Camera.Photo(file); return true; }) { TakesText = true };
+            Dialogs.Show(screen);
+            var file = await photo;
+            Dialogs.Close(screen);
             return file == null ? null : new MediaFile(file);
         }
     }

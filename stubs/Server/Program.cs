@@ -45,6 +45,7 @@ User Me(HttpContext context) => (User)context.Items["user"];
 
 app.MapPost("/Api/V2/HHT/Authenticate/Login", (LoginRequest login, HttpContext context) =>
 {
+    var apk = store.CurrentApk();
     var user = store.Users.FirstOrDefault(u => string.Equals(u.Username, login.Username, StringComparison.OrdinalIgnoreCase));
     if (user == null || user.Password != login.Password)
         return Results.Json(new { success = false, message = "Invalid username or password" });
@@ -59,23 +60,66 @@ app.MapPost("/Api/V2/HHT/Authenticate/Login", (LoginRequest login, HttpContext c
             token,
             validTill = DateTime.Now.AddHours(8),
             location = store.Locations.First(l => l.Code == user.Locations[0]),
+            locations = store.Locations.Where(l => user.Locations.Contains(l.Code)),
             companyId = user.CompanyId,
             enablePairing = user.EnablePairing,
             isRFID = user.IsRfid,
-            apkVersion = store.Apk.Version,
-            apkUpdate = store.Apk.Update,
-            apkLink = $"{context.Request.Scheme}://{context.Request.Host}/Api/V2/File/Apk/{store.Apk.File}"
+            apkVersion = apk.Version,
+            apkUpdate = apk.Update,
+            apkLink = $"{context.Request.Scheme}://{context.Request.Host}/Api/V2/File/Apk/{apk.File}"
         }
     });
 });
 
-app.MapGet("/Api/V2/HHT/General/CheckApkVersion", () => Results.Json(new { success = true, message = store.Apk.Version }));
+app.MapGet("/Api/V2/HHT/General/CheckApkVersion", () => Results.Json(new { success = true, message = store.CurrentApk().Version }));
 
 // The new version's package; its bytes name the version it carries.
 app.MapGet("/Api/V2/File/Apk/{file}", (string file) =>
-    file == store.Apk.File ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes("APK " + store.Apk.Version), "application/vnd.android.package-archive") : Results.NotFound());
+    file == store.CurrentApk().File ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes("APK " + store.CurrentApk().Version), "application/vnd.android.package-archive") : Results.NotFound());
 
-app.MapGet("/Api/V2/Dorvanix/Data/GetLocations", (HttpContext context) =>
-    Results.Json(new { success = true, locations = store.Locations.Where(l => Me(context).Locations.Contains(l.Code)) }));
+// Orders of the warehouse with a line that has fewer tags paired than ordered.
+app.MapGet("/Api/V2/Data/GetPendingOrderCount", (int warehouseId) => Results.Json(new
+{
+    success = true,
+    pendingPairingCount = store.Orders.Count(o => o.WarehouseId == warehouseId && o.Lines.Any(l => store.Tags.Count(t => t.DetailId == l.DetailId) < l.OrderQty)),
+    pendingReceivingCount = store.Orders.Count(o => o.WarehouseId == warehouseId && store.Tags.Any(t => t.OrderId == o.OrderId && !t.IsReceived))
+}));
+
+app.MapGet("/Api/V2/Data/GetSerialDetails", (string serialNo) =>
+{
+    var tag = store.FindTag(serialNo);
+    if (tag == null)
+        return Results.Json(new { success = false, message = $"Serial {serialNo} not found" });
+    var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
+    return Results.Json(new
+    {
+        success = true,
+        serialNo = new
+        {
+            itemMasterId = item.ItemMasterId,
+            image = item.Image,
+            serialNo = tag.Epc,
+            qty = 1,
+            itemMasterCode = item.Code,
+            description = item.Description,
+            itemCategory = item.Category,
+            size = item.Size,
+            color = item.Color,
+            location = store.Locations.FirstOrDefault(l => l.WarehouseId == tag.WarehouseId)?.Code,
+            orderNo = store.Orders.FirstOrDefault(o => o.OrderId == tag.OrderId)?.OrderNo,
+            receivedDate = tag.History.LastOrDefault(h => h.TranType == "Receiving")?.TranDate,
+            status = store.Status(tag)
+        }
+    });
+});
+
+app.MapPut("/Api/V2/Data/UpdateSkuImage", (ItemImage body) =>
+{
+    var item = store.Items.FirstOrDefault(i => i.ItemMasterId == body.ItemMasterId);
+    if (item == null)
+        return Results.Json(new { success = false, message = $"Item {body.ItemMasterId} not found" });
+    item.Image = body.Image;
+    return Results.Json(new { success = true, message = $"Image of {item.Code} updated" });
+});
 
 app.Run();

@@ -12,6 +12,12 @@ namespace StandIn.Server
         public string Password { get; set; }
     }
 
+    public class ItemImage
+    {
+        public int ItemMasterId { get; set; }
+        public string Image { get; set; }
+    }
+
     public class Apk
     {
         public string Version { get; set; }
@@ -38,13 +44,82 @@ namespace StandIn.Server
         public int LocationTypeId { get; set; }
     }
 
+    public class Item
+    {
+        public int ItemMasterId { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+        public int UomId { get; set; }
+        public string UomCode { get; set; }
+        public string Category { get; set; }
+        public string Size { get; set; }
+        public string Color { get; set; }
+        /// <summary>The item's picture, base64.</summary>
+        public string Image { get; set; }
+    }
+
+    public class OrderLine
+    {
+        public long DetailId { get; set; }
+        public int ItemMasterId { get; set; }
+        public decimal OrderQty { get; set; }
+    }
+
+    public class Order
+    {
+        public long OrderId { get; set; }
+        public string OrderNo { get; set; }
+        /// <summary>"Generate" orders take printed tag ranges, "Pairing" orders take RFID tags.</summary>
+        public string Type { get; set; }
+        public int WarehouseId { get; set; }
+        public List<OrderLine> Lines { get; set; } = new List<OrderLine>();
+    }
+
+    public class TagEvent
+    {
+        public string TranType { get; set; }
+        public DateTime TranDate { get; set; }
+        public string TranLocation { get; set; }
+        public string TranDesc { get; set; }
+    }
+
+    public class Tag
+    {
+        public string Epc { get; set; }
+        public int ItemMasterId { get; set; }
+        public long OrderId { get; set; }
+        public long DetailId { get; set; }
+        public int WarehouseId { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsReceived { get; set; }
+        public List<TagEvent> History { get; set; } = new List<TagEvent>();
+    }
+
     public class Store
     {
+        private string _path;
+
         public Apk Apk { get; set; }
         public List<User> Users { get; set; } = new List<User>();
         public List<Location> Locations { get; set; } = new List<Location>();
+        public List<Item> Items { get; set; } = new List<Item>();
+        public List<Order> Orders { get; set; } = new List<Order>();
+        public List<Tag> Tags { get; set; } = new List<Tag>();
 
-        public static Store Load(string path) =>
-            JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+
+        public static Store Load(string path)
+        {
+            var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Options);
+            store._path = path;
+            return store;
+        }
+
+        public Tag FindTag(string epc) => Tags.Find(t => string.Equals(t.Epc, epc, StringComparison.OrdinalIgnoreCase));
+
+        public string Status(Tag tag) => !tag.IsActive ? "Inactive" : tag.IsReceived ? "Received" : tag.DetailId > 0 ? "Paired" : "Registered";
+
+        /// <summary>The release on record, read again from the data file so a new release shows at once.</summary>
+        public Apk CurrentApk() => Load(_path).Apk;
     }
 }

@@ -289,38 +289,6 @@ namespace RenlaLor.Services
 
             return resp;
         }
-
-        /// <summary>
-        /// The locations the signed-in user may work in. Blocking, like CheckApkVersion, because
-        /// the location page reads the list while it is built.
-        /// </summary>
-        public static JsonLocationResponse GetLocations()
-        {
-            var resp = new JsonLocationResponse();
-
-            try
-            {
-                var request = new RestRequest("V2/Dorvanix/Data/GetLocations");
-
-                var response = restClient.Execute(request);
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    resp = JsonSerializer.Deserialize<JsonLocationResponse>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
-                }
-                else
-                {
-                    resp.Success = false;
-                    resp.Message = response.ErrorMessage;
-                }
-            }
-            catch (Exception ex)
-            {
-                resp.Success = false;
-                resp.Message = ex.Message;
-            }
-
-            return resp;
-        }
         #endregion
 
 

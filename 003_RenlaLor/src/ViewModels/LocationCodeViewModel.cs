@@ -11,8 +11,8 @@ using Xamarin.Forms;
 namespace RenlaLor.ViewModels
 {
     /// <summary>
-    /// The locations the signed-in user may work in. They come from the server and are kept in the
-    /// local ItemLocation table, which is what the list shows when the server cannot be reached.
+    /// The locations the signed-in user may work in. They come with the sign-in reply and are kept
+    /// in the local ItemLocation table, which the list shows.
     /// </summary>
     public class LocationCodeViewModel : INotifyPropertyChanged
     {
@@ -62,8 +62,7 @@ namespace RenlaLor.ViewModels
         }
 
         /// <summary>
-        /// Replaces the stored locations with the server's list; when the call fails the stored
-        /// list is shown as it is.
+        /// Stores the locations of the sign-in reply in place of those kept before, and lists them.
         /// </summary>
         private void LoadLocations()
         {
@@ -72,12 +71,8 @@ namespace RenlaLor.ViewModels
             {
                 SyncService.RefreshDatabase();
             }
-            var resp = SyncService.GetLocations();
-            if (resp.Success)
-            {
-                GlobalVariables.LocationDb.DeleteAllItemsPurge();
-                GlobalVariables.LocationDb.SaveAll(resp.Locations.Select(ToItemLocation));
-            }
+            GlobalVariables.LocationDb.DeleteAllItemsPurge();
+            GlobalVariables.LocationDb.SaveAll(GlobalVariables.LoginAuth.Locations.Select(ToItemLocation));
             Locations = GlobalVariables.LocationDb.GetAll().ToList();
             IsBusy = false;
         }

@@ -1,4 +1,3 @@
-using Rfid.StarBoard;
 using RenlaLor.Models;
 using RenlaLor.ViewModels;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenlaLor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : ContentPage
     {
         /// <summary>
