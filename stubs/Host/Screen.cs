@@ -154,8 +154,8 @@ namespace StandIn.Host
                     sb.AppendLine($"  switch {name}: {(sw.IsToggled ? "on" : "off")}");
                 else if (e is CheckBox box)
                     sb.AppendLine($"  check {name}: {(box.IsChecked ? "on" : "off")}");
-                else if (e is Entry || e is Editor)
-                    sb.AppendLine($"  entry {name}: {Text(e)}");
+                else if (e is InputView input)
+                    sb.AppendLine($"  entry {name ?? "(" + input.Placeholder + ")"}: {Text(e)}");
                 else if (Tappable(e))
                     sb.AppendLine($"  tap {name}: {Text(e)}");
                 else if (e is Label label && !string.IsNullOrEmpty(label.Text) && !Ancestors(e).Any(a => Tappable(a) && !(a is TabViewItem)))
@@ -171,7 +171,7 @@ namespace StandIn.Host
             return visible.FirstOrDefault(e => names.TryGetValue(e, out var n) && n == nameOrText)
                 ?? names.FirstOrDefault(n => n.Value == nameOrText).Key
                 ?? visible.Where(Tappable).FirstOrDefault(e => Text(e) == nameOrText)
-                ?? visible.FirstOrDefault(e => Text(e) == nameOrText)
+                ?? visible.FirstOrDefault(e => Text(e) == nameOrText || (e is InputView input && input.Placeholder == nameOrText))
                 ?? throw new InvalidOperationException($"Nothing called '{nameOrText}' on {page.GetType().Name}");
         }
 
@@ -192,7 +192,7 @@ namespace StandIn.Host
                     box.IsChecked = !box.IsChecked;
                     return;
                 case TabViewItem tab:
-                    var tabs = (TabView)tab.Parent;
+                    var tabs = Visible(Front()).OfType<TabView>().First(t => t.TabItems.Contains(tab));
                     tabs.SelectedIndex = tabs.TabItems.IndexOf(tab);
                     return;
             }

@@ -47,8 +47,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
         {
             TabItems.CollectionChanged += (s, e) =>
             {
-                foreach (var item in TabItems)
-                    item.Parent = this;
                 if (SelectedIndex < 0 && TabItems.Count > 0)
                     SelectedIndex = 0;
             };

@@ -25,11 +25,29 @@ namespace RenlaLor.Tests
             while (!File.Exists(Path.Combine(root, "RenlaLor.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
             var config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            ServerFolder = Path.Combine(root, "stubs/Server/bin/Server", config, "net10.0");
+            _server = StartServer(null);
+        }
+
+        private ServerFixture(ServerFixture first, string data)
+        {
+            ServerFolder = first.ServerFolder;
+            _server = StartServer(data);
+        }
+
+        /// <summary>A second server on another data file, for a test that changes the server's data.</summary>
+        public ServerFixture On(string data) => new ServerFixture(this, data);
+
+        private string ServerFolder { get; }
+        public string Seed => Path.Combine(ServerFolder, "seed.json");
+
+        private Process StartServer(string data)
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            _server = Process.Start(new ProcessStartInfo("dotnet", $"{Path.Combine(root, "stubs/Server/bin/Server", config, "net10.0/Server.dll")} --port {Port}")
+            var server = Process.Start(new ProcessStartInfo("dotnet", $"{Path.Combine(ServerFolder, "Server.dll")} --port {Port}" + (data == null ? "" : $" --data {data}"))
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
@@ -49,9 +67,10 @@ namespace RenlaLor.Tests
                     }
                 }
             });
+            return server;
         }
 
-        public int Port { get; }
+        public int Port { get; private set; }
         public string Url => "http://127.0.0.1:" + Port;
 
         public void Dispose()
@@ -79,6 +98,23 @@ namespace RenlaLor.Tests
             AndroidHost.Start(typeof(Droid.MainActivity).Assembly);
         }
 
+        /// <summary>Closes nothing and starts the app again on the same personal folder, as after a reboot.</summary>
+        public static void Restart()
+        {
+            AndroidHost.Start(typeof(Droid.MainActivity).Assembly);
+        }
+
+        /// <summary>Signs in and picks the location in row n of the list, reaching the home screen.</summary>
+        public static string Home(ServerFixture server, string user, string password, int location = 1)
+        {
+            Start();
+            SetServer(server.Url);
+            SignIn(user, password);
+            WaitFor("[LocationCodePage]");
+            Screen.Item("GroupsListView", location);
+            return WaitFor("Quantity Check");
+        }
+
         public static void Until(Func<bool> condition, int seconds = 15)
         {
             var end = DateTime.Now.AddSeconds(seconds);
@@ -100,7 +136,7 @@ namespace RenlaLor.Tests
             }
             catch (TimeoutException)
             {
-                Assert.Fail($"'{text}' never showed; the screen shows:\n{shown}");
+                Assert.Fail($"'{text}' never showed; the screen shows:\n{shown}\napp errors:\n{string.Join("\n", AndroidHost.Crashes)}");
             }
             return shown;
         }
@@ -116,11 +152,11 @@ namespace RenlaLor.Tests
             WaitFor("[LoginAppPage]");
         }
 
-        public static void SignIn(string user, string password)
+        public static void SignIn(string user, string password, string button = "Login")
         {
             Screen.Type("usernameEntry", user);
             Screen.Type("passwordEntry", password);
-            Screen.Tap("Login");
+            Screen.Tap(button);
         }
     }
 }
