@@ -25,7 +25,7 @@ namespace StandIn.Host
             MainLoop.Current.WaitIdle();
             // A loading dialog means the app is still at work; the person waits for it to close.
             var end = DateTime.Now.AddSeconds(30);
-            while (Dialogs.Open.Any(d => d.Buttons.Count == 0 && !d.TakesText) && DateTime.Now < end)
+            while ((HeadlessTicker.Running || Dialogs.Open.Any(d => d.Buttons.Count == 0 && !d.TakesText)) && DateTime.Now < end)
                 System.Threading.Thread.Sleep(50);
             MainLoop.Current.WaitIdle();
             return result;
@@ -85,6 +85,14 @@ namespace StandIn.Host
                 yield return p;
         }
 
+        /// <summary>The method a tappable element calls, which names an element that has no x:Name.</summary>
+        private static string Handler(Element e)
+        {
+            var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            var handler = tap == null ? null : typeof(TapGestureRecognizer).GetField("Tapped", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(tap) as Delegate;
+            return handler?.GetInvocationList().FirstOrDefault()?.Method.Name;
+        }
+
         private static bool Tappable(Element e) =>
             e is Button || e is ImageButton || e is Switch || e is CheckBox || e is TabViewItem
             || (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
@@ -98,6 +106,10 @@ namespace StandIn.Host
                 case Entry entry: return entry.Text;
                 case Editor editor: return editor.Text;
                 case TabViewItem tab: return tab.Text;
+                case Switch _:
+                case CheckBox _:
+                    // A switch is known by the label beside it.
+                    return e.Parent == null ? null : string.Join(" ", Children(e.Parent).OfType<Label>().Select(l => l.Text));
                 default:
                     // An icon-only control shows its picture, named by the image's file.
                     var text = string.Join(" ", Visible(e).Skip(1).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t)));
@@ -151,13 +163,13 @@ namespace StandIn.Host
                 else if (e is TabView tabs)
                     sb.AppendLine("  tabs: " + string.Join(" | ", tabs.TabItems.Select(t => (t.IsSelected ? "*" : "") + t.Text)));
                 else if (e is Switch sw)
-                    sb.AppendLine($"  switch {name}: {(sw.IsToggled ? "on" : "off")}");
+                    sb.AppendLine($"  switch {name ?? Text(e)}: {(sw.IsToggled ? "on" : "off")}");
                 else if (e is CheckBox box)
-                    sb.AppendLine($"  check {name}: {(box.IsChecked ? "on" : "off")}");
+                    sb.AppendLine($"  check {name ?? Text(e)}: {(box.IsChecked ? "on" : "off")}");
                 else if (e is InputView input)
                     sb.AppendLine($"  entry {name ?? "(" + input.Placeholder + ")"}: {Text(e)}");
                 else if (Tappable(e))
-                    sb.AppendLine($"  tap {name}: {Text(e)}");
+                    sb.AppendLine($"  tap {name ?? Handler(e)}: {Text(e)}");
                 else if (e is Label label && !string.IsNullOrEmpty(label.Text) && !Ancestors(e).Any(a => Tappable(a) && !(a is TabViewItem)))
                     sb.AppendLine($"  {(name == null ? "" : name + ": ")}{label.Text}");
             }
@@ -170,7 +182,7 @@ namespace StandIn.Host
             var visible = Visible(page).ToList();
             return visible.FirstOrDefault(e => names.TryGetValue(e, out var n) && n == nameOrText)
                 ?? names.FirstOrDefault(n => n.Value == nameOrText).Key
-                ?? visible.Where(Tappable).FirstOrDefault(e => Text(e) == nameOrText)
+                ?? visible.Where(Tappable).FirstOrDefault(e => Text(e) == nameOrText || Handler(e) == nameOrText)
                 ?? visible.FirstOrDefault(e => Text(e) == nameOrText || (e is InputView input && input.Placeholder == nameOrText))
                 ?? throw new InvalidOperationException($"Nothing called '{nameOrText}' on {page.GetType().Name}");
         }

@@ -13,7 +13,9 @@ using StandIn.Server;
 var port = args.SkipWhile(a => a != "--port").Skip(1).FirstOrDefault() ?? "5080";
 var seed = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 
+var uploads = args.SkipWhile(a => a != "--uploads").Skip(1).FirstOrDefault() ?? Path.Combine(AppContext.BaseDirectory, "uploads");
 var store = Store.Load(seed);
+var openUploads = new ConcurrentDictionary<string, string>();
 var sessions = new ConcurrentDictionary<string, User>();
 
 var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = Array.Empty<string>() });
@@ -120,6 +122,44 @@ app.MapPut("/Api/V2/Data/UpdateSkuImage", (ItemImage body) =>
         return Results.Json(new { success = false, message = $"Item {body.ItemMasterId} not found" });
     item.Image = body.Image;
     return Results.Json(new { success = true, message = $"Image of {item.Code} updated" });
+});
+
+// A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it
+// under the uploads folder when all its bytes came, or drops it.
+app.MapGet("/Api/V2/File/BeginFileUpload", (string fileName) =>
+{
+    var handle = Guid.NewGuid().ToString("N");
+    Directory.CreateDirectory(uploads);
+    File.WriteAllBytes(Path.Combine(uploads, handle + ".part"), Array.Empty<byte>());
+    openUploads[handle] = Path.GetFileName(fileName);
+    return Results.Json(new { success = true, message = handle });
+});
+
+app.MapPost("/Api/V2/File/UploadChunk", (MediaChunk chunk) =>
+{
+    if (chunk.FileHandle == null || !openUploads.ContainsKey(chunk.FileHandle))
+        return Results.Json(new { success = false, message = "Unknown file handle" });
+    using (var part = new FileStream(Path.Combine(uploads, chunk.FileHandle + ".part"), FileMode.Open))
+    {
+        part.Position = long.Parse(chunk.StartAt);
+        var bytes = Convert.FromBase64String(chunk.Data ?? "");
+        part.Write(bytes, 0, bytes.Length);
+    }
+    return Results.Json(new { success = true });
+});
+
+app.MapGet("/Api/V2/File/EndFileUpload", (string fileHandle, bool quitUpload, long fileSize) =>
+{
+    if (!openUploads.TryRemove(fileHandle, out var fileName))
+        return Results.Json(new { success = false, message = "Unknown file handle" });
+    var part = Path.Combine(uploads, fileHandle + ".part");
+    if (quitUpload || new FileInfo(part).Length != fileSize)
+    {
+        File.Delete(part);
+        return Results.Json(new { success = false, message = quitUpload ? "Upload cancelled" : "File size does not match" });
+    }
+    File.Move(part, Path.Combine(uploads, fileName), true);
+    return Results.Json(new { success = true, message = fileName });
 });
 
 app.Run();

@@ -12,6 +12,13 @@ namespace StandIn.Server
         public string Password { get; set; }
     }
 
+    public class MediaChunk
+    {
+        public string FileHandle { get; set; }
+        public string Data { get; set; }
+        public string StartAt { get; set; }
+    }
+
     public class ItemImage
     {
         public int ItemMasterId { get; set; }

@@ -41,15 +41,22 @@ namespace Xamarin.Forms
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
-    internal class HeadlessTicker : Ticker
+    public class HeadlessTicker : Ticker
     {
         private Timer _timer;
 
-        protected override void EnableTimer() =>
+        /// <summary>True while an animation runs.</summary>
+        public static bool Running { get; private set; }
+
+        protected override void EnableTimer()
+        {
+            Running = true;
             _timer = new Timer(_ => MainLoop.Current.Post(() => SendSignals()), null, 0, 16);
+        }
 
         protected override void DisableTimer()
         {
+            Running = false;
             _timer?.Dispose();
             _timer = null;
         }

@@ -71,6 +71,7 @@ namespace RenlaLor.Tests
         }
 
         public int Port { get; private set; }
+        public string Uploads => Path.Combine(ServerFolder, "uploads");
         public string Url => "http://127.0.0.1:" + Port;
 
         public void Dispose()

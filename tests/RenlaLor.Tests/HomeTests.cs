@@ -31,7 +31,7 @@ namespace RenlaLor.Tests
             Screen.Item("GroupsListView", 1);
             AppHost.WaitFor("[AboutPage]");
             Screen.Back();
-            Assert.Contains("tap : NORTH WAREHOUSE", AppHost.WaitFor("[LocationCodePage]"));
+            Assert.Contains("tap RecentItemTapped: NORTH WAREHOUSE", AppHost.WaitFor("[LocationCodePage]"));
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace RenlaLor.Tests
             Screen.Tap("OK");
 
             Screen.Tap("Search.png");
-            Assert.Contains("tap : (picture)", AppHost.WaitFor("Status_Label: : Paired"));
+            Assert.Contains(": (picture)", AppHost.WaitFor("Status_Label: : Paired"));
         }
 
         [Fact]

@@ -78,12 +78,6 @@ namespace RenlaLor.Helpers
             set => AppSettings.AddOrUpdateValue(nameof(StockCountPower), value);
         }
 
-        public static int InventoryAdjPower
-        {
-            get => AppSettings.GetValueOrDefault(nameof(InventoryAdjPower), 15);
-            set => AppSettings.AddOrUpdateValue(nameof(InventoryAdjPower), value);
-        }
-
         public static int OperationPower
         {
             get => AppSettings.GetValueOrDefault(nameof(OperationPower), 15);

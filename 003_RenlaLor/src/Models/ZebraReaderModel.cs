@@ -108,10 +108,6 @@ namespace RenlaLor.Models
                 case OperationMode.StockTake:
                     config.TransmitPower = GlobalSettings.StockCountPower;
                     break;
-                case OperationMode.Disposal: case OperationMode.Adjustment: case OperationMode.Register:
-                case OperationMode.FreePairing: case OperationMode.TagConversion:
-                    config.TransmitPower = GlobalSettings.InventoryAdjPower;
-                    break;
                 default:
                     config.TransmitPower = GlobalSettings.OperationPower;
                     break;

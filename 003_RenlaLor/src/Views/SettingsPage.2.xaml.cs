@@ -160,8 +160,9 @@ namespace RenlaLor.Views
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
             // A dynamic resource, not fixed text, so labels follow a language switch without
-            // rebuilding the page.
+            // rebuilding the page. The key also names the row for the settings search.
             label.SetDynamicResource(Label.TextProperty, textKey);
+            label.StyleId = textKey;
             return label;
         }
 
@@ -206,6 +207,7 @@ namespace RenlaLor.Views
             var item = new Frame
             {
                 Style = GetStyle(styleKey),
+                StyleId = label.StyleId ?? label.Text,
                 Content = row
             };
             // Rows without a handler get no gesture recognizer and ignore taps.

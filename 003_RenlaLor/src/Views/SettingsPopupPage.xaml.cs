@@ -94,7 +94,7 @@ namespace RenlaLor.Views {
 				case OperationMode.Register:
 				case OperationMode.FreePairing:
 				case OperationMode.TagConversion:
-					OpsPower.Text = GlobalSettings.InventoryAdjPower.ToString();
+					OpsPower.Text = GlobalSettings.OperationPower.ToString();
 					break;
 				default:
 					OpsPower.Text = GlobalSettings.OperationPower.ToString();
