@@ -1,4 +1,4 @@
-// Stand-in for Plugin.DeviceInfo: describes this machine as the handheld.
+// Stand-in for Plugin.DeviceInfo: the handheld is a Zebra TC20 unless HANDHELD_MANUFACTURER and HANDHELD_MODEL name another.
 using System;
 
 namespace Plugin.DeviceInfo.Abstractions
@@ -17,8 +17,8 @@ namespace Plugin.DeviceInfo
     public class DeviceInfoImplementation
     {
         public string Id => Environment.MachineName;
-        public string Manufacturer => "Generic";
-        public string Model => Environment.OSVersion.Platform.ToString();
+        public string Manufacturer => Environment.GetEnvironmentVariable("HANDHELD_MANUFACTURER") ?? "Zebra Technologies";
+        public string Model => Environment.GetEnvironmentVariable("HANDHELD_MODEL") ?? "TC20";
         public string DeviceName => Environment.MachineName;
         public string Version => Environment.OSVersion.Version.ToString();
         public Platform Platform => Platform.Android;

@@ -1,6 +1,8 @@
 // Stand-in for the back-office REST server: serves the paths SyncService requests, on 127.0.0.1, from state loaded out of seed.json.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -122,6 +124,60 @@ app.MapPut("/Api/V2/Data/UpdateSkuImage", (ItemImage body) =>
         return Results.Json(new { success = false, message = $"Item {body.ItemMasterId} not found" });
     item.Image = body.Image;
     return Results.Json(new { success = true, message = $"Image of {item.Code} updated" });
+});
+
+// The app sends the EPC list as the body of a GET.
+async Task<List<string>> EpcList(HttpRequest request) =>
+    await JsonSerializer.DeserializeAsync<List<string>>(request.Body) ?? new List<string>();
+
+object SerialOf(Tag tag) => new { epc = tag.Epc, serial = tag.Epc, isActive = tag.IsActive };
+
+// Counted tags grouped by their item; tags the server does not know are left out.
+app.MapGet("/Api/V2/Dorvanix/StockCount/CheckStockCountEpc", async (HttpRequest request) =>
+{
+    var tags = (await EpcList(request)).Select(store.FindTag).Where(t => t != null).ToList();
+    return Results.Json(new
+    {
+        success = true,
+        details = tags.GroupBy(t => t.ItemMasterId).Select(g =>
+        {
+            var item = store.Items.First(i => i.ItemMasterId == g.Key);
+            return new
+            {
+                itemMasterId = item.ItemMasterId,
+                itemMasterCode = item.Code,
+                itemMasterDesc = item.Description,
+                itemUomId = item.UomId,
+                itemUomCode = item.UomCode,
+                orderSerialList = g.Select(SerialOf)
+            };
+        })
+    });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Data/QuerySerial", (string serial) =>
+{
+    var tag = store.FindTag(serial);
+    if (tag == null)
+        return Results.Json(new { success = false, message = $"Serial {serial} not found" });
+    var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
+    var location = store.Locations.FirstOrDefault(l => l.WarehouseId == tag.WarehouseId);
+    return Results.Json(new
+    {
+        success = true,
+        detail = new
+        {
+            serial = tag.Epc,
+            warehouseCode = location?.Code,
+            warehouseDesc = location?.Description,
+            itemMasterCode = item.Code,
+            itemUomCode = item.UomCode,
+            itemMasterDesc = item.Description,
+            isActive = tag.IsActive,
+            isReceived = tag.IsReceived
+        },
+        tranDetail = tag.History
+    });
 });
 
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it

@@ -110,6 +110,12 @@ namespace RenlaLor.Droid
 
             GoogleServices.Init(this);
             GlobalVariables.IsGoogle = GoogleServices.IsGoogleServicesAvailable();
+            GlobalVariables.Manufacturer = Plugin.DeviceInfo.CrossDeviceInfo.Current.Manufacturer;
+            var deviceModel = Plugin.DeviceInfo.CrossDeviceInfo.Current.Model;
+            GlobalVariables.DeviceModel = deviceModel == "C72" ? Models.DeviceModel.ChainwayC72
+                : GlobalVariables.Manufacturer == "Chainway" ? Models.DeviceModel.Chainway
+                : deviceModel == "TC20" ? Models.DeviceModel.ZebraTC20
+                : Models.DeviceModel.Default;
 
             Rg.Plugins.Popup.Popup.Init(this);
             MobileBarcodeScanner.Initialize(Application);

@@ -16,16 +16,7 @@ namespace RenlaLor.ViewModels
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        private bool _isConnected = rfidModel.isConnected;
-        public bool IsConnected
-        {
-            get { return _isConnected; }
-            set
-            {
-                _isConnected = value;
-                OnPropertyChanged("IsConnected");
-            }
-        }
+        public bool IsConnected => rfidModel.isConnected;
 
         protected void OnPropertyChanged(string propertyName)
         {
@@ -86,7 +77,7 @@ namespace RenlaLor.ViewModels
 
         public virtual void ReaderConnectionEvent(bool connection)
         {
-            IsConnected = connection;
+            OnPropertyChanged("IsConnected");
         }
     }
 }
