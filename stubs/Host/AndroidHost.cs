@@ -32,6 +32,7 @@ namespace StandIn.Host
             {
                 // A new start finds the screen as a fresh boot leaves it.
                 Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false).Wait();
+                Com.Zebra.Rfid.Api3.RFIDReader.Active?.Disconnect();
                 foreach (var dialog in Dialogs.Open)
                     Dialogs.Close(dialog);
                 _visible = null;

@@ -219,7 +219,31 @@ namespace StandIn.Host
             throw new InvalidOperationException($"{e.GetType().Name} cannot be tapped");
         }
 
-        public static void Tap(string nameOrText) => Do(() => Tap(Find(Front(), nameOrText)));
+        /// <summary>Taps the element by name or text, else the list row that shows that text.</summary>
+        public static void Tap(string nameOrText) => Do(() =>
+        {
+            var lists = Visible(Front()).OfType<ListView>().ToList();
+            foreach (var list in lists)
+            {
+                var row = Rows(list).FindIndex(r => Text(r) == nameOrText);
+                if (row >= 0 && !Visible(Front()).Any(e => Tappable(e) && Text(e) == nameOrText))
+                {
+                    TapRow(list, row);
+                    return;
+                }
+            }
+            Tap(Find(Front(), nameOrText));
+        });
+
+        private static void TapRow(ListView list, int index)
+        {
+            var row = Rows(list)[index];
+            var tappable = Visible(row).FirstOrDefault(e => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (tappable != null)
+                Tap(tappable);
+            else
+                typeof(ListView).GetMethod("NotifyRowTapped", new[] { typeof(int), typeof(Cell) }).Invoke(list, new object[] { index, null });
+        }
 
         public static void Type(string name, string text) => Do(() =>
         {
@@ -236,13 +260,7 @@ namespace StandIn.Host
         public static void Item(string name, int n) => Do(() =>
         {
             var list = Find(Front(), name) as ListView ?? throw new InvalidOperationException($"'{name}' is not a list");
-            var rows = Rows(list);
-            var row = rows[n - 1];
-            var tappable = Visible(row).FirstOrDefault(e => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-            if (tappable != null)
-                Tap(tappable);
-            else
-                typeof(ListView).GetMethod("NotifyRowTapped", new[] { typeof(int), typeof(Cell) }).Invoke(list, new object[] { n - 1, null });
+            TapRow(list, n - 1);
         });
 
         /// <summary>Answers the newest open dialog that takes this answer.</summary>

@@ -116,6 +116,33 @@ namespace RenlaLor.Tests
             return WaitFor("Quantity Check");
         }
 
+        /// <summary>Opens Quantity Check from the home screen, after connecting the sled when asked.</summary>
+        public static string QuantityCheck(ServerFixture server, bool reader, bool autoQuery = false)
+        {
+            Home(server, "alice", "alice123");
+            RenlaLor.Helpers.GlobalSettings.AutoQuery = autoQuery;
+            if (reader)
+            {
+                Screen.Tap("settingButton");
+                Screen.Tap("RfidReader");
+                Screen.Item("lvMenu", 1);
+                Screen.Back();
+                Screen.Back();
+            }
+            Screen.Item("FunctionList", 3);
+            return WaitFor("[QuantityCheckPage]");
+        }
+
+        /// <summary>Puts the tags in the reader's field and pulls the trigger for one read.</summary>
+        public static void Read(params string[] epcs)
+        {
+            StandIn.Devices.RfidField.Put(System.Linq.Enumerable.Select(epcs, e => new StandIn.Devices.FieldTag { Epc = e, Distance = 100 }));
+            Screen.Do(() => Hardware.PullTrigger());
+            Thread.Sleep(500);
+            Screen.Do(() => Hardware.PullTrigger());
+            StandIn.Devices.RfidField.Put(new StandIn.Devices.FieldTag[0]);
+        }
+
         public static void Until(Func<bool> condition, int seconds = 15)
         {
             var end = DateTime.Now.AddSeconds(seconds);
