@@ -180,6 +180,178 @@ app.MapGet("/Api/V2/Dorvanix/Data/QuerySerial", (string serial) =>
     });
 });
 
+// Receiving: printed tag ranges ("Generate" orders) and RFID tags ("Pairing" orders) are paired
+// to order lines; a line's paired count is the number of tags on it.
+int Paired(long detailId) => store.Tags.Count(t => t.DetailId == detailId);
+
+object LineOf(Order order, OrderLine line, IEnumerable<Tag> serials = null)
+{
+    var item = store.Items.First(i => i.ItemMasterId == line.ItemMasterId);
+    return new
+    {
+        detailId = line.DetailId,
+        itemMasterId = item.ItemMasterId,
+        itemMasterCode = item.Code,
+        itemMasterDesc = item.Description,
+        description = item.Description,
+        itemUomId = item.UomId,
+        itemUomCode = item.UomCode,
+        orderQty = line.OrderQty,
+        generatedQty = Paired(line.DetailId),
+        pendingQty = line.OrderQty - Paired(line.DetailId),
+        orderSerialList = (serials ?? Enumerable.Empty<Tag>()).Select(SerialOf)
+    };
+}
+
+void Record(Tag tag, string tranType, string desc, User user)
+{
+    tag.History.Add(new TagEvent { TranType = tranType, TranDate = DateTime.Now, TranLocation = store.Locations.FirstOrDefault(l => l.WarehouseId == tag.WarehouseId)?.Code, TranDesc = desc + " by " + user.Username });
+}
+
+// Orders of the warehouse and type: with a line still to pair, or for unpairing with tags paired.
+app.MapGet("/Api/V2/Dorvanix/Receiving/GetReceivingOrders", (int warehouseId, string type, bool isUnpair) => Results.Json(new
+{
+    success = true,
+    orders = store.Orders
+        .Where(o => o.WarehouseId == warehouseId && o.Type == type)
+        .Where(o => isUnpair ? store.Tags.Any(t => t.OrderId == o.OrderId) : o.Lines.Any(l => Paired(l.DetailId) < l.OrderQty))
+        .Select(o => new { orderId = o.OrderId, orderNo = o.OrderNo })
+}));
+
+app.MapPut("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderDetails", (OrderQuery query) =>
+{
+    var ids = query.Orders.Split(',').Select(long.Parse).ToList();
+    return Results.Json(new
+    {
+        success = true,
+        details = store.Orders.Where(o => ids.Contains(o.OrderId)).SelectMany(o => o.Lines.Select(l => LineOf(o, l)))
+    });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Data/CheckReceivingSerial", (string serialNo, long orderId) =>
+{
+    var tag = store.FindTag(serialNo);
+    var order = store.Orders.FirstOrDefault(o => o.OrderId == orderId);
+    if (tag == null || order == null || tag.OrderId != orderId)
+        return Results.Json(new { success = false, message = $"{serialNo} is not paired to this order" });
+    var line = order.Lines.First(l => l.DetailId == tag.DetailId);
+    var item = store.Items.First(i => i.ItemMasterId == line.ItemMasterId);
+    return Results.Json(new
+    {
+        success = true,
+        serialNo = new
+        {
+            detailId = line.DetailId,
+            itemMasterId = item.ItemMasterId,
+            itemUomId = item.UomId,
+            itemMasterCode = item.Code,
+            description = item.Description,
+            detailQty = line.OrderQty,
+            generatedQty = Paired(line.DetailId)
+        }
+    });
+});
+
+// Pairs a printed range to its line, or releases it; all or nothing.
+app.MapPost("/Api/V2/Dorvanix/Receiving/UpdateReceivingOrder", (SerialPosting posting, HttpContext context) =>
+{
+    var order = store.Orders.FirstOrDefault(o => o.OrderId == posting.OrderId);
+    if (order == null)
+        return Results.Json(new { success = false, message = $"Order {posting.OrderId} not found" });
+    lock (store)
+    {
+        foreach (var serial in posting.ItemSerialList)
+        {
+            var tag = store.FindTag(serial.SerialNo);
+            if (posting.IsPairing && tag != null)
+                return Results.Json(new { success = false, message = $"{serial.SerialNo} is already registered" });
+            if (!posting.IsPairing && (tag == null || tag.OrderId != order.OrderId))
+                return Results.Json(new { success = false, message = $"{serial.SerialNo} is not paired to {order.OrderNo}" });
+            var line = order.Lines.FirstOrDefault(l => l.DetailId == serial.DetailId);
+            if (posting.IsPairing && (line == null || Paired(line.DetailId) + posting.ItemSerialList.Count > line.OrderQty))
+                return Results.Json(new { success = false, message = $"More tags than line {serial.DetailId} of {order.OrderNo} takes" });
+        }
+        foreach (var serial in posting.ItemSerialList)
+        {
+            if (posting.IsPairing)
+            {
+                var tag = new Tag { Epc = serial.SerialNo, ItemMasterId = serial.ItemMasterId, OrderId = order.OrderId, DetailId = serial.DetailId, WarehouseId = order.WarehouseId, IsActive = true };
+                Record(tag, "Pairing", "Paired on " + order.OrderNo, Me(context));
+                store.Tags.Add(tag);
+            }
+            else
+                store.Tags.Remove(store.FindTag(serial.SerialNo));
+        }
+    }
+    return Results.Json(new { success = true, message = $"{posting.ItemSerialList.Count} tags {(posting.IsPairing ? "paired to" : "released from")} {order.OrderNo}" });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Receiving/GetReceivingDetails", (long orderId, string type) =>
+{
+    var order = store.Orders.FirstOrDefault(o => o.OrderId == orderId && o.Type == type);
+    return order == null
+        ? Results.Json(new { success = false, message = $"Order {orderId} not found" })
+        : Results.Json(new { success = true, details = order.Lines.Select(l => LineOf(order, l)) });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Receiving/GetPairedDetails", (long orderId) =>
+{
+    var order = store.Orders.FirstOrDefault(o => o.OrderId == orderId);
+    return order == null
+        ? Results.Json(new { success = false, message = $"Order {orderId} not found" })
+        : Results.Json(new
+        {
+            success = true,
+            details = order.Lines.Where(l => Paired(l.DetailId) > 0).Select(l => LineOf(order, l, store.Tags.Where(t => t.DetailId == l.DetailId)))
+        });
+});
+
+// The read tags the server already knows, which cannot be paired again.
+app.MapGet("/Api/V2/Dorvanix/Receiving/CheckEpcReceivingStatus", async (HttpRequest request) =>
+{
+    var known = (await EpcList(request)).Select(store.FindTag).Where(t => t != null).ToList();
+    return Results.Json(new
+    {
+        success = true,
+        details = known.Count == 0 ? new object[0] : new object[] { new { orderSerialList = known.Select(SerialOf) } }
+    });
+});
+
+// RFID tags are paired to, or released from, one order line.
+IResult FactoryPosting(FactoryPosting posting, bool pairing, User user)
+{
+    var order = store.Orders.FirstOrDefault(o => o.OrderId == posting.OrderId);
+    var detail = posting.Details?.FirstOrDefault();
+    var line = order?.Lines.FirstOrDefault(l => l.DetailId == detail?.DetailId);
+    if (line == null)
+        return Results.Json(new { success = false, message = "Order line not found" });
+    var epcs = detail.OrderSerialList.Select(s => s.Epc).ToList();
+    lock (store)
+    {
+        if (pairing && epcs.FirstOrDefault(e => store.FindTag(e) != null) is string taken)
+            return Results.Json(new { success = false, message = $"{taken} is already registered" });
+        if (pairing && Paired(line.DetailId) + epcs.Count > line.OrderQty)
+            return Results.Json(new { success = false, message = $"More tags than {order.OrderNo} line {line.DetailId} takes" });
+        if (!pairing && epcs.FirstOrDefault(e => store.FindTag(e)?.DetailId != line.DetailId) is string other)
+            return Results.Json(new { success = false, message = $"{other} is not paired to this line" });
+        foreach (var epc in epcs)
+        {
+            if (pairing)
+            {
+                var tag = new Tag { Epc = epc, ItemMasterId = line.ItemMasterId, OrderId = order.OrderId, DetailId = line.DetailId, WarehouseId = order.WarehouseId, IsActive = true };
+                Record(tag, "Pairing", "Paired on " + order.OrderNo, user);
+                store.Tags.Add(tag);
+            }
+            else
+                store.Tags.Remove(store.FindTag(epc));
+        }
+    }
+    return Results.Json(new { success = true, message = $"{epcs.Count} tags {(pairing ? "paired to" : "released from")} {order.OrderNo}" });
+}
+
+app.MapPut("/Api/V2/Dorvanix/Receiving/UpdateFactoryPairing", (FactoryPosting posting, HttpContext context) => FactoryPosting(posting, true, Me(context)));
+app.MapPut("/Api/V2/Dorvanix/Receiving/UpdateFactoryUnpair", (FactoryPosting posting, HttpContext context) => FactoryPosting(posting, false, Me(context)));
+
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it
 // under the uploads folder when all its bytes came, or drops it.
 app.MapGet("/Api/V2/File/BeginFileUpload", (string fileName) =>

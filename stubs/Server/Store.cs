@@ -12,6 +12,39 @@ namespace StandIn.Server
         public string Password { get; set; }
     }
 
+    public class OrderQuery
+    {
+        public string Orders { get; set; }
+        public bool IsUnpair { get; set; }
+    }
+
+    public class PostedSerial
+    {
+        public string SerialNo { get; set; }
+        public string Epc { get; set; }
+        public long DetailId { get; set; }
+        public int ItemMasterId { get; set; }
+    }
+
+    public class SerialPosting
+    {
+        public List<PostedSerial> ItemSerialList { get; set; } = new List<PostedSerial>();
+        public long OrderId { get; set; }
+        public bool IsPairing { get; set; }
+    }
+
+    public class PostedLine
+    {
+        public long DetailId { get; set; }
+        public List<PostedSerial> OrderSerialList { get; set; } = new List<PostedSerial>();
+    }
+
+    public class FactoryPosting
+    {
+        public long OrderId { get; set; }
+        public List<PostedLine> Details { get; set; }
+    }
+
     public class MediaChunk
     {
         public string FileHandle { get; set; }

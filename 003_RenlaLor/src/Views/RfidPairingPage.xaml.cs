@@ -196,13 +196,13 @@ namespace RenlaLor.Views
 				_viewModel.SelectedItemMasterCode = _viewModel.SelectedOrderDetail.ItemMasterCode;
 				_viewModel.SelectedItemUomId = _viewModel.SelectedOrderDetail.ItemUomId;
 				_viewModel.OrderSerialCount = (int)_viewModel.SelectedOrderDetail.OrderQty;
-				_viewModel.CompletedSerialCount = (int)_viewModel.SelectedOrderDetail.PendingQty;
-				// When nothing remains, or PendingQty is at least OrderQty, progress is forced to
-				// 100 so there is no division by zero.
+				_viewModel.CompletedSerialCount = (int)(_viewModel.SelectedOrderDetail.OrderQty - _viewModel.SelectedOrderDetail.PendingQty);
+				// When nothing remains to pair, progress is forced to 100 so there is no division
+				// by zero.
 				if (_viewModel.OrderSerialCount - _viewModel.CompletedSerialCount > 0)
 				{
 					// Progress counts only the quantity still outstanding. For example, OrderQty
-					// 10 and PendingQty 4 give a base of 6, so 3 valid serials show 50. Integer
+					// 10 and PendingQty 6 give a base of 6, so 3 valid serials show 50. Integer
 					// division truncates, and the result can pass 100 if more serials are valid
 					// than remain.
 					_viewModel.ScanningProgress = 100 * _viewModel.ValidSerialCount / (_viewModel.OrderSerialCount - _viewModel.CompletedSerialCount);
