@@ -155,6 +155,11 @@ namespace RenlaLor
         }
 
         /// <summary>
+        /// Whether someone is signed in; the side menu's logout clears it.
+        /// </summary>
+        public static bool IsUserLoggedIn { get; set; }
+
+        /// <summary>
         /// Saves a signature image through the platform; MainActivity hands it in.
         /// </summary>
         public Func<Stream, string, Task<bool>> SaveSignature { get; }
@@ -482,6 +487,15 @@ namespace RenlaLor
                     new Setter { Property = Frame.CornerRadiusProperty, Value = 10f },
                     new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center },
                     new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Center }
+                }
+            });
+
+            resources.Add("RedBtnStyle", new Style(typeof(Button))
+            {
+                Setters =
+                {
+                    new Setter { Property = VisualElement.BackgroundColorProperty, Value = ThemeResource("DangerButton") },
+                    new Setter { Property = Button.TextColorProperty, Value = ThemeResource("ButtonLabel") }
                 }
             });
 

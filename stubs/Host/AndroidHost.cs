@@ -77,7 +77,11 @@ namespace StandIn.Host
             if (old != null)
                 Send(old, "SendDisappearing");
             if (page != null)
+            {
+                // A page on screen has a renderer, which lets it show alerts.
+                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(page, true);
                 Send(page, "SendAppearing");
+            }
         }
     }
 }

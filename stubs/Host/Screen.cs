@@ -150,6 +150,8 @@ namespace StandIn.Host
             if (page == null)
                 return sb.ToString();
             var names = Names(page);
+            foreach (var item in page.ToolbarItems)
+                sb.AppendLine($"  tap (toolbar): {item.Text}");
             foreach (var e in Visible(page).Skip(1))
             {
                 names.TryGetValue(e, out var name);
@@ -232,7 +234,11 @@ namespace StandIn.Host
                     return;
                 }
             }
-            Tap(Find(Front(), nameOrText));
+            var toolbar = Front().ToolbarItems.FirstOrDefault(t => t.Text == nameOrText);
+            if (toolbar != null)
+                ((IMenuItemController)toolbar).Activate();
+            else
+                Tap(Find(Front(), nameOrText));
         });
 
         private static void TapRow(ListView list, int index)

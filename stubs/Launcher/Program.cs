@@ -58,13 +58,16 @@ while ((line = Console.ReadLine()) != null)
             case "camera":
                 Camera.See(words[1]);
                 break;
+            case "bluetooth":
+                Android.Bluetooth.BluetoothAdapter.DefaultAdapter.Declare(words[1], words[2]);
+                break;
             case "photo":
                 Camera.Photo(Path.GetFullPath(words[1]));
                 break;
             case "quit":
                 return;
             default:
-                Console.WriteLine("commands: show, type NAME TEXT, tap NAME, item NAME N, answer TEXT, back, tags EPC[:DISTANCE]..., trigger, barcode CODE, camera CODE, photo FILE, quit");
+                Console.WriteLine("commands: show, type NAME TEXT, tap NAME, item NAME N, answer TEXT, back, tags EPC[:DISTANCE]..., trigger, barcode CODE, camera CODE, photo FILE, bluetooth NAME ADDRESS, quit");
                 continue;
         }
         if (AndroidHost.Activity.IsFinishing)

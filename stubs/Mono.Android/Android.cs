@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace Android.OS
 {
@@ -21,6 +22,13 @@ namespace Android.OS
 
 namespace Java.IO
 {
+    public class IOException : Exception
+    {
+        public IOException(string message) : base(message)
+        {
+        }
+    }
+
     public class File : Java.Lang.Object
     {
         public File(string path)
@@ -171,7 +179,7 @@ namespace Android.Content
             Action = action;
         }
 
-        private readonly Dictionary<string, string> _extras = new Dictionary<string, string>();
+        private readonly Dictionary<string, object> _extras = new Dictionary<string, object>();
 
         public string Action { get; }
         public Android.Net.Uri Data { get; private set; }
@@ -182,7 +190,15 @@ namespace Android.Content
             return this;
         }
 
-        public string GetStringExtra(string name) => _extras.TryGetValue(name, out var value) ? value : null;
+        public Intent PutExtra(string name, Java.Lang.Object value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public string GetStringExtra(string name) => _extras.TryGetValue(name, out var value) ? value as string : null;
+
+        public Java.Lang.Object GetParcelableExtra(string name) => _extras.TryGetValue(name, out var value) ? value as Java.Lang.Object : null;
         public string Type { get; private set; }
 
         public Intent SetDataAndType(Android.Net.Uri data, string type)
@@ -404,5 +420,97 @@ namespace Android.Gms.Common
         public static GoogleApiAvailability Instance { get; } = new GoogleApiAvailability();
 
         public ConnectionResult IsGooglePlayServicesAvailable(Android.Content.Context context) => ConnectionResult.ServiceMissing;
+    }
+}
+
+namespace Java.Util
+{
+    public class UUID : Java.Lang.Object
+    {
+        private readonly Guid _value;
+
+        private UUID(Guid value)
+        {
+            _value = value;
+        }
+
+        public static UUID FromString(string uuid) => new UUID(Guid.Parse(uuid));
+
+        public override string ToString() => _value.ToString();
+    }
+}
+
+namespace Android.Bluetooth
+{
+    public class BluetoothClass : Java.Lang.Object
+    {
+        internal BluetoothClass(int deviceClass)
+        {
+            DeviceClass = deviceClass;
+        }
+
+        public int DeviceClass { get; }
+    }
+
+    public class BluetoothSocket : Java.Lang.Object
+    {
+        internal BluetoothSocket(BluetoothDevice device)
+        {
+            Device = device;
+        }
+
+        public BluetoothDevice Device { get; }
+        public bool IsConnected { get; private set; }
+
+        public void Connect()
+        {
+            if (!BluetoothAdapter.DefaultAdapter.InRange.Contains(Device))
+                throw new Java.IO.IOException("read failed, socket might closed or timeout");
+            IsConnected = true;
+        }
+
+        public void Close() => IsConnected = false;
+    }
+
+    public class BluetoothDevice : Java.Lang.Object
+    {
+        public const string ActionFound = "android.bluetooth.device.action.FOUND";
+        public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
+
+        internal BluetoothDevice(string name, string address, int deviceClass)
+        {
+            Name = name;
+            Address = address;
+            BluetoothClass = new BluetoothClass(deviceClass);
+        }
+
+        public string Name { get; }
+        public string Address { get; }
+        public BluetoothClass BluetoothClass { get; }
+
+        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
+    }
+
+    /// <summary>The handheld's radio: discovery finds the devices in range, which the person declares (launcher `bluetooth`).</summary>
+    public class BluetoothAdapter
+    {
+        internal readonly List<BluetoothDevice> InRange = new List<BluetoothDevice>();
+
+        public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
+
+        public ICollection<BluetoothDevice> BondedDevices { get; } = new List<BluetoothDevice>();
+
+        /// <summary>A device comes into range; an imaging printer's class is 0x680 unless another is given.</summary>
+        public void Declare(string name, string address, int deviceClass = 0x680) => InRange.Add(new BluetoothDevice(name, address, deviceClass));
+
+        public bool StartDiscovery()
+        {
+            foreach (var device in InRange.ToList())
+                Android.App.Application.Context.SendBroadcast(new Android.Content.Intent(BluetoothDevice.ActionFound).PutExtra(BluetoothDevice.ExtraDevice, device));
+            return true;
+        }
+
+        public BluetoothDevice GetRemoteDevice(string address) =>
+            InRange.Concat(BondedDevices).FirstOrDefault(d => d.Address == address) ?? new BluetoothDevice(null, address, 0);
     }
 }

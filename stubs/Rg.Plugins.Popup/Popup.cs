@@ -104,6 +104,7 @@ namespace Rg.Plugins.Popup.Services
         {
             _stack.Add(page);
             page.Parent = Application.Current;
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(page, true);
             Send(page, "SendAppearing");
             return Task.CompletedTask;
         }

@@ -352,6 +352,27 @@ IResult FactoryPosting(FactoryPosting posting, bool pairing, User user)
 app.MapPut("/Api/V2/Dorvanix/Receiving/UpdateFactoryPairing", (FactoryPosting posting, HttpContext context) => FactoryPosting(posting, true, Me(context)));
 app.MapPut("/Api/V2/Dorvanix/Receiving/UpdateFactoryUnpair", (FactoryPosting posting, HttpContext context) => FactoryPosting(posting, false, Me(context)));
 
+// One ZPL label per serial, with the item and the serial as a barcode; printing is recorded.
+app.MapPost("/Api/V2/Dorvanix/Print/GetPrintingTemplate", (string type, bool isPrint, List<PostedSerial> serials, HttpContext context) =>
+{
+    var tags = serials.Select(s => store.FindTag(s.SerialNo)).ToList();
+    var missing = serials.Where((s, i) => tags[i] == null).Select(s => s.SerialNo).FirstOrDefault();
+    if (missing != null)
+        return Results.Json(new { success = false, message = $"Serial {missing} not found" });
+    if (isPrint)
+        foreach (var tag in tags)
+            Record(tag, "Print", "Label printed", Me(context));
+    return Results.Json(new
+    {
+        success = true,
+        itemPrintList = tags.Select(t =>
+        {
+            var item = store.Items.First(i => i.ItemMasterId == t.ItemMasterId);
+            return new { printCode = $"^XA^FO30,30^A0N,30,30^FD{item.Code} {item.Description}^FS^FO30,80^BCN,80,Y,N,N^FD{t.Epc}^FS^XZ" };
+        })
+    });
+});
+
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it
 // under the uploads folder when all its bytes came, or drops it.
 app.MapGet("/Api/V2/File/BeginFileUpload", (string fileName) =>

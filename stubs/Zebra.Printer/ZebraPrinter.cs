@@ -1,4 +1,4 @@
-// Stand-in for the Zebra Link-OS printer SDK: a connection appends what it is sent to the file PRINTER_OUTPUT names (default printer-output.txt in the personal folder).
+// Stand-in for the Zebra Link-OS printer SDK: a connection to a printer in Bluetooth range appends what it is sent to the file PRINTER_OUTPUT names (default printer-output.txt in the personal folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,13 @@ namespace Zebra.Sdk.Comm
         public string Address { get; }
         public bool Connected { get; private set; }
 
-        public void Open() => Connected = true;
+        /// <summary>Connects to the printer at the address, which must be a device in Bluetooth range.</summary>
+        public void Open()
+        {
+            if (!Android.Bluetooth.BluetoothAdapter.DefaultAdapter.InRange.Exists(d => d.Address == Address))
+                throw new ConnectionException("Could not connect to device: " + Address);
+            Connected = true;
+        }
 
         public void Close() => Connected = false;
 

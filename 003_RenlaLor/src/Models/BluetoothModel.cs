@@ -16,5 +16,8 @@ namespace RenlaLor.Models
         /// Gets or sets the deviceaddress
         /// </summary>
         public string DeviceAddress { get; set; }
+
+        /// <summary>The device's Bluetooth class, which tells printers from other devices.</summary>
+        public int HashCode { get; set; }
     }
 }

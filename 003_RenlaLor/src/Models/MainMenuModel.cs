@@ -1,4 +1,4 @@
-using System.Drawing;
+using Xamarin.Forms;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -909,6 +909,40 @@ namespace RenlaLor.Services
         }
 
         /// <summary>
+        /// The label templates of the serials, one per serial; printing marks them as printed.
+        /// </summary>
+        public static async Task<JsonItemPrintListResp> GetPrintingTemplate(string type, List<JsonItemSerial> serialList, bool isPrint)
+        {
+            var resp = new JsonItemPrintListResp();
+
+            try
+            {
+                var request = new RestRequest("V2/Dorvanix/Print/GetPrintingTemplate", Method.Post)
+                    .AddQueryParameter("type", type)
+                    .AddQueryParameter("isPrint", isPrint.ToString())
+                    .AddJsonBody(serialList);
+
+                var response = await restClient.ExecuteAsync(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<JsonItemPrintListResp>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
+        }
+
+        /// <summary>
         /// Posts scanned serials against one order. The whole signed-in location is sent, not just
         /// its warehouse id.
         /// </summary>

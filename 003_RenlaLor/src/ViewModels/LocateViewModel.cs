@@ -1,5 +1,6 @@
 using Com.Zebra.Rfid.Api3;
 using System.Runtime.CompilerServices;
+using Xamarin.Forms;
 
 namespace RenlaLor.ViewModels
 {
@@ -15,6 +16,28 @@ namespace RenlaLor.ViewModels
             Target = target;
             ScanningProgress = 0;
         }
+
+        /// <summary>
+        /// Locates the tag the pattern names; the details describe its item.
+        /// </summary>
+        public LocateViewModel(string tagPattern, string itemDetails) : this(tagPattern)
+        {
+            ItemDetails = itemDetails;
+        }
+
+        public string ItemDetails { get; }
+
+        /// <summary>The tag to locate, as the locate screen names it.</summary>
+        public string TagPattern
+        {
+            get { return Target; }
+            set { Target = value; }
+        }
+
+        public double RelativeDistance => ScanningProgress;
+
+        /// <summary>The bar that shows the distance, in proportional layout bounds.</summary>
+        public Rectangle DistanceBox => new Rectangle(0, 0, ScanningProgress / 100, 1);
 
         /// <summary>
         /// The lock keeps overlapping reader callbacks from interleaving progress updates. When one
@@ -99,6 +122,8 @@ namespace RenlaLor.ViewModels
             {
                 _scanningProgress = value;
                 OnPropertyChanged("ScanningProgress");
+                OnPropertyChanged("RelativeDistance");
+                OnPropertyChanged("DistanceBox");
             }
         }
     }

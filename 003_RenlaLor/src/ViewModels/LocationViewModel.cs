@@ -12,10 +12,6 @@ using RenlaLor.Models;
 using RenlaLor.Data;
 using RenlaLor.Services;
 using RenlaLor.Helpers;
-using RenlaLor.Commands;
-using RenlaLor.PageModels;
-using RenlaLor.Pages.Inventory;
-using Models;
 using System.Windows.Input;
 
 namespace RenlaLor.ViewModels
@@ -92,10 +88,13 @@ namespace RenlaLor.ViewModels
 
         private async void RefreshList()
         {
+            Locations = GlobalVariables.LocationDb.GetAll().ToList();
         }
 
         private async void LoadTempItems(string searchText = "")
         {
+            var text = (searchText ?? string.Empty).Trim().ToUpper();
+            tempItems = locations.Where(x => x.Code.ToUpper().Contains(text) || (x.Description ?? string.Empty).ToUpper().Contains(text)).ToList();
         }
 
         /// <summary>

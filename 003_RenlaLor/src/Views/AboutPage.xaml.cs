@@ -26,6 +26,13 @@ namespace RenlaLor.Views
         protected IUserDialogs _Dialogs { get; }
 
         Timer checkVersionTimer;
+        /// <summary>
+        /// The home screen as the side menu's detail page, with no page to go back to.
+        /// </summary>
+        public AboutPage() : this(string.Empty)
+        {
+        }
+
         public AboutPage(string fromPage)
         {
             InitializeComponent();

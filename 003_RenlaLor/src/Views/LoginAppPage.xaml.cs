@@ -47,6 +47,13 @@ namespace RenlaLor.Views
             lblVersionNumber.Text = "ANTZ Mobile v" + DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber() + " © " + DateTime.Now.Year + "\nPowered by Contoso Systems";
         }
 
+        /// <summary>
+        /// The login page the side menu's logout opens.
+        /// </summary>
+        public LoginAppPage(Application app) : this()
+        {
+        }
+
         async void OnLoginButtonClicked(object sender, EventArgs e)
         {
             this.IsEnabled = false;

@@ -15,6 +15,7 @@ namespace RenlaLor.Views
         public SettingsPage()
         {
             InitializeComponent();
+            BindingContext = viewModel = new SettingsViewModel();
         }
     }
 }

@@ -8,6 +8,8 @@ using RenlaLor.Services;
 using System;
 using System.Collections.ObjectModel;
 
+[assembly: Xamarin.Forms.Dependency(typeof(RenlaLor.Droid.Services.BluetoothService))]
+
 namespace RenlaLor.Droid.Services
 {
     /// <summary>
