@@ -123,5 +123,26 @@ namespace RenlaLor.Tests
             Screen.Do(() => locations.RefreshCommand.Execute(null));
             Assert.Equal(3, locations.Locations.Count);
         }
+
+        [Fact]
+        public void TheCountPageReturnsTheCountedQuantityAndTheTemplatePagesOpen()
+        {
+            AppHost.Home(_server, "alice", "alice123");
+            var count = Screen.Do(() => new ItemCountPage(new RenlaLor.ViewModels.ItemCountViewModel(new RenlaLor.Models.StockCountItemData { UOM = "PCS" })));
+            Open(count);
+            Screen.Type("weightEntry", "0");
+            Screen.Tap("Save");
+            Assert.False(count.PageClosedTask.IsCompleted);
+            Screen.Type("weightEntry", "12");
+            Screen.Tap("Save");
+            Assert.Equal(12m, ((System.Threading.Tasks.Task<decimal>)count.PageClosedTask).Result);
+            Assert.Equal("PCS", count.UOM);
+
+            Open(Screen.Do(() => new RfidStockCount()));
+            Assert.Contains("[RfidStockCount]", Screen.Show());
+            Screen.Back();
+            Open(Screen.Do(() => new ReceivingTabbedPage()));
+            Assert.Contains("[ReceivingTabbedPage]", Screen.Show());
+        }
     }
 }

@@ -96,6 +96,7 @@ namespace RenlaLor.ViewModels
             // Sets the field directly, so no ItemUoms change notice is raised while the object is
             // being built.
             itemUoms = new List<ItemUOM>();
+            SelectedUom = new ItemUOM { UOM = item?.UOM };
 
             if (SelectedUom != null)
                 ItemUoms.Add(SelectedUom);
