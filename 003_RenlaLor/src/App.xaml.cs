@@ -499,6 +499,38 @@ namespace RenlaLor
                 }
             });
 
+            resources.Add("GreyBtnStyle", new Style(typeof(Button))
+            {
+                Setters =
+                {
+                    new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Gray },
+                    new Setter { Property = Button.TextColorProperty, Value = Color.White }
+                }
+            });
+
+            resources.Add("GridStyle", new Style(typeof(Grid))
+            {
+                Setters = { new Setter { Property = Layout.PaddingProperty, Value = new Thickness(5, 0) } }
+            });
+
+            resources.Add("WhiteCheck", new Style(typeof(CheckBox))
+            {
+                Setters = { new Setter { Property = CheckBox.ColorProperty, Value = Color.White } }
+            });
+
+            resources.Add("NormalCheck", new Style(typeof(CheckBox))
+            {
+                Setters = { new Setter { Property = CheckBox.ColorProperty, Value = ThemeResource("NormalButton") } }
+            });
+
+            foreach (var label in new[] { ("WhiteLabel", Color.White), ("BlackLabel", Color.Black), ("SkuLabel", Color.Black), ("QtyLabel", Color.Black), ("SerialLabel", Color.Black) })
+            {
+                resources.Add(label.Item1, new Style(typeof(Label))
+                {
+                    Setters = { new Setter { Property = Label.TextColorProperty, Value = label.Item2 } }
+                });
+            }
+
             resources.Add("RangeBoxStyle", new Style(typeof(Frame))
             {
                 Setters =

@@ -78,8 +78,9 @@ namespace StandIn.Host
                 Send(old, "SendDisappearing");
             if (page != null)
             {
-                // A page on screen has a renderer, which lets it show alerts.
-                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(page, true);
+                // A page on screen, and the pages that hold it, have renderers, which lets them show alerts.
+                for (Element shown = page; shown is Page; shown = shown.Parent)
+                    typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(shown, true);
                 Send(page, "SendAppearing");
             }
         }

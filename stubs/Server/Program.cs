@@ -373,6 +373,50 @@ app.MapPost("/Api/V2/Dorvanix/Print/GetPrintingTemplate", (string type, bool isP
     });
 });
 
+// Putaway: the serials of read tags, the bins of the warehouse, and putting serials into a bin.
+object ItemSerialOf(Tag tag)
+{
+    var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
+    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = 1, suggestedLocations = tag.BinCode };
+}
+
+app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByEpcList", async (HttpRequest request, bool isPutaway) =>
+{
+    var epcs = await EpcList(request);
+    var usable = epcs.Select(store.FindTag).Where(t => t != null && t.IsActive).ToList();
+    return Results.Json(new
+    {
+        success = true,
+        serialNos = usable.Select(ItemSerialOf),
+        invalidSerialNos = epcs.Where(e => !usable.Any(t => string.Equals(t.Epc, e, StringComparison.OrdinalIgnoreCase))).Select(e => new { serialNo = e, epcNo = e })
+    });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Data/GetBinLocationByLoc", (int warehouseId, string location) =>
+{
+    var bin = store.Bins.FirstOrDefault(b => b.WarehouseId == warehouseId && string.Equals(b.Code, location, StringComparison.OrdinalIgnoreCase));
+    return bin == null
+        ? Results.Json(new { success = false, message = $"Bin {location} not found" })
+        : Results.Json(new { success = true, location = new { binId = bin.BinId, code = bin.Code, warehouseId = bin.WarehouseId } });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateSerialBin", (BinPosting posting, HttpContext context) =>
+{
+    var bin = store.Bins.FirstOrDefault(b => b.Code == posting.BinCode || b.BinId.ToString() == posting.BinCode);
+    if (bin == null || bin.WarehouseId != posting.Warehouse?.WarehouseId)
+        return Results.Json(new { success = false, message = $"Bin {posting.BinCode} is not in this warehouse" });
+    var tags = posting.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (tags.Any(t => t == null || !t.IsActive))
+        return Results.Json(new { success = false, message = "A serial cannot be put away" });
+    foreach (var tag in tags)
+    {
+        tag.BinCode = bin.Code;
+        tag.WarehouseId = bin.WarehouseId;
+        Record(tag, "Putaway", "Put away to " + bin.Code, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{tags.Count} serials put away to {bin.Code}" });
+});
+
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it
 // under the uploads folder when all its bytes came, or drops it.
 app.MapGet("/Api/V2/File/BeginFileUpload", (string fileName) =>

@@ -132,7 +132,22 @@ namespace StandIn.Server
         public int WarehouseId { get; set; }
         public bool IsActive { get; set; }
         public bool IsReceived { get; set; }
+        public string BinCode { get; set; }
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
+    }
+
+    public class Bin
+    {
+        public int BinId { get; set; }
+        public string Code { get; set; }
+        public int WarehouseId { get; set; }
+    }
+
+    public class BinPosting
+    {
+        public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
+        public string BinCode { get; set; }
+        public Location Warehouse { get; set; }
     }
 
     public class Store
@@ -145,6 +160,7 @@ namespace StandIn.Server
         public List<Item> Items { get; set; } = new List<Item>();
         public List<Order> Orders { get; set; } = new List<Order>();
         public List<Tag> Tags { get; set; } = new List<Tag>();
+        public List<Bin> Bins { get; set; } = new List<Bin>();
 
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 

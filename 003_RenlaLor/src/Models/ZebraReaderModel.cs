@@ -77,14 +77,15 @@ namespace RenlaLor.Models
 
         /// <summary>
         /// Sets the antenna to the power saved for the current operation, grouped as the
-        /// in-operation settings popup groups the modes.
+        /// in-operation settings popup groups the modes; without maxPower, to the general
+        /// operation power.
         /// </summary>
-        public void ConfigureReaderPower()
+        public void ConfigureReaderPower(bool maxPower = true)
         {
             if (!isConnected)
                 return;
             var config = rfidReader.Config.Antennas.GetAntennaRfConfig(1);
-            switch (GlobalVariables.OpMode)
+            switch (maxPower ? GlobalVariables.OpMode : OperationMode.Default)
             {
                 case OperationMode.Receiving: case OperationMode.TransferReceiving: case OperationMode.Pairing:
                 case OperationMode.TransferPairing: case OperationMode.FactoryReceiving: case OperationMode.ReturnReceiving:

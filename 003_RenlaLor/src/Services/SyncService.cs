@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -998,6 +999,100 @@ namespace RenlaLor.Services
         }
         #endregion
 
+        #region Putaway
+        /// <summary>
+        /// The serials of the tags read; tags the server does not know, or that cannot be put away,
+        /// come back in InvalidSerialNos.
+        /// </summary>
+        public static async Task<JsonItemSerialResponse> GetSerialByEpcList(List<string> epcList, bool isPutaway = false)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Data/GetSerialByEpcList", Method.Get)
+                .AddQueryParameter("isPutaway", isPutaway.ToString())
+                .AddBody(epcList));
+        }
+
+        public static async Task<JsonItemSerialResponse> GetMultiReceivingOrderSerials(List<string> orderList, bool isReceiving = false, bool isPutaway = false)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Receiving/GetMultiReceivingOrderSerials", Method.Get)
+                .AddQueryParameter("isReceiving", isReceiving.ToString())
+                .AddQueryParameter("isPutaway", isPutaway.ToString())
+                .AddBody(orderList));
+        }
+
+        public static async Task<JsonItemSerialResponse> GetMultiDiscrepancyOrderSerials(List<string> orderList, bool isPutaway = false)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Discrepancy/GetMultiDiscrepancyOrderSerials", Method.Get)
+                .AddQueryParameter("isPutaway", isPutaway.ToString())
+                .AddBody(orderList));
+        }
+
+        /// <summary>
+        /// The bin of the warehouse at a "rack-level" location.
+        /// </summary>
+        public static async Task<JsonItemLocationResponse> GetBinLocationByLoc(string location)
+        {
+            return await Fetch<JsonItemLocationResponse>(new RestRequest("V2/Dorvanix/Data/GetBinLocationByLoc", Method.Get)
+                .AddParameter("warehouseId", GlobalVariables.LoginAuth.Location.WarehouseId)
+                .AddParameter("location", location));
+        }
+
+        public static async Task<JsonItemSerialResponse> GetSerialByLoc(string serial, bool isPallet, bool isReceived, bool isIssued, bool isActive, bool isPicked)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Data/GetSerialByLoc", Method.Get)
+                .AddParameter("warehouseId", GlobalVariables.LoginAuth.Location.WarehouseId)
+                .AddParameter("serial", serial)
+                .AddParameter("isPallet", isPallet)
+                .AddParameter("isReceived", isReceived)
+                .AddParameter("isIssued", isIssued)
+                .AddParameter("isActive", isActive)
+                .AddParameter("isPicked", isPicked));
+        }
+
+        public static async Task<ResponseMessage> UpdateSerialBin(List<JsonItemSerial> serialList, string binCode)
+        {
+            return BatchFunction("Putaway", "UpdateSerialBin", Method.Post, serialList: serialList, binCode: binCode);
+        }
+
+        public static async Task<ResponseMessage> UpdateDeliveryOrderSerialBin(List<JsonItemSerial> serialList, string binCode)
+        {
+            return BatchFunction("Putaway", "UpdateDeliveryOrderSerialBin", Method.Post, serialList: serialList, binCode: binCode);
+        }
+
+        public static async Task<ResponseMessage> UpdateDiscrepancyOrderSerialBin(List<JsonItemSerial> serialList, string binCode)
+        {
+            return BatchFunction("Putaway", "UpdateDiscrepancyOrderSerialBin", Method.Post, serialList: serialList, binCode: binCode);
+        }
+
+        /// <summary>
+        /// Sends a read request on the signed-in client and reads its reply as the given envelope.
+        /// </summary>
+        private static async Task<T> Fetch<T>(RestRequest request) where T : JsonBaseResponse, new()
+        {
+            var resp = new T();
+
+            try
+            {
+                var response = await restClient.ExecuteAsync(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<T>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
+        }
+        #endregion
+
         #region Picking
 
         public static async Task<JsonItemOrdersResponse> GetAllPickingOrders()
@@ -1101,9 +1196,12 @@ namespace RenlaLor.Services
             return new JsonItemOrdersResponse();
         }
 
-        public static async Task<JsonItemSerialResponse> GetMultiDeliveryOrderSerials(string orderList, bool isReceiving = false, bool isPutaway = false)
+        public static async Task<JsonItemSerialResponse> GetMultiDeliveryOrderSerials(List<string> orderList, bool isReceiving = false, bool isPutaway = false)
         {
-            return new JsonItemSerialResponse();
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", Method.Get)
+                .AddQueryParameter("isReceiving", isReceiving.ToString())
+                .AddQueryParameter("isPutaway", isPutaway.ToString())
+                .AddBody(orderList));
         }
 
         public static async Task<ResponseMessage> UpdateDeliveryOrderByDoc(string orderNo)
@@ -1331,7 +1429,41 @@ namespace RenlaLor.Services
                                                      List<JsonItemSerial> wrongSerialList = null,
                                                      bool isNew = false)
         {
-            return new ResponseMessage();
+            var resp = new ResponseMessage();
+
+            try
+            {
+                // Only what the caller gave goes into the body, with the warehouse signed in to.
+                var body = new Dictionary<string, object>
+                {
+                    ["warehouse"] = GlobalVariables.LoginAuth.Location,
+                    ["itemSerial"] = itemSerial, ["serialList"] = serialList, ["orderNo"] = orderNo, ["binCode"] = binCode,
+                    ["serial"] = serial, ["qty"] = qty, ["labelQty"] = labelQty, ["isPalletize"] = isPalletize, ["reason"] = reason,
+                    ["detail"] = detail, ["isPairing"] = isPairing, ["stockCountType"] = stockCountType, ["destinationLoc"] = destinationLoc,
+                    ["remark"] = remark, ["signature"] = signature, ["image"] = image, ["master"] = master, ["selectedUom"] = selectedUom,
+                    ["pairingSerial"] = pairingSerial, ["isSerial"] = IsSerial, ["details"] = details, ["type"] = type,
+                    ["subWarehouse"] = subWarehouse, ["wrongSerialList"] = wrongSerialList, ["isNew"] = isNew
+                }.Where(x => x.Value != null).ToDictionary(x => x.Key, x => x.Value);
+                var request = new RestRequest("V2/Dorvanix/" + controllerKey + "/" + apiKey, method).AddJsonBody(body);
+
+                var response = restClient.Execute(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<ResponseMessage>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
         }
 
         private static ResponseMessage SubmitBatchStockTake(List<JsonScannedSerial> serialList, string virtualZone)

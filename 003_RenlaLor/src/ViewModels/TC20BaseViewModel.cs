@@ -18,6 +18,11 @@ namespace RenlaLor.ViewModels
 
         public bool IsConnected => rfidModel.isConnected;
 
+        public static bool isConnected => rfidModel.isConnected;
+
+        /// <summary>The handheld the app runs on, which decides the reader the page drives.</summary>
+        public DeviceModel DeviceModel => GlobalVariables.DeviceModel;
+
         protected void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
