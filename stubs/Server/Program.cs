@@ -174,7 +174,8 @@ app.MapGet("/Api/V2/Dorvanix/Data/QuerySerial", (string serial) =>
             itemUomCode = item.UomCode,
             itemMasterDesc = item.Description,
             isActive = tag.IsActive,
-            isReceived = tag.IsReceived
+            isReceived = tag.IsReceived,
+            isMissing = tag.IsMissing
         },
         tranDetail = tag.History
     });
@@ -415,6 +416,26 @@ app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateSerialBin", (BinPosting posting, Htt
         Record(tag, "Putaway", "Put away to " + bin.Code, Me(context));
     }
     return Results.Json(new { success = true, message = $"{tags.Count} serials put away to {bin.Code}" });
+});
+
+// Stock take: the serials put away to a bin, and the counts of one; what was not counted goes missing.
+app.MapGet("/Api/V2/Dorvanix/StockCount/GetAllSerialsByBin", (int warehouseId, string type, string binCode) => Results.Json(new
+{
+    success = true,
+    serialNos = store.Tags.Where(t => t.WarehouseId == warehouseId && t.BinCode == binCode && t.IsActive).Select(ItemSerialOf)
+}));
+
+app.MapPost("/Api/V2/Dorvanix/StockCount/UpdateInventory", (BinPosting posting, HttpContext context) =>
+{
+    var counts = posting.SerialList.Select(s => (Tag: store.FindTag(s.SerialNo), s.CountedQty)).ToList();
+    if (counts.Any(c => c.Tag == null))
+        return Results.Json(new { success = false, message = "A counted serial is not known" });
+    foreach (var (tag, counted) in counts)
+    {
+        tag.IsMissing = counted <= 0;
+        Record(tag, "StockTake", (tag.IsMissing ? "Missing in " : "Counted in ") + posting.Remark, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{counts.Count(c => c.CountedQty > 0)} counted, {counts.Count(c => c.CountedQty <= 0)} missing" });
 });
 
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it

@@ -21,6 +21,7 @@ namespace StandIn.Server
     public class PostedSerial
     {
         public string SerialNo { get; set; }
+        public decimal CountedQty { get; set; }
         public string Epc { get; set; }
         public long DetailId { get; set; }
         public int ItemMasterId { get; set; }
@@ -133,6 +134,7 @@ namespace StandIn.Server
         public bool IsActive { get; set; }
         public bool IsReceived { get; set; }
         public string BinCode { get; set; }
+        public bool IsMissing { get; set; }
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
     }
 
@@ -147,6 +149,7 @@ namespace StandIn.Server
     {
         public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
         public string BinCode { get; set; }
+        public string Remark { get; set; }
         public Location Warehouse { get; set; }
     }
 

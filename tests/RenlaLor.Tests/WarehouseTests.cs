@@ -36,5 +36,26 @@ namespace RenlaLor.Tests
             Screen.Tap("Confirm_Btn");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials put away to R01-2"));
         }
+
+        [Fact]
+        public void ABinIsCountedAndWhatWasNotCountedIsMissing()
+        {
+            AppHost.QuantityCheck(_server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            var bins = new System.Collections.Generic.List<JsonDataClass.JsonLocation> { new JsonDataClass.JsonLocation { Code = "R01-1", Description = "RACK 1 LEVEL 1" } };
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new StorageBinLocationPage(bins, "Full"), false));
+            Screen.Tap("R01-1 RACK 1 LEVEL 1");
+            AppHost.WaitFor("[StockTakePage]");
+
+            AppHost.Read("F80100000010000000000003");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.StockTakeViewModel)Screen.Front().BindingContext).ScannedCount) == 1);
+            Screen.Tap("Confirm_Btn");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 counted, 1 missing"));
+            Screen.Answer("OK");
+
+            Screen.Tap("Missing_Btn");
+            Assert.Contains("F80100000010000000000004", AppHost.WaitFor("[ItemListPage]"));
+        }
     }
 }

@@ -1064,6 +1064,17 @@ namespace RenlaLor.Services
         }
 
         /// <summary>
+        /// The serials the server holds in a bin of the signed-in warehouse, for a stock take of the type.
+        /// </summary>
+        public static async Task<JsonItemSerialResponse> GetAllSerialsByBin(string type, string binCode)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/StockCount/GetAllSerialsByBin", Method.Get)
+                .AddParameter("warehouseId", GlobalVariables.LoginAuth.Location.WarehouseId)
+                .AddParameter("type", type)
+                .AddParameter("binCode", binCode));
+        }
+
+        /// <summary>
         /// Sends a read request on the signed-in client and reads its reply as the given envelope.
         /// </summary>
         private static async Task<T> Fetch<T>(RestRequest request) where T : JsonBaseResponse, new()
@@ -1149,32 +1160,32 @@ namespace RenlaLor.Services
         #region Packing & Pallet
         public static async Task<ResponseMessage> CreatePacking(List<JsonItemSerial> serialList)
         {
-            return new ResponseMessage();
+            return BatchFunction("Packing", "CreatePacking", Method.Post, serialList: serialList);
         }
 
         public static async Task<ResponseMessage> UpdatePacking(List<JsonItemSerial> serialList, string packSerial)
         {
-            return new ResponseMessage();
+            return BatchFunction("Packing", "UpdatePacking", Method.Post, serialList: serialList, serial: packSerial);
         }
 
         public static async Task<ResponseMessage> CreatePallet(List<JsonItemSerial> serialList)
         {
-            return new ResponseMessage();
+            return BatchFunction("Pallet", "CreatePallet", Method.Post, serialList: serialList);
         }
 
         public static async Task<ResponseMessage> UpdatePallet(List<JsonItemSerial> serialList, string palletSerial = null, bool isPalletize = false)
         {
-            return new ResponseMessage();
+            return BatchFunction("Pallet", "UpdatePallet", Method.Post, serialList: serialList, serial: palletSerial, isPalletize: isPalletize);
         }
 
         public static async Task<ResponseMessage> CreateSplitSerial(string serial, int qty, int labelQty, JsonUomModel selectedUom, bool isPairing, string pairingserial = null)
         {
-            return new ResponseMessage();
+            return BatchFunction("Serial", "CreateSplitSerial", Method.Post, serial: serial, qty: qty, labelQty: labelQty, selectedUom: selectedUom, isPairing: isPairing, pairingSerial: pairingserial);
         }
 
         public static async Task<ResponseMessage> UpdateMergeSerial(List<JsonItemSerial> serialList, string serial)
         {
-            return new ResponseMessage();
+            return BatchFunction("Serial", "UpdateMergeSerial", Method.Post, serialList: serialList, serial: serial);
         }
         #endregion
 
@@ -1385,7 +1396,7 @@ namespace RenlaLor.Services
         #region Stock Take
         public static async Task<ResponseMessage> UpdateInventory(List<JsonItemSerial> serialList, string remark)
         {
-            return new ResponseMessage();
+            return BatchFunction("StockCount", "UpdateInventory", Method.Post, serialList: serialList, remark: remark);
         }
 
         public static async Task<JsonReasonListResp> GetAdjustmentTypes()
@@ -1473,6 +1484,14 @@ namespace RenlaLor.Services
         #endregion
 
         #region Offline Feature
+        /// <summary>
+        /// Starts the local data over: the tables are rebuilt and the kept locations emptied.
+        /// </summary>
+        public void StartSync()
+        {
+            RefreshDatabase();
+        }
+
         /// <summary>
         /// Rebuilds every local data accessor and then empties the location table.
         /// </summary>

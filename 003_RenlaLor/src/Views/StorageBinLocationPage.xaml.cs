@@ -1,10 +1,6 @@
 using Acr.UserDialogs;
 using JsonDataClass;
 using RestSharp;
-using SkiaSharp;
-using RenlaLor.AppDB;
-using RenlaLor.Model;
-using RenlaLor.Popup;
 using RenlaLor.Services;
 using RenlaLor.ViewModels;
 using System;
