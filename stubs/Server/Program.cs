@@ -175,7 +175,8 @@ app.MapGet("/Api/V2/Dorvanix/Data/QuerySerial", (string serial) =>
             itemMasterDesc = item.Description,
             isActive = tag.IsActive,
             isReceived = tag.IsReceived,
-            isMissing = tag.IsMissing
+            isMissing = tag.IsMissing,
+            isIssued = tag.IsIssued
         },
         tranDetail = tag.History
     });
@@ -436,6 +437,29 @@ app.MapPost("/Api/V2/Dorvanix/StockCount/UpdateInventory", (BinPosting posting, 
         Record(tag, "StockTake", (tag.IsMissing ? "Missing in " : "Counted in ") + posting.Remark, Me(context));
     }
     return Results.Json(new { success = true, message = $"{counts.Count(c => c.CountedQty > 0)} counted, {counts.Count(c => c.CountedQty <= 0)} missing" });
+});
+
+// Issuance: the serials of delivery orders still to issue, and issuing them.
+app.MapGet("/Api/V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", async (HttpRequest request) =>
+{
+    var orderNos = await EpcList(request);
+    var orders = store.DeliveryOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
+    if (orders.Count == 0)
+        return Results.Json(new { success = false, message = "Delivery order not found" });
+    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => !t.IsIssued).Select(ItemSerialOf) });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", (IssuePosting posting, HttpContext context) =>
+{
+    var tags = posting.SerialList.Select(s => store.FindTag(s.Epc ?? s.SerialNo)).ToList();
+    if (tags.Count == 0 || tags.Any(t => t == null || t.IsIssued || !store.DeliveryOrders.Any(o => o.Serials.Contains(t.Epc))))
+        return Results.Json(new { success = false, message = "A serial is not on an open delivery order" });
+    foreach (var tag in tags)
+    {
+        tag.IsIssued = true;
+        Record(tag, "Issuance", "Issued on " + store.DeliveryOrders.First(o => o.Serials.Contains(tag.Epc)).OrderNo, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{tags.Count} serials issued" });
 });
 
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it

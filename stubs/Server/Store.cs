@@ -135,6 +135,7 @@ namespace StandIn.Server
         public bool IsReceived { get; set; }
         public string BinCode { get; set; }
         public bool IsMissing { get; set; }
+        public bool IsIssued { get; set; }
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
     }
 
@@ -153,6 +154,19 @@ namespace StandIn.Server
         public Location Warehouse { get; set; }
     }
 
+    public class DeliveryOrder
+    {
+        public string OrderNo { get; set; }
+        public int WarehouseId { get; set; }
+        public List<string> Serials { get; set; } = new List<string>();
+    }
+
+    public class IssuePosting
+    {
+        public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
+        public Location Warehouse { get; set; }
+    }
+
     public class Store
     {
         private string _path;
@@ -164,6 +178,7 @@ namespace StandIn.Server
         public List<Order> Orders { get; set; } = new List<Order>();
         public List<Tag> Tags { get; set; } = new List<Tag>();
         public List<Bin> Bins { get; set; } = new List<Bin>();
+        public List<DeliveryOrder> DeliveryOrders { get; set; } = new List<DeliveryOrder>();
 
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 

@@ -57,5 +57,27 @@ namespace RenlaLor.Tests
             Screen.Tap("Missing_Btn");
             Assert.Contains("F80100000010000000000004", AppHost.WaitFor("[ItemListPage]"));
         }
+
+        [Fact]
+        public void TheSerialsOfADeliveryOrderAreReadAndIssued()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            using var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            GlobalVariables.OpMode = OperationMode.Issuance;
+            var orders = new System.Collections.Generic.List<string> { "DO-7001" };
+            var serials = RenlaLor.Services.SyncService.GetMultiDeliveryOrderSerials(orders).Result.SerialNos;
+            Assert.Equal(2, serials.Count);
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new IssuancePage(serials, orders, new JsonDataClass.JsonMobileIssuanceDetails()), false));
+            AppHost.WaitFor("[IssuancePage]");
+
+            AppHost.Read("F80100000010000000000005", "F80100000010000000000006");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.IssuanceViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 2);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "2 serials issued"));
+        }
     }
 }

@@ -1220,9 +1220,36 @@ namespace RenlaLor.Services
             return new ResponseMessage();
         }
 
-        public static async Task<ResponseMessage> UpdateDeliveryOrderBySerials(List<JsonItemSerial> serialList)
+        /// <summary>
+        /// Issues the scanned serials of the delivery orders, with the dispatch details.
+        /// </summary>
+        public static async Task<ResponseMessage> UpdateDeliveryOrderBySerials(List<JsonItemSerial> serialList, JsonMobileIssuanceDetails issuanceDetail)
         {
-            return new ResponseMessage();
+            var resp = new ResponseMessage();
+
+            try
+            {
+                var request = new RestRequest("V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", Method.Post)
+                    .AddJsonBody(new { Warehouse = GlobalVariables.LoginAuth.Location, SerialList = serialList, IssuanceDetail = issuanceDetail });
+
+                var response = await restClient.ExecuteAsync(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<ResponseMessage>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
         }
 
         public static async Task<ResponseMessage> CompleteDeliveryOrderByDoc(string orderNo, string signature, string image = null)

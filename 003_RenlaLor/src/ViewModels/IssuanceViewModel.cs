@@ -161,7 +161,7 @@ namespace RenlaLor.ViewModels
         [MethodImpl(MethodImplOptions.Synchronized)]
         private void StopInventory()
         {
-            if (GlobalVariables.DeviceModel == DeviceModel.Chainway)
+            if (GlobalVariables.DeviceModel == DeviceModel.ZebraTC20)
             {
                 rfidModel.StopInventory();
             }
@@ -199,7 +199,7 @@ namespace RenlaLor.ViewModels
                 _firstStarted = true;
             }
 
-            if (GlobalVariables.DeviceModel == DeviceModel.Chainway)
+            if (GlobalVariables.DeviceModel == DeviceModel.ZebraTC20)
             {
                 rfidModel.PerformInventory();
             }
@@ -226,7 +226,7 @@ namespace RenlaLor.ViewModels
             // it.
             if (connection)
             {
-                if (GlobalVariables.DeviceModel == DeviceModel.Chainway)
+                if (GlobalVariables.DeviceModel == DeviceModel.ZebraTC20)
                 {
                     rfidModel.ConfigureReaderPower(true);
                 }
@@ -254,7 +254,7 @@ namespace RenlaLor.ViewModels
 
                 if (isConnected)
                 {
-                    if (GlobalVariables.DeviceModel == DeviceModel.Chainway)
+                    if (GlobalVariables.DeviceModel == DeviceModel.ZebraTC20)
                     {
                         rfidModel.ConfigureReaderPower(false);
                     }

@@ -9,7 +9,6 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Android.Net;
-using AndroidX.Core.OS;
 
 namespace RenlaLor.Views
 {
