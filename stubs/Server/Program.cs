@@ -379,7 +379,7 @@ app.MapPost("/Api/V2/Dorvanix/Print/GetPrintingTemplate", (string type, bool isP
 object ItemSerialOf(Tag tag)
 {
     var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
-    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = 1, suggestedLocations = tag.BinCode };
+    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = tag.Qty, suggestedLocations = tag.BinCode };
 }
 
 app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByEpcList", async (HttpRequest request, bool isPutaway) =>
@@ -460,6 +460,48 @@ app.MapPost("/Api/V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", (IssuePost
         Record(tag, "Issuance", "Issued on " + store.DeliveryOrders.First(o => o.Serials.Contains(tag.Epc)).OrderNo, Me(context));
     }
     return Results.Json(new { success = true, message = $"{tags.Count} serials issued" });
+});
+
+// Merge and split: one serial of the warehouse, serials merged into another of the same item,
+// and a quantity split off a serial into new labels.
+app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByLoc", (int warehouseId, string serial, bool isActive, bool isIssued) =>
+{
+    var tag = store.FindTag(serial);
+    return tag == null || tag.WarehouseId != warehouseId || tag.IsActive != isActive || tag.IsIssued != isIssued
+        ? Results.Json(new { success = false, message = $"Serial {serial} not found in this warehouse" })
+        : Results.Json(new { success = true, serialNo = ItemSerialOf(tag) });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Serial/UpdateMergeSerial", (SerialChange change, HttpContext context) =>
+{
+    var target = store.FindTag(change.Serial);
+    var tags = change.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (target == null || !target.IsActive || tags.Count == 0 || tags.Any(t => t == null || t == target || !t.IsActive || t.ItemMasterId != target.ItemMasterId))
+        return Results.Json(new { success = false, message = "Serials cannot be merged into " + change.Serial });
+    foreach (var tag in tags)
+    {
+        target.Qty += tag.Qty;
+        tag.IsActive = false;
+        Record(tag, "Merge", "Merged into " + target.Epc, Me(context));
+    }
+    Record(target, "Merge", $"{tags.Count} serials merged in", Me(context));
+    return Results.Json(new { success = true, message = $"{tags.Count} serials merged into {target.Epc}" });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Serial/CreateSplitSerial", (SerialChange change, HttpContext context) =>
+{
+    var parent = store.FindTag(change.Serial);
+    if (parent == null || !parent.IsActive || change.Qty <= 0 || change.Qty >= parent.Qty || change.LabelQty < 1)
+        return Results.Json(new { success = false, message = $"Cannot split {change.Qty} off {change.Serial}" });
+    parent.Qty -= change.Qty;
+    var labels = Enumerable.Range(1, change.LabelQty).Select(n => new Tag
+    {
+        Epc = $"{parent.Epc}-{parent.History.Count}{n}", ItemMasterId = parent.ItemMasterId, WarehouseId = parent.WarehouseId,
+        IsActive = true, IsReceived = parent.IsReceived, BinCode = parent.BinCode, Qty = change.Qty / change.LabelQty
+    }).ToList();
+    store.Tags.AddRange(labels);
+    Record(parent, "Split", $"{change.Qty} split into {string.Join(", ", labels.Select(t => t.Epc))}", Me(context));
+    return Results.Json(new { success = true, message = $"{change.Qty} split into {labels.Count} serials" });
 });
 
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it

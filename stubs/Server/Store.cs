@@ -136,6 +136,7 @@ namespace StandIn.Server
         public string BinCode { get; set; }
         public bool IsMissing { get; set; }
         public bool IsIssued { get; set; }
+        public decimal Qty { get; set; } = 1;
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
     }
 
@@ -151,6 +152,15 @@ namespace StandIn.Server
         public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
         public string BinCode { get; set; }
         public string Remark { get; set; }
+        public Location Warehouse { get; set; }
+    }
+
+    public class SerialChange
+    {
+        public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
+        public string Serial { get; set; }
+        public decimal Qty { get; set; }
+        public int LabelQty { get; set; }
         public Location Warehouse { get; set; }
     }
 

@@ -79,5 +79,57 @@ namespace RenlaLor.Tests
             Screen.Tap("Confirm");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "2 serials issued"));
         }
+
+        [Fact]
+        public void ReadSerialsAreMergedIntoAKeyedSerialOfTheSameItem()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            using var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            GlobalVariables.OpMode = OperationMode.Merge;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new MergePage(), false));
+            AppHost.WaitFor("[MergePage]");
+
+            AppHost.Read("F80100000010000000000004", "F80100000010000000000005");
+            AppHost.WaitFor("F80100000010000000000005");
+            Screen.Tap("Query_Btn");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm");
+            AppHost.WaitFor("[BarcodeScanPage]");
+            Screen.Type("SerialEntry", "F80100000010000000000003");
+            Screen.Tap("SearchButton");
+            AppHost.WaitFor("F80100000010000000000003");
+            Screen.Tap("ConfirmButton");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials merged into F80100000010000000000003"));
+            Assert.Equal(2m, RenlaLor.Services.SyncService.GetSerialByLoc("F80100000010000000000003", false, true, false, true, false).Result.SerialNo.Qty);
+        }
+
+        [Fact]
+        public void AKeyedSerialIsSplitIntoLabels()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            using var server = _server.On(data);
+            AppHost.Home(server, "alice", "alice123");
+            var merged = RenlaLor.Services.SyncService.UpdateMergeSerial(RenlaLor.Services.SyncService.GetSerialByEpcList(new System.Collections.Generic.List<string> { "F80100000010000000000004" }).Result.SerialNos, "F80100000010000000000003").Result;
+            Assert.True(merged.Success, merged.Message);
+            GlobalVariables.OpMode = OperationMode.Default;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new SplitPage(), false));
+            AppHost.WaitFor("[SplitPage]");
+
+            Screen.Tap("Key In");
+            Screen.Answer("F80100000010000000000003 ");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty) == 2);
+            Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty = 2);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Cannot split 2 off F80100000010000000000003"));
+            Screen.Answer("OK");
+            Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty = 1);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 split into 1 serials"));
+        }
     }
 }

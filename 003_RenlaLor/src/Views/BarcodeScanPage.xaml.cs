@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using JsonDataClass;
 using RenlaLor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -9,7 +10,8 @@ namespace RenlaLor.Views
 {
     /// <summary>
     /// Scans the bin to put serials away to: rack and level make the location, the server gives its
-    /// bin; PageClosedTask is true once a bin is confirmed.
+    /// bin. With scanned serials it takes the serial they merge or go into instead. PageClosedTask
+    /// is true once a bin or serial is confirmed.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BarcodeScanPage : ContentPage
@@ -23,13 +25,19 @@ namespace RenlaLor.Views
             BindingContext = _viewModel = new BarcodeScanViewModel(locationList);
         }
 
+        public BarcodeScanPage(List<JsonItemSerial> serialList)
+        {
+            InitializeComponent();
+            BindingContext = _viewModel = new BarcodeScanViewModel(serialList);
+        }
+
         public Task<bool> PageClosedTask => tcs.Task;
         public string Serial => _viewModel.Serial;
         public int BinId => _viewModel.BinId;
 
         void Search_Clicked(object sender, EventArgs e)
         {
-            _viewModel.SearchSerial();
+            _viewModel.SearchSerial(SerialEntry.Text?.Trim());
         }
 
         async void Confirm_Clicked(object sender, EventArgs e)
