@@ -379,7 +379,7 @@ app.MapPost("/Api/V2/Dorvanix/Print/GetPrintingTemplate", (string type, bool isP
 object ItemSerialOf(Tag tag)
 {
     var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
-    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = tag.Qty, suggestedLocations = tag.BinCode };
+    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = tag.Qty, suggestedLocations = tag.BinCode, pallet = tag.Pallet };
 }
 
 app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByEpcList", async (HttpRequest request, bool isPutaway) =>
@@ -502,6 +502,20 @@ app.MapPost("/Api/V2/Dorvanix/Serial/CreateSplitSerial", (SerialChange change, H
     store.Tags.AddRange(labels);
     Record(parent, "Split", $"{change.Qty} split into {string.Join(", ", labels.Select(t => t.Epc))}", Me(context));
     return Results.Json(new { success = true, message = $"{change.Qty} split into {labels.Count} serials" });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Pallet/UpdatePallet", (SerialChange change, HttpContext context) =>
+{
+    var pallet = store.FindTag(change.Serial);
+    var tags = change.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (pallet == null || !pallet.IsActive || tags.Count == 0 || tags.Any(t => t == null || t == pallet || !t.IsActive || t.WarehouseId != pallet.WarehouseId))
+        return Results.Json(new { success = false, message = "Serials cannot go on pallet " + change.Serial });
+    foreach (var tag in tags)
+    {
+        tag.Pallet = pallet.Epc;
+        Record(tag, "Pallet", "Put on pallet " + pallet.Epc, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{tags.Count} serials on pallet {pallet.Epc}" });
 });
 
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it

@@ -137,6 +137,7 @@ namespace StandIn.Server
         public bool IsMissing { get; set; }
         public bool IsIssued { get; set; }
         public decimal Qty { get; set; } = 1;
+        public string Pallet { get; set; }
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
     }
 

@@ -108,6 +108,32 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
+        public void ReadSerialsArePutOnAScannedPallet()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            using var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            GlobalVariables.OpMode = OperationMode.Palletize;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PalletPage(), false));
+            AppHost.WaitFor("[PalletPage]");
+
+            AppHost.Read("F80100000010000000000004");
+            AppHost.WaitFor("F80100000010000000000004");
+            Screen.Tap("Query_Btn");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.PalletViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm_Btn");
+            AppHost.WaitFor("[BarcodeScanPage]");
+            Screen.Type("SerialEntry", "F80100000010000000000003");
+            Screen.Tap("SearchButton");
+            AppHost.WaitFor("F80100000010000000000003");
+            Screen.Tap("ConfirmButton");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials on pallet F80100000010000000000003"));
+        }
+
+        [Fact]
         public void AKeyedSerialIsSplitIntoLabels()
         {
             var data = System.IO.Path.GetTempFileName();

@@ -16,9 +16,10 @@ using static RenlaLor.Data.GlobalVariables;
 namespace RenlaLor.ViewModels
 {
     /// <summary>
-    /// Merge (OpMode Merge): read or keyed serials gather as temporary tags, Query turns them into
-    /// serials, and Confirm asks for the serial they merge into. Split (any other mode): one serial
-    /// is looked up and a quantity is split off it into new labels.
+    /// Merge and pallet (OpMode Merge, Palletize): read or keyed serials gather as temporary tags,
+    /// Query turns them into serials, and Confirm asks for the serial they merge into or the pallet
+    /// they go on. Split (any other mode): one serial is looked up and a quantity is split off it
+    /// into new labels.
     /// </summary>
     public class MergeSplitViewModel : TC20BaseViewModel
     {
@@ -33,7 +34,7 @@ namespace RenlaLor.ViewModels
         {
             _navigation = navigation;
             _Dialogs = UserDialogs.Instance;
-            Title = OpMode == OperationMode.Merge ? "Merge" : "Split";
+            Title = OpMode == OperationMode.Merge ? "Merge" : OpMode == OperationMode.Palletize ? "Pallet" : "Split";
             AllSerials = new ObservableCollection<JsonItemSerial>();
             ScannedSerials = new List<JsonItemSerial>();
             TempTags = new ObservableCollection<TagItem>();
@@ -64,7 +65,7 @@ namespace RenlaLor.ViewModels
 
         public async void SearchSerial(string barcode)
         {
-            if (OpMode == OperationMode.Merge)
+            if (OpMode == OperationMode.Merge || OpMode == OperationMode.Palletize)
             {
                 IsSerial = false;
                 IsTemporary = true;
@@ -121,7 +122,7 @@ namespace RenlaLor.ViewModels
         public async Task<ResponseMessage> UploadData()
         {
             var resp = new ResponseMessage();
-            if (OpMode == OperationMode.Merge)
+            if (OpMode == OperationMode.Merge || OpMode == OperationMode.Palletize)
             {
                 if (ScannedSerials.Count == 0)
                 {
@@ -132,12 +133,14 @@ namespace RenlaLor.ViewModels
                 await _navigation.PushAsync(page);
                 if (!await page.PageClosedTask)
                 {
-                    resp.Message = "No merge serial scanned";
+                    resp.Message = "No target serial scanned";
                     return resp;
                 }
                 using (_Dialogs.Loading("Uploading data to cloud..."))
                 {
-                    resp = await SyncService.UpdateMergeSerial(ScannedSerials, page.Serial);
+                    resp = OpMode == OperationMode.Merge
+                        ? await SyncService.UpdateMergeSerial(ScannedSerials, page.Serial)
+                        : await SyncService.UpdatePallet(ScannedSerials, page.Serial, true);
                 }
             }
             else
