@@ -518,6 +518,30 @@ app.MapPost("/Api/V2/Dorvanix/Pallet/UpdatePallet", (SerialChange change, HttpCo
     return Results.Json(new { success = true, message = $"{tags.Count} serials on pallet {pallet.Epc}" });
 });
 
+// Packing: the picked serials of picking orders still to pack, and packing some into a new package.
+app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", async (HttpRequest request, bool isPacked) =>
+{
+    var orderNos = await EpcList(request);
+    var orders = store.PickingOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
+    if (orders.Count == 0)
+        return Results.Json(new { success = false, message = "Picking order not found" });
+    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => (t.Package != null) == isPacked).Select(ItemSerialOf) });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Packing/CreatePacking", (SerialChange change, HttpContext context) =>
+{
+    var tags = change.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (tags.Count == 0 || tags.Any(t => t == null || t.Package != null || !store.PickingOrders.Any(o => o.Serials.Contains(t.Epc))))
+        return Results.Json(new { success = false, message = "A serial is not on an open picking order" });
+    var package = $"PKG-{store.Tags.Select(t => t.Package).Where(p => p != null).Distinct().Count() + 1:0000}";
+    foreach (var tag in tags)
+    {
+        tag.Package = package;
+        Record(tag, "Packing", "Packed in " + package, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{tags.Count} serials packed in {package}" });
+});
+
 // A file arrives in chunks: begin names it, each chunk is written at its offset, end keeps it
 // under the uploads folder when all its bytes came, or drops it.
 app.MapGet("/Api/V2/File/BeginFileUpload", (string fileName) =>

@@ -138,6 +138,7 @@ namespace StandIn.Server
         public bool IsIssued { get; set; }
         public decimal Qty { get; set; } = 1;
         public string Pallet { get; set; }
+        public string Package { get; set; }
         public List<TagEvent> History { get; set; } = new List<TagEvent>();
     }
 
@@ -190,6 +191,7 @@ namespace StandIn.Server
         public List<Tag> Tags { get; set; } = new List<Tag>();
         public List<Bin> Bins { get; set; } = new List<Bin>();
         public List<DeliveryOrder> DeliveryOrders { get; set; } = new List<DeliveryOrder>();
+        public List<DeliveryOrder> PickingOrders { get; set; } = new List<DeliveryOrder>();
 
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 

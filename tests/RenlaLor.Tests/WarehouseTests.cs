@@ -134,6 +134,35 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
+        public void PickedSerialsArePackedUntilNoneAreLeft()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            using var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            var orders = new System.Collections.Generic.List<string> { "PL-8001" };
+            var serials = RenlaLor.Services.SyncService.GetMultiPickingOrderSerials(orders, true, false).Result.SerialNos;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PackingPage(serials, orders), false));
+            AppHost.WaitFor("[PackingPage]");
+
+            AppHost.Read("F80100000010000000000003");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.PackingViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm_Btn");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials packed in PKG-0001"));
+            Screen.Answer("OK");
+            Assert.DoesNotContain("F80100000010000000000003", AppHost.WaitFor("F80100000010000000000004"));
+
+            AppHost.Read("F80100000010000000000004");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.PackingViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm_Btn");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials packed in PKG-0002"));
+            Screen.Answer("OK");
+            AppHost.Until(() => Screen.Front() is not PackingPage);
+        }
+
+        [Fact]
         public void AKeyedSerialIsSplitIntoLabels()
         {
             var data = System.IO.Path.GetTempFileName();

@@ -1138,7 +1138,11 @@ namespace RenlaLor.Services
 
         public static async Task<JsonItemSerialResponse> GetMultiPickingOrderSerials(List<string> orderList, bool isPicked = false, bool isPacked = false, bool isIssued = false)
         {
-            return new JsonItemSerialResponse();
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Picking/GetMultiPickingOrderSerials", Method.Get)
+                .AddQueryParameter("isPicked", isPicked.ToString())
+                .AddQueryParameter("isPacked", isPacked.ToString())
+                .AddQueryParameter("isIssued", isIssued.ToString())
+                .AddBody(orderList));
         }
 
         public static async Task<ResponseMessage> CreateTransferPicking(List<JsonItemSerial> serialList, JsonLocation destinationLoc, JsonLocation subWarehouse, JsonType Type)
