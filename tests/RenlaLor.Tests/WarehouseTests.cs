@@ -19,6 +19,18 @@ namespace RenlaLor.Tests
             _server = server;
         }
 
+        /// <summary>A server on its own copy of the seed, signed in with the sled connected, on the home screen.</summary>
+        private ServerFixture OwnServerWithReader()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            Screen.Back();
+            Screen.Tap("Yes");
+            return server;
+        }
+
         [Fact]
         public void ReadSerialsArePutAwayToTheBin()
         {
@@ -61,12 +73,7 @@ namespace RenlaLor.Tests
         [Fact]
         public void TheSerialsOfADeliveryOrderAreReadAndIssued()
         {
-            var data = System.IO.Path.GetTempFileName();
-            System.IO.File.Copy(_server.Seed, data, true);
-            using var server = _server.On(data);
-            AppHost.QuantityCheck(server, reader: true);
-            Screen.Back();
-            Screen.Tap("Yes");
+            using var server = OwnServerWithReader();
             GlobalVariables.OpMode = OperationMode.Issuance;
             var orders = new System.Collections.Generic.List<string> { "DO-7001" };
             var serials = RenlaLor.Services.SyncService.GetMultiDeliveryOrderSerials(orders).Result.SerialNos;
@@ -83,12 +90,7 @@ namespace RenlaLor.Tests
         [Fact]
         public void ReadSerialsAreMergedIntoAKeyedSerialOfTheSameItem()
         {
-            var data = System.IO.Path.GetTempFileName();
-            System.IO.File.Copy(_server.Seed, data, true);
-            using var server = _server.On(data);
-            AppHost.QuantityCheck(server, reader: true);
-            Screen.Back();
-            Screen.Tap("Yes");
+            using var server = OwnServerWithReader();
             GlobalVariables.OpMode = OperationMode.Merge;
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new MergePage(), false));
             AppHost.WaitFor("[MergePage]");
@@ -110,12 +112,7 @@ namespace RenlaLor.Tests
         [Fact]
         public void ReadSerialsArePutOnAScannedPallet()
         {
-            var data = System.IO.Path.GetTempFileName();
-            System.IO.File.Copy(_server.Seed, data, true);
-            using var server = _server.On(data);
-            AppHost.QuantityCheck(server, reader: true);
-            Screen.Back();
-            Screen.Tap("Yes");
+            using var server = OwnServerWithReader();
             GlobalVariables.OpMode = OperationMode.Palletize;
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PalletPage(), false));
             AppHost.WaitFor("[PalletPage]");
@@ -136,12 +133,7 @@ namespace RenlaLor.Tests
         [Fact]
         public void PickedSerialsArePackedUntilNoneAreLeft()
         {
-            var data = System.IO.Path.GetTempFileName();
-            System.IO.File.Copy(_server.Seed, data, true);
-            using var server = _server.On(data);
-            AppHost.QuantityCheck(server, reader: true);
-            Screen.Back();
-            Screen.Tap("Yes");
+            using var server = OwnServerWithReader();
             var orders = new System.Collections.Generic.List<string> { "PL-8001" };
             var serials = RenlaLor.Services.SyncService.GetMultiPickingOrderSerials(orders, true, false).Result.SerialNos;
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PackingPage(serials, orders), false));
