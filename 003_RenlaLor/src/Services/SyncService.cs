@@ -1229,31 +1229,7 @@ namespace RenlaLor.Services
         /// </summary>
         public static async Task<ResponseMessage> UpdateDeliveryOrderBySerials(List<JsonItemSerial> serialList, JsonMobileIssuanceDetails issuanceDetail)
         {
-            var resp = new ResponseMessage();
-
-            try
-            {
-                var request = new RestRequest("V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", Method.Post)
-                    .AddJsonBody(new { Warehouse = GlobalVariables.LoginAuth.Location, SerialList = serialList, IssuanceDetail = issuanceDetail });
-
-                var response = await restClient.ExecuteAsync(request);
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    resp = JsonSerializer.Deserialize<ResponseMessage>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
-                }
-                else
-                {
-                    resp.Success = false;
-                    resp.Message = response.ErrorMessage;
-                }
-            }
-            catch (Exception ex)
-            {
-                resp.Success = false;
-                resp.Message = ex.Message;
-            }
-
-            return resp;
+            return BatchFunction("Delivery", "UpdateDeliveryOrderBySerials", Method.Post, serialList: serialList, issuanceDetail: issuanceDetail);
         }
 
         public static async Task<ResponseMessage> CompleteDeliveryOrderByDoc(string orderNo, string signature, string image = null)
@@ -1469,7 +1445,8 @@ namespace RenlaLor.Services
                                                      JsonType type = null,
                                                      JsonLocation subWarehouse = null,
                                                      List<JsonItemSerial> wrongSerialList = null,
-                                                     bool isNew = false)
+                                                     bool isNew = false,
+                                                     JsonMobileIssuanceDetails issuanceDetail = null)
         {
             var resp = new ResponseMessage();
 
@@ -1484,7 +1461,7 @@ namespace RenlaLor.Services
                     ["detail"] = detail, ["isPairing"] = isPairing, ["stockCountType"] = stockCountType, ["destinationLoc"] = destinationLoc,
                     ["remark"] = remark, ["signature"] = signature, ["image"] = image, ["master"] = master, ["selectedUom"] = selectedUom,
                     ["pairingSerial"] = pairingSerial, ["isSerial"] = IsSerial, ["details"] = details, ["type"] = type,
-                    ["subWarehouse"] = subWarehouse, ["wrongSerialList"] = wrongSerialList, ["isNew"] = isNew
+                    ["subWarehouse"] = subWarehouse, ["wrongSerialList"] = wrongSerialList, ["isNew"] = isNew, ["issuanceDetail"] = issuanceDetail
                 }.Where(x => x.Value != null).ToDictionary(x => x.Key, x => x.Value);
                 var request = new RestRequest("V2/Dorvanix/" + controllerKey + "/" + apiKey, method).AddJsonBody(body);
 
