@@ -230,6 +230,20 @@ app.MapPut("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderDetails", (OrderQue
     });
 });
 
+// The serials of receiving orders, by number, still to receive for the given item codes.
+app.MapGet("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderSerialsByCode", async (HttpRequest request, string orders) =>
+{
+    var codes = await EpcList(request);
+    var ids = store.Orders.Where(o => orders.Split(',').Contains(o.OrderNo)).Select(o => o.OrderId).ToList();
+    if (ids.Count == 0)
+        return Results.Json(new { success = false, message = $"Order {orders} not found" });
+    return Results.Json(new
+    {
+        success = true,
+        serialNos = store.Tags.Where(t => ids.Contains(t.OrderId) && !t.IsReceived && codes.Contains(store.Items.First(i => i.ItemMasterId == t.ItemMasterId).Code)).Select(ItemSerialOf)
+    });
+});
+
 app.MapGet("/Api/V2/Dorvanix/Data/CheckReceivingSerial", (string serialNo, long orderId) =>
 {
     var tag = store.FindTag(serialNo);
@@ -379,7 +393,7 @@ app.MapPost("/Api/V2/Dorvanix/Print/GetPrintingTemplate", (string type, bool isP
 object ItemSerialOf(Tag tag)
 {
     var item = store.Items.First(i => i.ItemMasterId == tag.ItemMasterId);
-    return new { serialNo = tag.Epc, epcNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, qty = tag.Qty, suggestedLocations = tag.BinCode, pallet = tag.Pallet };
+    return new { serialNo = tag.Epc, epcNo = tag.Epc, regradedSerialNo = tag.Epc, itemMasterId = item.ItemMasterId, itemMasterCode = item.Code, regradedItemMasterCode = item.Code, qty = tag.Qty, suggestedLocations = tag.BinCode, pallet = tag.Pallet };
 }
 
 app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByEpcList", async (HttpRequest request, bool isPutaway) =>
@@ -526,6 +540,53 @@ app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", async (HttpRe
     if (orders.Count == 0)
         return Results.Json(new { success = false, message = "Picking order not found" });
     return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => (t.Package != null) == isPacked).Select(ItemSerialOf) });
+});
+
+// Picking: what is left to pick on the lines of a picking order for some item codes, the serials
+// put away in its warehouse that can be picked for them, and picking serials to the order.
+IEnumerable<(Item Item, decimal Qty)> LeftToPick(DeliveryOrder order, List<string> codes) => order.Lines
+    .Select(l => (Item: store.Items.First(i => i.ItemMasterId == l.ItemMasterId), Qty: l.OrderQty - order.Serials.Count(s => store.FindTag(s).ItemMasterId == l.ItemMasterId)))
+    .Where(x => (codes == null || codes.Contains(x.Item.Code)) && x.Qty > 0);
+
+bool Pickable(Tag tag, DeliveryOrder order) => tag != null && tag.IsActive && !tag.IsIssued && tag.BinCode != null
+    && tag.WarehouseId == order.WarehouseId && !store.PickingOrders.Any(o => o.Serials.Contains(tag.Epc));
+
+app.MapGet("/Api/V2/Dorvanix/Picking/GetPickingOrderDetailsBySku", async (HttpRequest request, string orderNo) =>
+{
+    var codes = await EpcList(request);
+    var order = store.PickingOrders.FirstOrDefault(o => o.OrderNo == orderNo);
+    return order == null
+        ? Results.Json(new { success = false, message = $"Picking order {orderNo} not found" })
+        : Results.Json(new { success = true, details = LeftToPick(order, codes).Select(x => new { itemMasterCode = x.Item.Code, description = x.Item.Description, orderQty = x.Qty }) });
+});
+
+app.MapGet("/Api/V2/Dorvanix/Picking/GetPickingOrderSerialsBySku", async (HttpRequest request, string orderNo) =>
+{
+    var codes = await EpcList(request);
+    var order = store.PickingOrders.FirstOrDefault(o => o.OrderNo == orderNo);
+    if (order == null)
+        return Results.Json(new { success = false, message = $"Picking order {orderNo} not found" });
+    var items = LeftToPick(order, codes).Select(x => x.Item.ItemMasterId).ToList();
+    return Results.Json(new { success = true, serialNos = store.Tags.Where(t => items.Contains(t.ItemMasterId) && Pickable(t, order)).Select(ItemSerialOf) });
+});
+
+app.MapPost("/Api/V2/Dorvanix/Picking/UpdatePickingSerial", (IssuePosting posting, HttpContext context) =>
+{
+    var order = store.PickingOrders.FirstOrDefault(o => o.OrderNo == posting.OrderNo);
+    if (order == null)
+        return Results.Json(new { success = false, message = $"Picking order {posting.OrderNo} not found" });
+    var tags = posting.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (tags.Count == 0 || tags.Any(t => !Pickable(t, order)))
+        return Results.Json(new { success = false, message = "A serial cannot be picked" });
+    var left = LeftToPick(order, null).ToList();
+    if (tags.GroupBy(t => t.ItemMasterId).Any(g => g.Count() > left.Where(x => x.Item.ItemMasterId == g.Key).Sum(x => x.Qty)))
+        return Results.Json(new { success = false, message = $"More serials than {order.OrderNo} has left to pick" });
+    foreach (var tag in tags)
+    {
+        order.Serials.Add(tag.Epc);
+        Record(tag, "Picking", "Picked on " + order.OrderNo, Me(context));
+    }
+    return Results.Json(new { success = true, message = $"{tags.Count} serials picked on {order.OrderNo}" });
 });
 
 app.MapPost("/Api/V2/Dorvanix/Packing/CreatePacking", (SerialChange change, HttpContext context) =>

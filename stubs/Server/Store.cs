@@ -171,11 +171,13 @@ namespace StandIn.Server
         public string OrderNo { get; set; }
         public int WarehouseId { get; set; }
         public List<string> Serials { get; set; } = new List<string>();
+        public List<OrderLine> Lines { get; set; } = new List<OrderLine>();
     }
 
     public class IssuePosting
     {
         public List<PostedSerial> SerialList { get; set; } = new List<PostedSerial>();
+        public string OrderNo { get; set; }
         public Location Warehouse { get; set; }
     }
 

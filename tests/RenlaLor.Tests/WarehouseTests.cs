@@ -155,6 +155,58 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
+        public void TickedLinesOfAPickingOrderArePickedUntilNoneAreLeft()
+        {
+            using var server = OwnServerWithReader();
+            GlobalVariables.OpMode = OperationMode.Picking;
+            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", Description = "Baseball cap", OrderQty = 1, RowCheck = true } };
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage("PL-8001", details), false));
+            AppHost.WaitFor("[OrderDetailsPage]");
+            Screen.Tap("Confirm_Btn");
+            Assert.Contains("F80100000010000000000006", AppHost.WaitFor("[PickingPage]"));
+
+            AppHost.Read("F80100000010000000000005", "F80100000010000000000006");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.IssuanceViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 2);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "More serials than PL-8001 has left to pick"));
+            Screen.Answer("OK");
+            Screen.Tap("Clear");
+            Assert.Contains("F80100000010000000000005", AppHost.WaitFor("F80100000010000000000006"));
+            AppHost.Read("F80100000010000000000005");
+            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.IssuanceViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials picked on PL-8001"));
+            Screen.Answer("OK");
+            AppHost.Until(() => Screen.Front() is not PickingPage && Screen.Front() is not OrderDetailsPage);
+        }
+
+        [Fact]
+        public void TheSerialsOfTickedReceivingLinesArePrinted()
+        {
+            var output = System.IO.Path.GetTempFileName();
+            System.Environment.SetEnvironmentVariable("PRINTER_OUTPUT", output);
+            AppHost.Home(_server, "alice", "alice123");
+            Android.Bluetooth.BluetoothAdapter.DefaultAdapter.Declare("ZQ520", "AC:3F:A4:00:00:01");
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PrinterListPage(), false));
+            Screen.Tap("Search");
+            Screen.Tap("ZQ520");
+            Screen.Answer("Yes");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Wish to calibrate the printer?"));
+            Screen.Answer("No");
+
+            GlobalVariables.OpMode = OperationMode.Print;
+            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", OrderQty = 1, RowCheck = true } };
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage(new System.Collections.Generic.List<string> { "GR-5002" }, details), false));
+            AppHost.WaitFor("[OrderDetailsPage]");
+            Screen.Tap("Confirm_Btn");
+            Assert.Contains("F80100000010000000000002 SKU-CAP", AppHost.WaitFor("[ReceivingPage]"));
+            Screen.Do(() => ((RenlaLor.ViewModels.IssuanceViewModel)Screen.Front().BindingContext).AllSerials[0].RowCheck = true);
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Selected labels successfully printed"));
+            Assert.Contains("^FDF80100000010000000000002", System.IO.File.ReadAllText(output));
+        }
+
+        [Fact]
         public void AKeyedSerialIsSplitIntoLabels()
         {
             var data = System.IO.Path.GetTempFileName();

@@ -1019,6 +1019,16 @@ namespace RenlaLor.Services
                 .AddBody(orderList));
         }
 
+        /// <summary>
+        /// The serials of the receiving orders still to receive, for the items of the given lines.
+        /// </summary>
+        public static async Task<JsonItemSerialResponse> GetMultiReceivingOrderSerialsByCode(List<string> orderList, List<JsonItemOrderDetails> details)
+        {
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Receiving/GetMultiReceivingOrderSerialsByCode", Method.Get)
+                .AddQueryParameter("orders", string.Join(",", orderList))
+                .AddBody(details.Select(x => x.ItemMasterCode).ToList()));
+        }
+
         public static async Task<JsonItemSerialResponse> GetMultiDiscrepancyOrderSerials(List<string> orderList, bool isPutaway = false)
         {
             return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Discrepancy/GetMultiDiscrepancyOrderSerials", Method.Get)
@@ -1121,14 +1131,24 @@ namespace RenlaLor.Services
             return new JsonItemOrderDetailsResponse();
         }
 
-        public static async Task<JsonItemOrderDetailsResponse> GetPickingOrderDetailsBySku(string pickingDetails, bool isPicked)
+        /// <summary>
+        /// The lines of the picking order for the items of the given lines, with what is still to pick.
+        /// </summary>
+        public static async Task<JsonItemOrderDetailsResponse> GetPickingOrderDetailsBySku(string orderNo, List<JsonItemOrderDetails> details)
         {
-            return new JsonItemOrderDetailsResponse();
+            return await Fetch<JsonItemOrderDetailsResponse>(new RestRequest("V2/Dorvanix/Picking/GetPickingOrderDetailsBySku", Method.Get)
+                .AddQueryParameter("orderNo", orderNo)
+                .AddBody(details.Select(x => x.ItemMasterCode).ToList()));
         }
 
-        public static async Task<JsonItemSerialResponse> GetPickingOrderSerialsBySku(string pickingDetails, bool isPicked)
+        /// <summary>
+        /// The serials of the warehouse that can be picked for the items of the given lines.
+        /// </summary>
+        public static async Task<JsonItemSerialResponse> GetPickingOrderSerialsBySku(string orderNo, List<JsonItemOrderDetails> details)
         {
-            return new JsonItemSerialResponse();
+            return await Fetch<JsonItemSerialResponse>(new RestRequest("V2/Dorvanix/Picking/GetPickingOrderSerialsBySku", Method.Get)
+                .AddQueryParameter("orderNo", orderNo)
+                .AddBody(details.Select(x => x.ItemMasterCode).ToList()));
         }
 
         public static async Task<JsonItemSerialResponse> GetPickingOrderSerials(string orderNo, bool isPicked)
@@ -1157,7 +1177,7 @@ namespace RenlaLor.Services
 
         public static async Task<ResponseMessage> UpdatePickingSerial(List<JsonItemSerial> serialList, string orderNo)
         {
-            return new ResponseMessage();
+            return BatchFunction("Picking", "UpdatePickingSerial", Method.Post, serialList: serialList, orderNo: orderNo);
         }
         #endregion
 

@@ -60,6 +60,24 @@ namespace RenlaLor.ViewModels
             IssuanceDetail = detail;
         }
 
+        /// <summary>
+        /// The serials of the ticked lines of receiving orders.
+        /// </summary>
+        public IssuanceViewModel(List<JsonItemSerial> serialList, List<string> orderNos, List<JsonItemOrderDetails> details)
+            : this(serialList, orderNos, (JsonMobileIssuanceDetails)null)
+        {
+            AllDetails = new ObservableCollection<JsonItemOrderDetails>(details);
+        }
+
+        /// <summary>
+        /// The serials of the ticked lines of one order, for picking.
+        /// </summary>
+        public IssuanceViewModel(List<JsonItemSerial> serialList, List<JsonItemOrderDetails> details, string orderNo)
+            : this(serialList, new List<string> { orderNo }, details)
+        {
+            OrderNo = orderNo;
+        }
+
         private void SubscribeKeyboard()
         {
             // Only the C72 model sends its trigger as keyboard messages. Other models report it
@@ -446,13 +464,20 @@ namespace RenlaLor.ViewModels
 
             try
             {
-                // Outside Issuance mode, nothing is uploaded and the method returns false.
-                if (GlobalVariables.OpMode == OperationMode.Issuance)
+                // Picking posts the scanned serials to its order. Outside Issuance and Picking
+                // mode, nothing is uploaded and the method returns false.
+                bool isPicking = GlobalVariables.OpMode == OperationMode.Picking || GlobalVariables.OpMode == OperationMode.TransferPicking;
+                if (GlobalVariables.OpMode == OperationMode.Issuance || isPicking)
                 {
+                    if (isPicking)
+                    {
+                        using (_Dialogs.Loading("Uploading data to cloud...", null, null, true))
+                            ret = await SyncService.UpdatePickingSerial(ScannedSerials, OrderNo);
+                    }
                     // For a non-export issue, every expected serial must have been scanned
                     // (AllSerials empty) before upload. For an export, any non-zero number of
                     // scans is enough.
-                    if (IssuanceDetail.IsExport == false)
+                    else if (IssuanceDetail.IsExport == false)
                     {
                         if (AllSerials.Count == 0)
                         {
@@ -529,9 +554,12 @@ namespace RenlaLor.ViewModels
                 {
                     await Task.Run(async () =>
                     {
-                        // The serials are reloaded for all order numbers given at construction.
-                        // The two false flags are passed through as they stand.
-                        resp = await SyncService.GetMultiDeliveryOrderSerials(OrderNos, false, false);
+                        // The serials are reloaded for all order numbers given at construction,
+                        // and for receiving and picking only for their lines. The two false flags
+                        // are passed through as they stand.
+                        resp = AllDetails == null ? await SyncService.GetMultiDeliveryOrderSerials(OrderNos, false, false)
+                            : OrderNo == null ? await SyncService.GetMultiReceivingOrderSerialsByCode(OrderNos, AllDetails.ToList())
+                            : await SyncService.GetPickingOrderSerialsBySku(OrderNo, AllDetails.ToList());
                     });
                 }
 

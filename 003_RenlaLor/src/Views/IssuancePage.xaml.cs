@@ -22,6 +22,14 @@ namespace RenlaLor.Views
         private Color _previousColor;
 
         public IssuancePage(List<JsonItemSerial> serialList, List<string> orderNos, JsonMobileIssuanceDetails details)
+            : this(new IssuanceViewModel(serialList, orderNos, details))
+        {
+        }
+
+        /// <summary>
+        /// Receiving and picking show their serials on this page with a view model of their own.
+        /// </summary>
+        protected IssuancePage(IssuanceViewModel viewModel)
         {
             InitializeComponent();
 
@@ -31,16 +39,16 @@ namespace RenlaLor.Views
             // The view model is both the binding context, for the ShowBtn and AllSerials bindings,
             // and the field the handlers use. It must exist before SetDynamicView builds the
             // templates that bind to its items.
-            BindingContext = _viewModel = new IssuanceViewModel(serialList, orderNos, details);
+            BindingContext = _viewModel = viewModel;
             SetDynamicView();
         }
 
         public void SetDynamicView()
         {
-            // The operation mode is read only once, when the page is built. Print mode gets a
+            // The operation mode is read only once, when the page is built. The print modes get a
             // four-column list with a checkbox column and a single Confirm button. Other modes get
             // three columns plus Key In, Confirm and Clear.
-            if(GlobalVariables.OpMode == OperationMode.IssuancePrint)
+            if(GlobalVariables.OpMode == OperationMode.IssuancePrint || GlobalVariables.OpMode == OperationMode.Print)
             {
                 Grid HeaderLayout;
                 HeaderLayout = new Grid
@@ -318,10 +326,10 @@ namespace RenlaLor.Views
         private async void Confirm_Clicked(object sender, EventArgs e)
         {
             IsEnabled = false;
-            // In print mode Confirm prints the selected labels and leaves the page open for more
+            // In the print modes Confirm prints the selected labels and leaves the page open for more
             // printing. In other modes the page closes only when UploadData returns true, so a
             // failed upload leaves the serials on screen.
-            if (GlobalVariables.OpMode == OperationMode.IssuancePrint)
+            if (GlobalVariables.OpMode == OperationMode.IssuancePrint || GlobalVariables.OpMode == OperationMode.Print)
             {
                 PrinterResponse printerResponse = await _viewModel.Print();
                 if (printerResponse.Success)
