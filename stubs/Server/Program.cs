@@ -416,7 +416,15 @@ app.MapGet("/Api/V2/Dorvanix/Data/GetBinLocationByLoc", (int warehouseId, string
         : Results.Json(new { success = true, location = new { binId = bin.BinId, code = bin.Code, warehouseId = bin.WarehouseId } });
 });
 
-app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateSerialBin", (BinPosting posting, HttpContext context) =>
+// The serials of receiving orders, by id, not put away yet.
+app.MapGet("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderSerials", async (HttpRequest request) =>
+{
+    var ids = (await EpcList(request)).Select(long.Parse).ToList();
+    return Results.Json(new { success = true, serialNos = store.Tags.Where(t => ids.Contains(t.OrderId) && t.IsActive && t.BinCode == null).Select(ItemSerialOf) });
+});
+
+// Serials put away to a bin, given by code or id; order putaways post the same way.
+IResult PutAway(BinPosting posting, HttpContext context)
 {
     var bin = store.Bins.FirstOrDefault(b => b.Code == posting.BinCode || b.BinId.ToString() == posting.BinCode);
     if (bin == null || bin.WarehouseId != posting.Warehouse?.WarehouseId)
@@ -431,7 +439,10 @@ app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateSerialBin", (BinPosting posting, Htt
         Record(tag, "Putaway", "Put away to " + bin.Code, Me(context));
     }
     return Results.Json(new { success = true, message = $"{tags.Count} serials put away to {bin.Code}" });
-});
+}
+app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateSerialBin", PutAway);
+app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateDeliveryOrderSerialBin", PutAway);
+app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateDiscrepancyOrderSerialBin", PutAway);
 
 // Stock take: the serials put away to a bin, and the counts of one; what was not counted goes missing.
 app.MapGet("/Api/V2/Dorvanix/StockCount/GetAllSerialsByBin", (int warehouseId, string type, string binCode) => Results.Json(new

@@ -50,6 +50,33 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
+        public void ReadSerialsOfAReceivingOrderArePutAwayToAScannedBin()
+        {
+            using var server = OwnServerWithReader();
+            GlobalVariables.OpMode = OperationMode.ReceivingPutaway;
+            var orders = new System.Collections.Generic.List<JsonDataClass.JsonItemOrder> { new JsonDataClass.JsonItemOrder { OrderId = 5002, OrderNo = "GR-5002" } };
+            var serials = RenlaLor.Services.SyncService.GetMultiReceivingOrderSerials(orders.Select(x => x.OrderId.ToString()).ToList()).Result.SerialNos;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage(serials, orders), false));
+            AppHost.WaitFor("[PutawayPage]");
+
+            AppHost.Read("F80100000010000000000001");
+            var putaway = Screen.Do(() => (RenlaLor.ViewModels.PutawayViewModel)Screen.Front().BindingContext);
+            var before = putaway.AllSerials;
+            AppHost.Until(() => Screen.Do(() => putaway.ScannedSerials.Count) == 1);
+            Screen.Tap("Confirm_Btn");
+            AppHost.WaitFor("[BarcodeScanPage]");
+            Screen.Type("RackEntry", "R01");
+            Screen.Type("LevelEntry", "2");
+            Screen.Tap("SearchButton");
+            AppHost.WaitFor("R01-2");
+            Screen.Tap("ConfirmButton");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials put away to R01-2"));
+            Screen.Answer("OK");
+            AppHost.Until(() => Screen.Do(() => putaway.AllSerials != before));
+            Assert.Equal("F80100000010000000000002", Screen.Do(() => putaway.AllSerials.Single().SerialNo));
+        }
+
+        [Fact]
         public void ABinIsCountedAndWhatWasNotCountedIsMissing()
         {
             AppHost.QuantityCheck(_server, reader: true);
