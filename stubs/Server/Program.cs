@@ -423,6 +423,16 @@ app.MapGet("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderSerials", async (Ht
     return Results.Json(new { success = true, serialNos = store.Tags.Where(t => ids.Contains(t.OrderId) && t.IsActive && t.BinCode == null).Select(ItemSerialOf) });
 });
 
+// The serials of discrepancy orders, by number, not put away yet.
+app.MapGet("/Api/V2/Dorvanix/Discrepancy/GetMultiDiscrepancyOrderSerials", async (HttpRequest request) =>
+{
+    var orderNos = await EpcList(request);
+    var orders = store.DiscrepancyOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
+    if (orders.Count == 0)
+        return Results.Json(new { success = false, message = "Discrepancy order not found" });
+    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => t.BinCode == null).Select(ItemSerialOf) });
+});
+
 // Serials put away to a bin, given by code or id; order putaways post the same way.
 IResult PutAway(BinPosting posting, HttpContext context)
 {

@@ -194,6 +194,7 @@ namespace StandIn.Server
         public List<Bin> Bins { get; set; } = new List<Bin>();
         public List<DeliveryOrder> DeliveryOrders { get; set; } = new List<DeliveryOrder>();
         public List<DeliveryOrder> PickingOrders { get; set; } = new List<DeliveryOrder>();
+        public List<DeliveryOrder> DiscrepancyOrders { get; set; } = new List<DeliveryOrder>();
 
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 
