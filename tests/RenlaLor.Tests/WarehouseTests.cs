@@ -186,6 +186,8 @@ namespace RenlaLor.Tests
         {
             using var server = OwnServerWithReader();
             GlobalVariables.OpMode = OperationMode.Picking;
+            // Nothing posted yet in this run of the app, so the page keeps the lines as given.
+            GlobalVariables.IsPosted = false;
             var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", Description = "Baseball cap", OrderQty = 1, RowCheck = true } };
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage("PL-8001", details), false));
             AppHost.WaitFor("[OrderDetailsPage]");
