@@ -17,7 +17,7 @@ namespace RenlaLor.Views
         }
 
         public ReceivingPage(string orderNo, JsonItemOrderDetails detail)
-            : base(new IssuanceViewModel(new List<JsonItemSerial>(), new List<JsonItemOrderDetails> { detail }, orderNo))
+            : base(new IssuanceViewModel(new List<JsonItemSerial>(), new List<string> { orderNo }, new List<JsonItemOrderDetails> { detail }))
         {
             Title = "Receiving";
         }
