@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Net;
 
 namespace JsonDataClass
@@ -61,7 +62,23 @@ namespace JsonDataClass
         public JsonLocation Location { get; set; }
     }
 
-    public class JsonItemSerial
+    /// <summary>
+    /// A list row with a tick box; RowCheck notifies, so the row boxes follow Select All.
+    /// </summary>
+    public class JsonCheckableRow : INotifyPropertyChanged
+    {
+        private bool _rowCheck;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public bool RowCheck
+        {
+            get { return _rowCheck; }
+            set { _rowCheck = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("RowCheck")); }
+        }
+    }
+
+    public class JsonItemSerial : JsonCheckableRow
     {
         public long ItemSerialId { get; set; }
         public string SerialNo { get; set; }
@@ -75,7 +92,6 @@ namespace JsonDataClass
         public string ItemMasterCode { get; set; }
         public string RegradedSerialNo { get; set; }
         public string RegradedItemMasterCode { get; set; }
-        public bool RowCheck { get; set; }
         public List<string> Images { get; set; }
         public string SuggestedLocations { get; set; }
     }
@@ -154,9 +170,8 @@ namespace JsonDataClass
     {
     }
 
-    public class JsonItemOrderDetails
+    public class JsonItemOrderDetails : JsonCheckableRow
     {
-        public bool RowCheck { get; set; }
         public string ItemMasterCode { get; set; }
         public string Description { get; set; }
         public decimal OrderQty { get; set; }
