@@ -475,13 +475,15 @@ app.MapPost("/Api/V2/Dorvanix/StockCount/UpdateInventory", (BinPosting posting, 
 });
 
 // Issuance: the serials of delivery orders still to issue, and issuing them.
-app.MapGet("/Api/V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", async (HttpRequest request) =>
+// For a transfer putaway, the issued serials not put away since they were issued.
+app.MapGet("/Api/V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", async (HttpRequest request, bool isPutaway) =>
 {
     var orderNos = await EpcList(request);
     var orders = store.DeliveryOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
     if (orders.Count == 0)
         return Results.Json(new { success = false, message = "Delivery order not found" });
-    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => !t.IsIssued).Select(ItemSerialOf) });
+    var tags = orders.SelectMany(o => o.Serials).Select(store.FindTag);
+    return Results.Json(new { success = true, serialNos = (isPutaway ? tags.Where(t => t.IsIssued && t.History.LastOrDefault()?.TranType == "Issuance") : tags.Where(t => !t.IsIssued)).Select(ItemSerialOf) });
 });
 
 app.MapPost("/Api/V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", (IssuePosting posting, HttpContext context) =>
