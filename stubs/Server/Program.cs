@@ -424,14 +424,8 @@ app.MapGet("/Api/V2/Dorvanix/Receiving/GetMultiReceivingOrderSerials", async (Ht
 });
 
 // The serials of discrepancy orders, by number, not put away yet.
-app.MapGet("/Api/V2/Dorvanix/Discrepancy/GetMultiDiscrepancyOrderSerials", async (HttpRequest request) =>
-{
-    var orderNos = await EpcList(request);
-    var orders = store.DiscrepancyOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
-    if (orders.Count == 0)
-        return Results.Json(new { success = false, message = "Discrepancy order not found" });
-    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => t.BinCode == null).Select(ItemSerialOf) });
-});
+app.MapGet("/Api/V2/Dorvanix/Discrepancy/GetMultiDiscrepancyOrderSerials", (HttpRequest request) =>
+    OrderSerials(request, store.DiscrepancyOrders, "Discrepancy", t => t.BinCode == null));
 
 // Serials put away to a bin, given by code or id; order putaways post the same way.
 IResult PutAway(BinPosting posting, HttpContext context)
@@ -474,17 +468,20 @@ app.MapPost("/Api/V2/Dorvanix/StockCount/UpdateInventory", (BinPosting posting, 
     return Results.Json(new { success = true, message = $"{counts.Count(c => c.CountedQty > 0)} counted, {counts.Count(c => c.CountedQty <= 0)} missing" });
 });
 
-// Issuance: the serials of delivery orders still to issue, and issuing them.
-// For a transfer putaway, the issued serials not put away since they were issued.
-app.MapGet("/Api/V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", async (HttpRequest request, bool isPutaway) =>
+// The serials of the orders of a list, by the numbers in the body, that the filter keeps.
+async Task<IResult> OrderSerials(HttpRequest request, List<DeliveryOrder> list, string kind, Func<Tag, bool> keep)
 {
     var orderNos = await EpcList(request);
-    var orders = store.DeliveryOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
+    var orders = list.Where(o => orderNos.Contains(o.OrderNo)).ToList();
     if (orders.Count == 0)
-        return Results.Json(new { success = false, message = "Delivery order not found" });
-    var tags = orders.SelectMany(o => o.Serials).Select(store.FindTag);
-    return Results.Json(new { success = true, serialNos = (isPutaway ? tags.Where(t => t.IsIssued && t.History.LastOrDefault()?.TranType == "Issuance") : tags.Where(t => !t.IsIssued)).Select(ItemSerialOf) });
-});
+        return Results.Json(new { success = false, message = kind + " order not found" });
+    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(keep).Select(ItemSerialOf) });
+}
+
+// Issuance: the serials of delivery orders still to issue, and issuing them; for a transfer
+// putaway, the issued serials not put away since they were issued.
+app.MapGet("/Api/V2/Dorvanix/Delivery/GetMultiDeliveryOrderSerials", (HttpRequest request, bool isPutaway) =>
+    OrderSerials(request, store.DeliveryOrders, "Delivery", t => isPutaway ? t.IsIssued && t.History.LastOrDefault()?.TranType == "Issuance" : !t.IsIssued));
 
 app.MapPost("/Api/V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", (IssuePosting posting, HttpContext context) =>
 {
@@ -556,14 +553,8 @@ app.MapPost("/Api/V2/Dorvanix/Pallet/UpdatePallet", (SerialChange change, HttpCo
 });
 
 // Packing: the picked serials of picking orders still to pack, and packing some into a new package.
-app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", async (HttpRequest request, bool isPacked) =>
-{
-    var orderNos = await EpcList(request);
-    var orders = store.PickingOrders.Where(o => orderNos.Contains(o.OrderNo)).ToList();
-    if (orders.Count == 0)
-        return Results.Json(new { success = false, message = "Picking order not found" });
-    return Results.Json(new { success = true, serialNos = orders.SelectMany(o => o.Serials).Select(store.FindTag).Where(t => (t.Package != null) == isPacked).Select(ItemSerialOf) });
-});
+app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", (HttpRequest request, bool isPacked) =>
+    OrderSerials(request, store.PickingOrders, "Picking", t => (t.Package != null) == isPacked));
 
 // Picking: what is left to pick on the lines of a picking order for some item codes, the serials
 // put away in its warehouse that can be picked for them, and picking serials to the order.

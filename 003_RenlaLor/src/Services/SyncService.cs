@@ -914,33 +914,10 @@ namespace RenlaLor.Services
         /// </summary>
         public static async Task<JsonItemPrintListResp> GetPrintingTemplate(string type, List<JsonItemSerial> serialList, bool isPrint)
         {
-            var resp = new JsonItemPrintListResp();
-
-            try
-            {
-                var request = new RestRequest("V2/Dorvanix/Print/GetPrintingTemplate", Method.Post)
-                    .AddQueryParameter("type", type)
-                    .AddQueryParameter("isPrint", isPrint.ToString())
-                    .AddJsonBody(serialList);
-
-                var response = await restClient.ExecuteAsync(request);
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    resp = JsonSerializer.Deserialize<JsonItemPrintListResp>(response.Content, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
-                }
-                else
-                {
-                    resp.Success = false;
-                    resp.Message = response.ErrorMessage;
-                }
-            }
-            catch (Exception ex)
-            {
-                resp.Success = false;
-                resp.Message = ex.Message;
-            }
-
-            return resp;
+            return await Fetch<JsonItemPrintListResp>(new RestRequest("V2/Dorvanix/Print/GetPrintingTemplate", Method.Post)
+                .AddQueryParameter("type", type)
+                .AddQueryParameter("isPrint", isPrint.ToString())
+                .AddJsonBody(serialList));
         }
 
         /// <summary>
@@ -1085,7 +1062,7 @@ namespace RenlaLor.Services
         }
 
         /// <summary>
-        /// Sends a read request on the signed-in client and reads its reply as the given envelope.
+        /// Sends a request on the signed-in client and reads its reply as the given envelope.
         /// </summary>
         private static async Task<T> Fetch<T>(RestRequest request) where T : JsonBaseResponse, new()
         {
