@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
+using SignaturePad.Forms;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 
@@ -25,13 +26,33 @@ namespace StandIn.Host
             MainLoop.Current.WaitIdle();
             // A loading dialog means the app is still at work; the person waits for it to close.
             var end = DateTime.Now.AddSeconds(30);
-            while ((HeadlessTicker.Running || Dialogs.Open.Any(d => d.Buttons.Count == 0 && !d.TakesText)) && DateTime.Now < end)
+            while ((AnimationOnScreen() || Dialogs.Open.Any(d => d.Buttons.Count == 0 && !d.TakesText)) && DateTime.Now < end)
                 System.Threading.Thread.Sleep(50);
             MainLoop.Current.WaitIdle();
             return result;
         }
 
         public static void Do(Action action) => Do(() => { action(); return true; });
+
+        /// <summary>True while an element of the page or popup in front runs an animation; what has left the screen is not waited for.</summary>
+        private static bool AnimationOnScreen()
+        {
+            if (!HeadlessTicker.Running)
+                return false;
+            var running = false;
+            MainLoop.Current.Invoke(() =>
+            {
+                var shown = new[] { Front(), AndroidHost.VisiblePage() };
+                var animations = (IDictionary)typeof(AnimationExtensions).GetField("s_animations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                foreach (var key in animations.Keys)
+                {
+                    var target = (WeakReference<IAnimatable>)key.GetType().GetProperty("Animatable").GetValue(key);
+                    if (target.TryGetTarget(out var animated) && animated is Element element && new[] { element }.Concat(Ancestors(element)).Any(e => shown.Contains(e)))
+                        running = true;
+                }
+            }).Wait();
+            return running;
+        }
 
         private static Dictionary<Element, string> Names(Page page)
         {
@@ -55,6 +76,9 @@ namespace StandIn.Host
                     return scroll.Content == null ? Enumerable.Empty<Element>() : new Element[] { scroll.Content };
                 case ContentView view:
                     return view.Content == null ? Enumerable.Empty<Element>() : new Element[] { view.Content };
+                case ListView list:
+                    // A list's header is drawn above its rows.
+                    return list.Header is View header ? new Element[] { header } : Enumerable.Empty<Element>();
                 case Layout<View> layout:
                     return layout.Children;
                 default:
@@ -94,7 +118,7 @@ namespace StandIn.Host
         }
 
         private static bool Tappable(Element e) =>
-            e is Button || e is ImageButton || e is Switch || e is CheckBox || e is TabViewItem
+            e is Button || e is ImageButton || e is Switch || e is CheckBox || e is RadioButton || e is TabViewItem
             || (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
 
         private static string Text(Element e)
@@ -106,6 +130,7 @@ namespace StandIn.Host
                 case Entry entry: return entry.Text;
                 case Editor editor: return editor.Text;
                 case TabViewItem tab: return tab.Text;
+                case RadioButton radio: return radio.Content?.ToString();
                 case Switch _:
                 case CheckBox _:
                     // A switch is known by the label beside it.
@@ -160,7 +185,7 @@ namespace StandIn.Host
                     sb.AppendLine($"  list {name}:");
                     var rows = Rows(list);
                     for (int i = 0; i < rows.Count; i++)
-                        sb.AppendLine($"    {i + 1}. {Text(rows[i])}");
+                        sb.AppendLine($"    {i + 1}. {Text(rows[i])}" + (RowCheck(rows[i]) is CheckBox check ? $" (check: {(check.IsChecked ? "on" : "off")})" : ""));
                 }
                 else if (e is TabView tabs)
                     sb.AppendLine("  tabs: " + string.Join(" | ", tabs.TabItems.Select(t => (t.IsSelected ? "*" : "") + t.Text)));
@@ -168,6 +193,10 @@ namespace StandIn.Host
                     sb.AppendLine($"  switch {name ?? Text(e)}: {(sw.IsToggled ? "on" : "off")}");
                 else if (e is CheckBox box)
                     sb.AppendLine($"  check {name ?? Text(e)}: {(box.IsChecked ? "on" : "off")}");
+                else if (e is RadioButton radio)
+                    sb.AppendLine($"  radio {name ?? Text(e)}: {(radio.IsChecked ? "on" : "off")}");
+                else if (e is SignaturePadView pad)
+                    sb.AppendLine($"  pad {name}: {pad.Points.Count()} points");
                 else if (e is InputView input)
                     sb.AppendLine($"  entry {name ?? "(" + input.Placeholder + ")"}: {Text(e)}");
                 else if (Tappable(e))
@@ -205,6 +234,9 @@ namespace StandIn.Host
                 case CheckBox box:
                     box.IsChecked = !box.IsChecked;
                     return;
+                case RadioButton radio:
+                    radio.IsChecked = true;
+                    return;
                 case TabViewItem tab:
                     var tabs = Visible(Front()).OfType<TabView>().First(t => t.TabItems.Contains(tab));
                     tabs.SelectedIndex = tabs.TabItems.IndexOf(tab);
@@ -221,12 +253,26 @@ namespace StandIn.Host
             throw new InvalidOperationException($"{e.GetType().Name} cannot be tapped");
         }
 
-        /// <summary>Taps the element by name or text, else the list row that shows that text.</summary>
+        /// <summary>The check box a list row holds, if it has one.</summary>
+        private static CheckBox RowCheck(View row) => Visible(row).OfType<CheckBox>().FirstOrDefault();
+
+        /// <summary>Taps the element by name or text, else the list row that shows that text; "check ROW" ticks the check box of a row given by its text or number.</summary>
         public static void Tap(string nameOrText) => Do(() =>
         {
             var lists = Visible(Front()).OfType<ListView>().ToList();
             foreach (var list in lists)
             {
+                if (nameOrText.StartsWith("check "))
+                {
+                    var rows = Rows(list);
+                    var wanted = nameOrText.Substring(6);
+                    var index = int.TryParse(wanted, out var n) ? n - 1 : rows.FindIndex(r => Text(r) == wanted);
+                    if (index >= 0 && index < rows.Count && RowCheck(rows[index]) is CheckBox check)
+                    {
+                        Tap(check);
+                        return;
+                    }
+                }
                 var row = Rows(list).FindIndex(r => Text(r) == nameOrText);
                 if (row >= 0 && !Visible(Front()).Any(e => Tappable(e) && Text(e) == nameOrText))
                 {
@@ -267,6 +313,15 @@ namespace StandIn.Host
         {
             var list = Find(Front(), name) as ListView ?? throw new InvalidOperationException($"'{name}' is not a list");
             TapRow(list, n - 1);
+        });
+
+        /// <summary>Draws one stroke through the points on the named signature pad.</summary>
+        public static void Draw(string name, IEnumerable<Point> stroke) => Do(() =>
+        {
+            var pad = Find(Front(), name) as SignaturePadView ?? throw new InvalidOperationException($"'{name}' is not a signature pad");
+            if (!pad.IsEnabled)
+                throw new InvalidOperationException($"'{name}' takes no strokes now");
+            pad.Points = pad.Points.Concat(stroke).ToList();
         });
 
         /// <summary>Answers the newest open dialog that takes this answer.</summary>

@@ -64,10 +64,16 @@ while ((line = Console.ReadLine()) != null)
             case "photo":
                 Camera.Photo(Path.GetFullPath(words[1]));
                 break;
+            case "draw":
+                Screen.Draw(words[1], words.Skip(2).Select(w => w.Split(',')).Select(p => new Xamarin.Forms.Point(double.Parse(p[0]), double.Parse(p[1]))));
+                break;
+            case "open":
+                Open(words[1], words[2], Regex.Match(line, "^\\s*open\\s+\\S+\\s+\\S+\\s*(.*)$").Groups[1].Value);
+                break;
             case "quit":
                 return;
             default:
-                Console.WriteLine("commands: show, type NAME TEXT, tap NAME, item NAME N, answer TEXT, back, tags EPC[:DISTANCE]..., trigger, barcode CODE, camera CODE, photo FILE, bluetooth NAME ADDRESS, quit");
+                Console.WriteLine("commands: show, type NAME TEXT, tap NAME, item NAME N, answer TEXT, back, tags EPC[:DISTANCE]..., trigger, barcode CODE, camera CODE, photo FILE, bluetooth NAME ADDRESS, draw NAME X,Y..., open MODE PAGE [ARG | ARG...], quit");
                 continue;
         }
         if (AndroidHost.Activity.IsFinishing)
@@ -88,4 +94,36 @@ while ((line = Console.ReadLine()) != null)
             Console.WriteLine("! app error: " + crash.Message);
         AndroidHost.Crashes.Clear();
     }
+}
+
+// Stands in for the caller of a screen that no route reaches: sets the operation mode and pushes the page
+// built from the arguments (text, a number, or JSON for the parameter's type).
+static void Open(string mode, string pageName, string rest)
+{
+    var args = rest.Trim() == "" ? new string[0] : rest.Split('|').Select(a => a.Trim()).ToArray();
+    var type = typeof(RenlaLor.App).Assembly.GetTypes().SingleOrDefault(t => t.Name == pageName && typeof(Xamarin.Forms.Page).IsAssignableFrom(t))
+        ?? throw new InvalidOperationException($"No page called '{pageName}'");
+    object Convert(string arg, Type to) =>
+        to == typeof(string) ? arg
+        : to.IsEnum ? Enum.Parse(to, arg)
+        : to.IsPrimitive || to == typeof(decimal) ? System.Convert.ChangeType(arg, to, System.Globalization.CultureInfo.InvariantCulture)
+        : Newtonsoft.Json.JsonConvert.DeserializeObject(arg, to);
+    object[] values = null;
+    var constructor = type.GetConstructors().Where(c => c.GetParameters().Length == args.Length).FirstOrDefault(c =>
+    {
+        try
+        {
+            values = c.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            return true;
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+    }) ?? throw new InvalidOperationException($"{pageName} takes no such arguments: " + string.Join(" or ", type.GetConstructors().Select(c => "(" + string.Join(", ", c.GetParameters().Select(p => p.ParameterType.Name + " " + p.Name)) + ")")));
+    Screen.Do(() =>
+    {
+        RenlaLor.Data.GlobalVariables.OpMode = Enum.Parse<RenlaLor.Models.OperationMode>(mode);
+        return AndroidHost.VisiblePage().Navigation.PushAsync((Xamarin.Forms.Page)constructor.Invoke(values));
+    });
 }

@@ -71,7 +71,7 @@ namespace RenlaLor.Tests
             Open(page);
             Screen.Tap("Confirm");
             Screen.Answer("OK");
-            Screen.Do(() => ((SignaturePad.Forms.SignaturePadView)page.FindByName("signatureView")).Points = new[] { new Point(10, 10), new Point(11, 11) });
+            Screen.Draw("signatureView", new[] { new Point(10, 10), new Point(11, 11) });
             Screen.Tap("Confirm");
             Assert.True(page.PageClosedTask.Wait(5000));
             Assert.NotEmpty(page.Signature);

@@ -188,9 +188,13 @@ namespace RenlaLor.Tests
             GlobalVariables.OpMode = OperationMode.Picking;
             // Nothing posted yet in this run of the app, so the page keeps the lines as given.
             GlobalVariables.IsPosted = false;
-            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", Description = "Baseball cap", OrderQty = 1, RowCheck = true } };
+            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", Description = "Baseball cap", OrderQty = 1 } };
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage("PL-8001", details), false));
             AppHost.WaitFor("[OrderDetailsPage]");
+            Screen.Tap("Confirm_Btn");
+            Screen.Answer("OK");
+            Screen.Tap("SelectAll_CheckBox");
+            Assert.Contains("SKU-CAP Baseball cap 1 (check: on)", Screen.Show());
             Screen.Tap("Confirm_Btn");
             Assert.Contains("F80100000010000000000006", AppHost.WaitFor("[PickingPage]"));
 
@@ -224,12 +228,13 @@ namespace RenlaLor.Tests
             Screen.Answer("No");
 
             GlobalVariables.OpMode = OperationMode.Print;
-            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", OrderQty = 1, RowCheck = true } };
+            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { ItemMasterCode = "SKU-CAP", OrderQty = 1 } };
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage(new System.Collections.Generic.List<string> { "GR-5002" }, details), false));
             AppHost.WaitFor("[OrderDetailsPage]");
+            Screen.Tap("check 1");
             Screen.Tap("Confirm_Btn");
             Assert.Contains("F80100000010000000000002 SKU-CAP", AppHost.WaitFor("[ReceivingPage]"));
-            Screen.Do(() => ((RenlaLor.ViewModels.IssuanceViewModel)Screen.Front().BindingContext).AllSerials[0].RowCheck = true);
+            Screen.Tap("check 1");
             Screen.Tap("Confirm");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Selected labels successfully printed"));
             Assert.Contains("^FDF80100000010000000000002", System.IO.File.ReadAllText(output));
@@ -250,14 +255,15 @@ namespace RenlaLor.Tests
 
             Screen.Tap("Key In");
             Screen.Answer("F80100000010000000000003 ");
-            AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty) == 2);
-            Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty = 2);
+            AppHost.WaitFor("entry (Total Quantity): 2");
             Screen.Tap("Confirm");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Cannot split 2 off F80100000010000000000003"));
             Screen.Answer("OK");
-            Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).SplitQty = 1);
+            Screen.Tap("Child Split");
+            Screen.Type("Total Quantity", "1");
+            Screen.Type("Label Amount", "2");
             Screen.Tap("Confirm");
-            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 split into 1 serials"));
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 split into 2 serials"));
         }
     }
 }
