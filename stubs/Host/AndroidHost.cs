@@ -35,6 +35,9 @@ namespace StandIn.Host
                 Com.Zebra.Rfid.Api3.RFIDReader.Active?.Disconnect();
                 foreach (var dialog in Dialogs.Open)
                     Dialogs.Close(dialog);
+                // The page of the old run leaves the screen, and lets go of the reader.
+                if (_visible != null)
+                    Send(_visible, "SendDisappearing");
                 _visible = null;
                 Activity = (Activity)Activator.CreateInstance(type);
                 Activity.PerformCreate(new Android.OS.Bundle());

@@ -103,7 +103,7 @@ app.MapGet("/Api/V2/Data/GetSerialDetails", (string serialNo) =>
             itemMasterId = item.ItemMasterId,
             image = item.Image,
             serialNo = tag.Epc,
-            qty = 1,
+            qty = tag.Qty,
             itemMasterCode = item.Code,
             description = item.Description,
             itemCategory = item.Category,
@@ -210,6 +210,35 @@ void Record(Tag tag, string tranType, string desc, User user)
     tag.History.Add(new TagEvent { TranType = tranType, TranDate = DateTime.Now, TranLocation = store.Locations.FirstOrDefault(l => l.WarehouseId == tag.WarehouseId)?.Code, TranDesc = desc + " by " + user.Username });
 }
 
+const string NoSerials = "No serials to post";
+
+// A tag the server does not know, or one released from its line and never received, can be paired.
+bool Free(Tag tag) => tag == null || (tag.IsActive && !tag.IsReceived && tag.DetailId == 0);
+
+void Pair(string epc, int itemMasterId, Order order, long detailId, User user)
+{
+    var tag = store.FindTag(epc);
+    if (tag == null)
+        store.Tags.Add(tag = new Tag { Epc = epc, IsActive = true });
+    tag.ItemMasterId = itemMasterId;
+    tag.OrderId = order.OrderId;
+    tag.DetailId = detailId;
+    tag.WarehouseId = order.WarehouseId;
+    Record(tag, "Pairing", "Paired on " + order.OrderNo, user);
+}
+
+// Only a tag paired to the line and not received yet can be released from it.
+string Unreleasable(Tag tag, long detailId) =>
+    tag?.DetailId != detailId ? $"{tag?.Epc} is not paired to this line" : tag.IsReceived ? $"{tag.Epc} Received Before" : null;
+
+// A released tag keeps its record and history, with no order or line.
+void Release(Tag tag, Order order, User user)
+{
+    tag.OrderId = 0;
+    tag.DetailId = 0;
+    Record(tag, "Unpairing", "Released from " + order.OrderNo, user);
+}
+
 // Orders of the warehouse and type: with a line still to pair, or for unpairing with tags paired.
 app.MapGet("/Api/V2/Dorvanix/Receiving/GetReceivingOrders", (int warehouseId, string type, bool isUnpair) => Results.Json(new
 {
@@ -274,15 +303,19 @@ app.MapPost("/Api/V2/Dorvanix/Receiving/UpdateReceivingOrder", (SerialPosting po
     var order = store.Orders.FirstOrDefault(o => o.OrderId == posting.OrderId);
     if (order == null)
         return Results.Json(new { success = false, message = $"Order {posting.OrderId} not found" });
+    if (posting.ItemSerialList.Count == 0)
+        return Results.Json(new { success = false, message = NoSerials });
     lock (store)
     {
         foreach (var serial in posting.ItemSerialList)
         {
             var tag = store.FindTag(serial.SerialNo);
-            if (posting.IsPairing && tag != null)
+            if (posting.IsPairing && !Free(tag))
                 return Results.Json(new { success = false, message = $"{serial.SerialNo} is already registered" });
             if (!posting.IsPairing && (tag == null || tag.OrderId != order.OrderId))
                 return Results.Json(new { success = false, message = $"{serial.SerialNo} is not paired to {order.OrderNo}" });
+            if (!posting.IsPairing && Unreleasable(tag, serial.DetailId) is string refused)
+                return Results.Json(new { success = false, message = refused });
             var line = order.Lines.FirstOrDefault(l => l.DetailId == serial.DetailId);
             if (posting.IsPairing && (line == null || Paired(line.DetailId) + posting.ItemSerialList.Count > line.OrderQty))
                 return Results.Json(new { success = false, message = $"More tags than line {serial.DetailId} of {order.OrderNo} takes" });
@@ -290,13 +323,9 @@ app.MapPost("/Api/V2/Dorvanix/Receiving/UpdateReceivingOrder", (SerialPosting po
         foreach (var serial in posting.ItemSerialList)
         {
             if (posting.IsPairing)
-            {
-                var tag = new Tag { Epc = serial.SerialNo, ItemMasterId = serial.ItemMasterId, OrderId = order.OrderId, DetailId = serial.DetailId, WarehouseId = order.WarehouseId, IsActive = true };
-                Record(tag, "Pairing", "Paired on " + order.OrderNo, Me(context));
-                store.Tags.Add(tag);
-            }
+                Pair(serial.SerialNo, serial.ItemMasterId, order, serial.DetailId, Me(context));
             else
-                store.Tags.Remove(store.FindTag(serial.SerialNo));
+                Release(store.FindTag(serial.SerialNo), order, Me(context));
         }
     }
     return Results.Json(new { success = true, message = $"{posting.ItemSerialList.Count} tags {(posting.IsPairing ? "paired to" : "released from")} {order.OrderNo}" });
@@ -325,7 +354,7 @@ app.MapGet("/Api/V2/Dorvanix/Receiving/GetPairedDetails", (long orderId) =>
 // The read tags the server already knows, which cannot be paired again.
 app.MapGet("/Api/V2/Dorvanix/Receiving/CheckEpcReceivingStatus", async (HttpRequest request) =>
 {
-    var known = (await EpcList(request)).Select(store.FindTag).Where(t => t != null).ToList();
+    var known = (await EpcList(request)).Select(store.FindTag).Where(t => !Free(t)).ToList();
     return Results.Json(new
     {
         success = true,
@@ -342,24 +371,22 @@ IResult FactoryPosting(FactoryPosting posting, bool pairing, User user)
     if (line == null)
         return Results.Json(new { success = false, message = "Order line not found" });
     var epcs = detail.OrderSerialList.Select(s => s.Epc).ToList();
+    if (epcs.Count == 0)
+        return Results.Json(new { success = false, message = NoSerials });
     lock (store)
     {
-        if (pairing && epcs.FirstOrDefault(e => store.FindTag(e) != null) is string taken)
+        if (pairing && epcs.FirstOrDefault(e => !Free(store.FindTag(e))) is string taken)
             return Results.Json(new { success = false, message = $"{taken} is already registered" });
         if (pairing && Paired(line.DetailId) + epcs.Count > line.OrderQty)
             return Results.Json(new { success = false, message = $"More tags than {order.OrderNo} line {line.DetailId} takes" });
-        if (!pairing && epcs.FirstOrDefault(e => store.FindTag(e)?.DetailId != line.DetailId) is string other)
-            return Results.Json(new { success = false, message = $"{other} is not paired to this line" });
+        if (!pairing && epcs.Select(e => Unreleasable(store.FindTag(e) ?? new Tag { Epc = e }, line.DetailId)).FirstOrDefault(m => m != null) is string refused)
+            return Results.Json(new { success = false, message = refused });
         foreach (var epc in epcs)
         {
             if (pairing)
-            {
-                var tag = new Tag { Epc = epc, ItemMasterId = line.ItemMasterId, OrderId = order.OrderId, DetailId = line.DetailId, WarehouseId = order.WarehouseId, IsActive = true };
-                Record(tag, "Pairing", "Paired on " + order.OrderNo, user);
-                store.Tags.Add(tag);
-            }
+                Pair(epc, line.ItemMasterId, order, line.DetailId, user);
             else
-                store.Tags.Remove(store.FindTag(epc));
+                Release(store.FindTag(epc), order, user);
         }
     }
     return Results.Json(new { success = true, message = $"{epcs.Count} tags {(pairing ? "paired to" : "released from")} {order.OrderNo}" });
@@ -399,7 +426,8 @@ object ItemSerialOf(Tag tag)
 app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByEpcList", async (HttpRequest request, bool isPutaway) =>
 {
     var epcs = await EpcList(request);
-    var usable = epcs.Select(store.FindTag).Where(t => t != null && t.IsActive).ToList();
+    // For a putaway, only received serials still in the warehouse.
+    var usable = epcs.Select(store.FindTag).Where(t => t != null && t.IsActive && (!isPutaway || (t.IsReceived && !t.IsIssued))).ToList();
     return Results.Json(new
     {
         success = true,
@@ -434,6 +462,8 @@ IResult PutAway(BinPosting posting, HttpContext context)
     if (bin == null || bin.WarehouseId != posting.Warehouse?.WarehouseId)
         return Results.Json(new { success = false, message = $"Bin {posting.BinCode} is not in this warehouse" });
     var tags = posting.SerialList.Select(s => store.FindTag(s.SerialNo)).ToList();
+    if (tags.Count == 0)
+        return Results.Json(new { success = false, message = NoSerials });
     if (tags.Any(t => t == null || !t.IsActive))
         return Results.Json(new { success = false, message = "A serial cannot be put away" });
     foreach (var tag in tags)
@@ -449,15 +479,16 @@ app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateDeliveryOrderSerialBin", PutAway);
 app.MapPost("/Api/V2/Dorvanix/Putaway/UpdateDiscrepancyOrderSerialBin", PutAway);
 
 // Stock take: the serials put away to a bin, and the counts of one; what was not counted goes missing.
-app.MapGet("/Api/V2/Dorvanix/StockCount/GetAllSerialsByBin", (int warehouseId, string type, string binCode) => Results.Json(new
-{
-    success = true,
-    serialNos = store.Tags.Where(t => t.WarehouseId == warehouseId && t.BinCode == binCode && t.IsActive).Select(ItemSerialOf)
-}));
+app.MapGet("/Api/V2/Dorvanix/StockCount/GetAllSerialsByBin", (int warehouseId, string type, string binCode) =>
+    !store.Bins.Any(b => b.WarehouseId == warehouseId && b.Code == binCode)
+        ? Results.Json(new { success = false, message = $"Bin {binCode} not found" })
+        : Results.Json(new { success = true, serialNos = store.Tags.Where(t => t.WarehouseId == warehouseId && t.BinCode == binCode && t.IsActive).Select(ItemSerialOf) }));
 
 app.MapPost("/Api/V2/Dorvanix/StockCount/UpdateInventory", (BinPosting posting, HttpContext context) =>
 {
     var counts = posting.SerialList.Select(s => (Tag: store.FindTag(s.SerialNo), s.CountedQty)).ToList();
+    if (counts.Count == 0)
+        return Results.Json(new { success = false, message = NoSerials });
     if (counts.Any(c => c.Tag == null))
         return Results.Json(new { success = false, message = "A counted serial is not known" });
     foreach (var (tag, counted) in counts)
@@ -498,10 +529,12 @@ app.MapPost("/Api/V2/Dorvanix/Delivery/UpdateDeliveryOrderBySerials", (IssuePost
 
 // Merge and split: one serial of the warehouse, serials merged into another of the same item,
 // and a quantity split off a serial into new labels.
-app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByLoc", (int warehouseId, string serial, bool isActive, bool isIssued) =>
+// A serial is a pallet once serials are on it; one that is on a pallet cannot be a pallet.
+app.MapGet("/Api/V2/Dorvanix/Data/GetSerialByLoc", (int warehouseId, string serial, bool isPallet, bool isReceived, bool isActive, bool isIssued, bool isPicked) =>
 {
     var tag = store.FindTag(serial);
-    return tag == null || tag.WarehouseId != warehouseId || tag.IsActive != isActive || tag.IsIssued != isIssued
+    return tag == null || tag.WarehouseId != warehouseId || tag.IsActive != isActive || tag.IsIssued != isIssued || tag.IsReceived != isReceived
+        || store.Picked(tag) != isPicked || (isPallet ? tag.Pallet != null : store.Tags.Any(t => t.Pallet == tag.Epc))
         ? Results.Json(new { success = false, message = $"Serial {serial} not found in this warehouse" })
         : Results.Json(new { success = true, serialNo = ItemSerialOf(tag) });
 });
@@ -553,8 +586,8 @@ app.MapPost("/Api/V2/Dorvanix/Pallet/UpdatePallet", (SerialChange change, HttpCo
 });
 
 // Packing: the picked serials of picking orders still to pack, and packing some into a new package.
-app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", (HttpRequest request, bool isPacked) =>
-    OrderSerials(request, store.PickingOrders, "Picking", t => (t.Package != null) == isPacked));
+app.MapGet("/Api/V2/Dorvanix/Picking/GetMultiPickingOrderSerials", (HttpRequest request, bool isPicked, bool isPacked) =>
+    OrderSerials(request, store.PickingOrders, "Picking", t => store.Picked(t) == isPicked && (t.Package != null) == isPacked));
 
 // Picking: what is left to pick on the lines of a picking order for some item codes, the serials
 // put away in its warehouse that can be picked for them, and picking serials to the order.

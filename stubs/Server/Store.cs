@@ -207,7 +207,12 @@ namespace StandIn.Server
 
         public Tag FindTag(string epc) => Tags.Find(t => string.Equals(t.Epc, epc, StringComparison.OrdinalIgnoreCase));
 
-        public string Status(Tag tag) => !tag.IsActive ? "Inactive" : tag.IsReceived ? "Received" : tag.DetailId > 0 ? "Paired" : "Registered";
+        /// <summary>A serial is picked once a picking order holds it.</summary>
+        public bool Picked(Tag tag) => PickingOrders.Exists(o => o.Serials.Contains(tag.Epc));
+
+        public string Status(Tag tag) =>
+            !tag.IsActive ? "Inactive" : tag.IsMissing ? "Missing" : tag.IsIssued ? "Issued" : Picked(tag) ? "Picked"
+            : tag.BinCode != null ? "Put Away" : tag.IsReceived ? "Received" : tag.DetailId > 0 ? "Paired" : "Registered";
 
         /// <summary>The release on record, read again from the data file so a new release shows at once.</summary>
         public Apk CurrentApk() => Load(_path).Apk;

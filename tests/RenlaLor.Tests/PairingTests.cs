@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.Json.Nodes;
 using System.Threading;
 using StandIn.Devices;
 using StandIn.Host;
@@ -16,9 +18,9 @@ namespace RenlaLor.Tests
         }
 
         /// <summary>Opens the Register tile in the chosen mode and the order with that number.</summary>
-        private void OpenOrder(string mode, string orderNo)
+        private void OpenOrder(string mode, string orderNo, ServerFixture server = null)
         {
-            AppHost.Home(_server, "alice", "alice123");
+            AppHost.Home(server ?? _server, "alice", "alice123");
             Screen.Tap("Register");
             Screen.Tap(mode);
             AppHost.WaitFor(orderNo);
@@ -75,36 +77,41 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
-        public void UnpairChecksEachTagAgainstTheOrderAndReleasesTheRange()
+        public void UnpairReleasesOnlyTagsOfTheLineNotReceivedYetAndKeepsThemKnown()
         {
-            OpenOrder("Pairing", "GR-5001");
-            Screen.Tap("DetailsButton");
-            Screen.Tap("SKU-TSHIRT-M COTTON T-SHIRT M");
-            Scan("StartQrButton", "F80100000060000000000001");
-            Scan("EndQrButton", "F80100000060000000000002");
-            Screen.Tap("ConfirmButton");
-            Screen.Tap("Yes");
-            AppHost.WaitFor("[SuccessPopupPage]");
-            Screen.Tap("OK");
-
-            Screen.Back();
-            Screen.Tap("Yes");
-            Screen.Back();
-            Screen.Tap("Register");
-            Screen.Tap("Un-Pair");
-            Screen.Tap("GR-5001");
-            AppHost.WaitFor("[PairingPage]");
+            // A server of its own whose GR-5001 holds jeans …60…01, T-shirt …60…02 and received jeans …60…03.
+            var seed = JsonNode.Parse(File.ReadAllText(_server.Seed));
+            foreach (var (epc, item, line, received) in new[] { ("F80100000060000000000001", 102, 9002, false), ("F80100000060000000000002", 101, 9001, false), ("F80100000060000000000003", 102, 9002, true) })
+                seed["tags"].AsArray().Add(new JsonObject { ["epc"] = epc, ["itemMasterId"] = item, ["orderId"] = 5001, ["detailId"] = line, ["warehouseId"] = 1, ["isActive"] = true, ["isReceived"] = received });
+            var data = Path.GetTempFileName();
+            File.WriteAllText(data, seed.ToJsonString());
+            using var server = _server.On(data);
+            OpenOrder("Un-Pair", "GR-5001", server);
             // A tag paired to another order is refused.
             Scan("StartQrButton", "F80100000010000000000001");
             Assert.Contains("not found in GR-5001", Screen.Show());
             Screen.Tap("OK");
 
             Scan("StartQrButton", "F80100000060000000000001");
-            var shown = Scan("EndQrButton", "F80100000060000000000002");
-            Assert.Contains("TotalCount: 2", shown);
+            Assert.Contains("TotalCount: 3", Scan("EndQrButton", "F80100000060000000000003"));
             Screen.Tap("ConfirmButton");
             Screen.Tap("Yes");
-            Assert.Contains("2 tags released from GR-5001", AppHost.WaitFor("[SuccessPopupPage]"));
+            Assert.Contains("F80100000060000000000002 is not paired to this line", AppHost.WaitFor("[ErrorPopupPage]"));
+            Screen.Tap("OK");
+            Assert.Contains("TotalCount: 1", Scan("StartQrButton", "F80100000060000000000003"));
+            Screen.Tap("ConfirmButton");
+            Screen.Tap("Yes");
+            Assert.Contains("F80100000060000000000003 Received Before", AppHost.WaitFor("[ErrorPopupPage]"));
+            Screen.Tap("OK");
+
+            Scan("EndQrButton", "F80100000060000000000001");
+            Screen.Tap("OK");
+            Scan("StartQrButton", "F80100000060000000000001");
+            Scan("EndQrButton", "F80100000060000000000001");
+            Screen.Tap("ConfirmButton");
+            Screen.Tap("Yes");
+            Assert.Contains("1 tags released from GR-5001", AppHost.WaitFor("[SuccessPopupPage]"));
+            Assert.Equal("Registered", RenlaLor.Services.SyncService.GetSerialDetails("F80100000060000000000001").Result.SerialNo.Status);
         }
     }
 }

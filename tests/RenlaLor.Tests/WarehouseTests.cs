@@ -122,18 +122,18 @@ namespace RenlaLor.Tests
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new MergePage(), false));
             AppHost.WaitFor("[MergePage]");
 
-            AppHost.Read("F80100000010000000000004", "F80100000010000000000005");
-            AppHost.WaitFor("F80100000010000000000005");
+            AppHost.Read("F80100000010000000000006", "F80100000010000000000004");
+            AppHost.WaitFor("F80100000010000000000004");
             Screen.Tap("Query_Btn");
             AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.MergeSplitViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
             Screen.Tap("Confirm");
             AppHost.WaitFor("[BarcodeScanPage]");
-            Screen.Type("SerialEntry", "F80100000010000000000003");
+            Screen.Type("SerialEntry", "F80100000010000000000005");
             Screen.Tap("SearchButton");
-            AppHost.WaitFor("F80100000010000000000003");
+            AppHost.WaitFor("F80100000010000000000005");
             Screen.Tap("ConfirmButton");
-            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials merged into F80100000010000000000003"));
-            Assert.Equal(2m, RenlaLor.Services.SyncService.GetSerialByLoc("F80100000010000000000003", false, true, false, true, false).Result.SerialNo.Qty);
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials merged into F80100000010000000000005"));
+            Assert.Equal(2m, RenlaLor.Services.SyncService.GetSerialByLoc("F80100000010000000000005", false, true, false, true, false).Result.SerialNo.Qty);
         }
 
         [Fact]
@@ -144,17 +144,17 @@ namespace RenlaLor.Tests
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PalletPage(), false));
             AppHost.WaitFor("[PalletPage]");
 
-            AppHost.Read("F80100000010000000000004");
-            AppHost.WaitFor("F80100000010000000000004");
+            AppHost.Read("F80100000010000000000006");
+            AppHost.WaitFor("F80100000010000000000006");
             Screen.Tap("Query_Btn");
             AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.PalletViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
             Screen.Tap("Confirm_Btn");
             AppHost.WaitFor("[BarcodeScanPage]");
-            Screen.Type("SerialEntry", "F80100000010000000000003");
+            Screen.Type("SerialEntry", "F80100000010000000000005");
             Screen.Tap("SearchButton");
-            AppHost.WaitFor("F80100000010000000000003");
+            AppHost.WaitFor("F80100000010000000000005");
             Screen.Tap("ConfirmButton");
-            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials on pallet F80100000010000000000003"));
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials on pallet F80100000010000000000005"));
         }
 
         [Fact]
@@ -247,17 +247,17 @@ namespace RenlaLor.Tests
             System.IO.File.Copy(_server.Seed, data, true);
             using var server = _server.On(data);
             AppHost.Home(server, "alice", "alice123");
-            var merged = RenlaLor.Services.SyncService.UpdateMergeSerial(RenlaLor.Services.SyncService.GetSerialByEpcList(new System.Collections.Generic.List<string> { "F80100000010000000000004" }).Result.SerialNos, "F80100000010000000000003").Result;
+            var merged = RenlaLor.Services.SyncService.UpdateMergeSerial(RenlaLor.Services.SyncService.GetSerialByEpcList(new System.Collections.Generic.List<string> { "F80100000010000000000006" }).Result.SerialNos, "F80100000010000000000005").Result;
             Assert.True(merged.Success, merged.Message);
             GlobalVariables.OpMode = OperationMode.Default;
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new SplitPage(), false));
             AppHost.WaitFor("[SplitPage]");
 
             Screen.Tap("Key In");
-            Screen.Answer("F80100000010000000000003 ");
+            Screen.Answer("F80100000010000000000005 ");
             AppHost.WaitFor("entry (Total Quantity): 2");
             Screen.Tap("Confirm");
-            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Cannot split 2 off F80100000010000000000003"));
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Cannot split 2 off F80100000010000000000005"));
             Screen.Answer("OK");
             Screen.Tap("Child Split");
             Screen.Type("Total Quantity", "1");
