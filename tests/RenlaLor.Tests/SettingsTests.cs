@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using RenlaLor.Helpers;
 using StandIn.Host;
 using Xamarin.Forms;
@@ -24,14 +25,16 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
-        public void SearchShowsOnlyTheMatchingEntries()
+        public void SearchMatchesTheTextTheRowsShow()
         {
             OpenSettings();
-            Screen.Type("Search...", "prefix");
+            Screen.Type("Search...", "epc");
             var shown = Screen.Show();
             Assert.Contains("tap Prefix: EPC Prefix", shown);
             Assert.DoesNotContain("RFID Reader", shown);
             Assert.DoesNotContain("Dark Mode", shown);
+            Screen.Type("Search...", "text");
+            Assert.DoesNotContain("tap Prefix", Screen.Show());
         }
 
         [Fact]
@@ -47,10 +50,27 @@ namespace RenlaLor.Tests
             Assert.Equal(29, GlobalSettings.StockCountPower);
 
             Screen.Back();
+            Screen.Tap("Scanning Sound");
             Screen.Tap("DefaultSetting");
             Screen.Tap("Yes");
             Assert.Equal(15, GlobalSettings.ReceivingPower);
             Assert.Equal(30, GlobalSettings.StockCountPower);
+            Assert.Contains("switch Scanning Sound: off", Screen.Show());
+            Screen.Back();
+            Assert.False(GlobalSettings.ScanSound);
+        }
+
+        [Fact]
+        public void TheSledConnectedFromSettingsTakesThePowerAndSoundSettings()
+        {
+            OpenSettings();
+            GlobalSettings.OperationPower = 25;
+            GlobalSettings.ScanSound = false;
+            Screen.Tap("RfidReader");
+            Screen.Item("lvMenu", 1);
+            var sled = Com.Zebra.Rfid.Api3.RFIDReader.Active;
+            Assert.Equal(25, sled.Config.Antennas.GetAntennaRfConfig(1).TransmitPower);
+            Assert.Equal(Com.Zebra.Rfid.Api3.BEEPER_VOLUME.QUIET_BEEP, sled.Config.BeeperVolume);
         }
 
         [Fact]
@@ -115,6 +135,23 @@ namespace RenlaLor.Tests
             var log = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "log.txt");
             Assert.Contains("Fatal Error", File.ReadAllText(uploaded));
             Assert.Equal(File.ReadAllBytes(log), File.ReadAllBytes(uploaded));
+        }
+
+        [Fact]
+        public void UploadLogsEndsWhenTheServerCannotBeReached()
+        {
+            var data = Path.GetTempFileName();
+            File.Copy(_server.Seed, data, true);
+            var server = _server.On(data);
+            AppHost.Start();
+            AppHost.SetServer(server.Url);
+            AppHost.SignIn("alice", "alice123");
+            AppHost.WaitFor("[LocationCodePage]");
+            server.Dispose();
+            Screen.Tap("settingButton");
+            Screen.Tap("UploadLogs");
+            // Each failed send is logged to the file being sent; the upload still stops at its end.
+            AppHost.Until(() => !Dialogs.Open.Any(d => d.Title == "Uploading"));
         }
     }
 }

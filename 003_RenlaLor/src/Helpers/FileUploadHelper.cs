@@ -58,7 +58,8 @@ namespace RenlaLor.Helpers
                     {
                         // Taken before the read, so each chunk carries its own offset in the file.
                         long startAt = sourceStream.Position;
-                        bytesRead = await sourceStream.ReadAsync(buffer, 0, buffer.Length);
+                        // Reads no further than the size taken at the start, as the log may grow while it is sent.
+                        bytesRead = await sourceStream.ReadAsync(buffer, 0, (int)Math.Min(buffer.Length, fileSize - startAt));
 
                         if (bytesRead < buffer.Length)
                         {

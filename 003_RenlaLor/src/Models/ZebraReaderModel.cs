@@ -37,6 +37,8 @@ namespace RenlaLor.Models
             rfidReader = device.RFIDReader;
             rfidReader.Connect();
             rfidReader.AddEventsListener(this);
+            ConfigureReaderPower();
+            SetBeep();
             ReaderConnectionEvent?.Invoke(true);
         }
 

@@ -160,9 +160,8 @@ namespace RenlaLor.Views
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
             // A dynamic resource, not fixed text, so labels follow a language switch without
-            // rebuilding the page. The key also names the row for the settings search.
+            // rebuilding the page.
             label.SetDynamicResource(Label.TextProperty, textKey);
-            label.StyleId = textKey;
             return label;
         }
 
@@ -207,9 +206,11 @@ namespace RenlaLor.Views
             var item = new Frame
             {
                 Style = GetStyle(styleKey),
-                StyleId = label.StyleId ?? label.Text,
+                StyleId = label.Text ?? "",
                 Content = row
             };
+            // The settings search matches the text the row shows, in the language shown.
+            label.PropertyChanged += (sender, e) => { if (e.PropertyName == Label.TextProperty.PropertyName) item.StyleId = label.Text ?? ""; };
             // Rows without a handler get no gesture recognizer and ignore taps.
             if (tapped != null)
             {

@@ -229,6 +229,7 @@ namespace RenlaLor.Views
         private void SetDefault()
         {
             GlobalSettings.ScanSound = false;
+            viewModel.ScanSound = false;
             GlobalSettings.ReceivingPower = 15;
             GlobalSettings.PutawayPower = 15;
             GlobalSettings.PickingPower = 15;
