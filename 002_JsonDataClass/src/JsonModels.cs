@@ -172,6 +172,9 @@ namespace JsonDataClass
 
     public class JsonItemOrderDetails : JsonCheckableRow
     {
+        public long OrderId { get; set; }
+        public long DetailId { get; set; }
+        public int ItemMasterId { get; set; }
         public string ItemMasterCode { get; set; }
         public string Description { get; set; }
         public decimal OrderQty { get; set; }

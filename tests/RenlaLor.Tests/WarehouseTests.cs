@@ -65,10 +65,8 @@ namespace RenlaLor.Tests
             AppHost.Until(() => Screen.Do(() => putaway.ScannedSerials.Count) == 1);
             Screen.Tap("Confirm_Btn");
             AppHost.WaitFor("[BarcodeScanPage]");
-            Screen.Type("RackEntry", "R01");
-            Screen.Type("LevelEntry", "2");
-            Screen.Tap("SearchButton");
-            AppHost.WaitFor("R01-2");
+            Screen.Do(() => Hardware.Barcode("R01-2"));
+            AppHost.WaitFor("BinLabel: R01-2");
             Screen.Tap("ConfirmButton");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials put away to R01-2"));
             Screen.Answer("OK");
@@ -86,6 +84,9 @@ namespace RenlaLor.Tests
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new StorageBinLocationPage(bins, "Full"), false));
             Screen.Tap("R01-1 RACK 1 LEVEL 1");
             AppHost.WaitFor("[StockTakePage]");
+            Screen.Tap("Confirm_Btn");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "No serials scanned"));
+            Screen.Answer("OK");
 
             AppHost.Read("F80100000010000000000003");
             AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.StockTakeViewModel)Screen.Front().BindingContext).ScannedCount) == 1);
@@ -94,7 +95,7 @@ namespace RenlaLor.Tests
             Screen.Answer("OK");
 
             Screen.Tap("Missing_Btn");
-            Assert.Contains("F80100000010000000000004", AppHost.WaitFor("[ItemListPage]"));
+            Assert.DoesNotContain("F80100000010000000000003", AppHost.WaitFor("F80100000010000000000004"));
         }
 
         [Fact]
@@ -143,16 +144,18 @@ namespace RenlaLor.Tests
             GlobalVariables.OpMode = OperationMode.Palletize;
             Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PalletPage(), false));
             AppHost.WaitFor("[PalletPage]");
+            Screen.Tap("Confirm_Btn");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "No serials scanned"));
+            Screen.Answer("OK");
 
             AppHost.Read("F80100000010000000000006");
             AppHost.WaitFor("F80100000010000000000006");
             Screen.Tap("Query_Btn");
             AppHost.Until(() => Screen.Do(() => ((RenlaLor.ViewModels.PalletViewModel)Screen.Front().BindingContext).ScannedSerials.Count) == 1);
             Screen.Tap("Confirm_Btn");
-            AppHost.WaitFor("[BarcodeScanPage]");
-            Screen.Type("SerialEntry", "F80100000010000000000005");
-            Screen.Tap("SearchButton");
-            AppHost.WaitFor("F80100000010000000000005");
+            AppHost.WaitFor("[BarcodeScanPage] Scan Pallet Serial");
+            Screen.Do(() => Hardware.Barcode("F80100000010000000000005"));
+            AppHost.WaitFor("BinLabel: F80100000010000000000005");
             Screen.Tap("ConfirmButton");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials on pallet F80100000010000000000005"));
         }
@@ -211,6 +214,22 @@ namespace RenlaLor.Tests
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "1 serials picked on PL-8001"));
             Screen.Answer("OK");
             AppHost.Until(() => Screen.Front() is not PickingPage && Screen.Front() is not OrderDetailsPage);
+        }
+
+        [Fact]
+        public void TagsReadOnTheTappedLineArePairedToIt()
+        {
+            using var server = OwnServerWithReader();
+            GlobalVariables.OpMode = OperationMode.Pairing;
+            var details = new System.Collections.Generic.List<JsonDataClass.JsonItemOrderDetails> { new JsonDataClass.JsonItemOrderDetails { OrderId = 5002, DetailId = 9004, ItemMasterId = 103, ItemMasterCode = "SKU-CAP", Description = "BASEBALL CAP", OrderQty = 3 } };
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new OrderDetailsPage("GR-5002", details), false));
+            Screen.Tap("SKU-CAP BASEBALL CAP 3");
+            AppHost.WaitFor("[ReceivingPage]");
+
+            AppHost.Read("F80100000080000000000001", "F80100000080000000000002");
+            Screen.Tap("Confirm");
+            AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "2 tags paired to GR-5002"));
+            Assert.Equal("Paired", RenlaLor.Services.SyncService.GetSerialDetails("F80100000080000000000002").Result.SerialNo.Status);
         }
 
         [Fact]

@@ -393,6 +393,13 @@ namespace RenlaLor.ViewModels
                     AllSerials.Remove(objSerial);
                     ScannedSerials.Add(objSerial);
                 }
+                else if (GlobalVariables.OpMode == OperationMode.Pairing)
+                {
+                    // Pairing expects no serials: each new tag read is taken for the page's line.
+                    var line = AllDetails.First();
+                    if (ScannedSerials.All(x => x.EpcNo != tag))
+                        ScannedSerials.Add(new JsonItemSerial { SerialNo = tag, EpcNo = tag, OrderId = line.OrderId, DetailId = line.DetailId, ItemMasterId = line.ItemMasterId, ItemMasterCode = line.ItemMasterCode, Qty = 1 });
+                }
                 else
                 {
                     // This sets the flag only. Nothing in this class clears it, so it stays true
@@ -464,12 +471,21 @@ namespace RenlaLor.ViewModels
 
             try
             {
-                // Picking posts the scanned serials to its order. Outside Issuance and Picking
-                // mode, nothing is uploaded and the method returns false.
+                // Picking posts the scanned serials to its order, and Pairing pairs the tags read to
+                // the line. In the other modes nothing is uploaded and the method returns false.
                 bool isPicking = GlobalVariables.OpMode == OperationMode.Picking || GlobalVariables.OpMode == OperationMode.TransferPicking;
-                if (GlobalVariables.OpMode == OperationMode.Issuance || isPicking)
+                bool isPairing = GlobalVariables.OpMode == OperationMode.Pairing;
+                if (GlobalVariables.OpMode == OperationMode.Issuance || isPicking || isPairing)
                 {
-                    if (isPicking)
+                    if (isPairing)
+                    {
+                        using (_Dialogs.Loading("Uploading data to cloud...", null, null, true))
+                        {
+                            var paired = await SyncService.UpdateReceivingOrder(ScannedSerials, AllDetails.First().OrderId, true);
+                            ret = new ResponseMessage { Success = paired.Success, Message = paired.Message };
+                        }
+                    }
+                    else if (isPicking)
                     {
                         using (_Dialogs.Loading("Uploading data to cloud...", null, null, true))
                             ret = await SyncService.UpdatePickingSerial(ScannedSerials, OrderNo);

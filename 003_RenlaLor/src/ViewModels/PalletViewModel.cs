@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+using RenlaLor.Models;
 using Xamarin.Forms;
 
 namespace RenlaLor.ViewModels
@@ -10,6 +12,18 @@ namespace RenlaLor.ViewModels
     {
         public PalletViewModel(INavigation navigation) : base(navigation)
         {
+        }
+
+        /// <summary>
+        /// The pallet page leaves what UploadData answers unread, so a failure is shown here, with
+        /// the merge flow's texts.
+        /// </summary>
+        public new async Task<ResponseMessage> UploadData()
+        {
+            var resp = await base.UploadData();
+            if (!resp.Success)
+                await Application.Current.MainPage.DisplayAlert("Error", resp.Message, "OK");
+            return resp;
         }
     }
 }

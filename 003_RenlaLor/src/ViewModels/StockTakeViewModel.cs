@@ -19,6 +19,8 @@ namespace RenlaLor.ViewModels
     public class StockTakeViewModel : TC20BaseViewModel
     {
         int _totalCount, _scannedCount;
+        // What the last post left missing, shown until a new count starts.
+        List<JsonItemSerial> _postedMissing;
 
         public StockTakeViewModel(List<JsonItemSerial> serialList, string binCode, string type)
         {
@@ -43,7 +45,7 @@ namespace RenlaLor.ViewModels
             set { _scannedCount = value; OnPropertyChanged("ScannedCount"); }
         }
 
-        public List<JsonItemSerial> MissingSerials =>
+        public List<JsonItemSerial> MissingSerials => _postedMissing ??
             AllSerials.Where(x => x.CountedQty <= 0).Select(x => new JsonItemSerial { SerialNo = x.SerialNo, ItemMasterCode = x.ItemCode, Qty = x.Qty }).ToList();
 
         private void Load(List<JsonItemSerial> serialList)
@@ -61,6 +63,7 @@ namespace RenlaLor.ViewModels
             var row = AllSerials.FirstOrDefault(x => x.SerialNo == code || x.EpcNo == code);
             if (row != null && row.CountedQty <= 0)
             {
+                _postedMissing = null;
                 row.CountedQty = row.Qty;
                 UpdateData(row);
             }
@@ -73,12 +76,19 @@ namespace RenlaLor.ViewModels
 
         public async Task<bool> UploadData()
         {
+            if (ScannedCount == 0)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", "No serials scanned", "OK");
+                return false;
+            }
             var counted = AllSerials.Select(x => new JsonItemSerial { SerialNo = x.SerialNo, Qty = x.Qty, CountedQty = x.CountedQty }).ToList();
             ResponseMessage resp;
             using (UserDialogs.Instance.Loading("Uploading data to cloud..."))
             {
                 resp = await Task.Run(() => SyncService.UpdateInventory(counted, Type + " " + BinCode));
             }
+            if (resp.Success)
+                _postedMissing = MissingSerials;
             await Application.Current.MainPage.DisplayAlert(resp.Success ? "Success" : "Error", resp.Message, "OK");
             return resp.Success;
         }

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using FreshMvvm;
 using JsonDataClass;
+using RenlaLor.Data;
+using RenlaLor.Models;
+using RenlaLor.Services;
 using RenlaLor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,6 +33,8 @@ namespace RenlaLor.Views
         {
             InitializeComponent();
             BindingContext = _viewModel = new BarcodeScanViewModel(serialList);
+            // Here the serial that the others merge into or go onto is scanned, not a bin.
+            Title = TitleLabel.Text = GlobalVariables.OpMode == OperationMode.Palletize ? "Scan Pallet Serial" : "Scan Target Serial";
         }
 
         public Task<bool> PageClosedTask => tcs.Task;
@@ -46,8 +52,37 @@ namespace RenlaLor.Views
             tcs.TrySetResult(true);
         }
 
+        /// <summary>
+        /// A scanned serial goes to the serial entry; a scanned bin code, rack and level as on its
+        /// label (R01-2), goes to the rack and level entries. Either is then searched.
+        /// </summary>
+        void ScannedDataCollected(object sender, StatusEventArgs a_status)
+        {
+            var code = a_status.Data.Trim();
+            if (_viewModel.IsPutaway)
+            {
+                var dash = code.LastIndexOf('-');
+                _viewModel.RackSerial = dash < 0 ? code : code.Substring(0, dash);
+                _viewModel.LevelSerial = dash < 0 ? string.Empty : code.Substring(dash + 1);
+            }
+            else
+                SerialEntry.Text = code;
+            _viewModel.SearchSerial(code);
+        }
+
+        protected override void OnAppearing()
+        {
+            var scanner = FreshIOC.Container.Resolve<IScanner>();
+            scanner.Enable();
+            scanner.OnScanDataCollected += ScannedDataCollected;
+            base.OnAppearing();
+        }
+
         protected override void OnDisappearing()
         {
+            var scanner = FreshIOC.Container.Resolve<IScanner>();
+            scanner.Disable();
+            scanner.OnScanDataCollected -= ScannedDataCollected;
             base.OnDisappearing();
             tcs.TrySetResult(false);
         }
