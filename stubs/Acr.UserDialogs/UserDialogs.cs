@@ -22,7 +22,6 @@ namespace Acr.UserDialogs
     {
         IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
         IProgressDialog Progress(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null);
-        void ShowLoading(string title = null, MaskType? maskType = null);
         IDisposable Alert(string message, string title = null, string okText = null);
     }
 
@@ -30,13 +29,10 @@ namespace Acr.UserDialogs
     {
         private int _percent;
 
-        internal ProgressDialog(string title, Action onCancel, string button, bool progress)
+        internal ProgressDialog(string title, Action onCancel, string button)
             : base(title, null, new[] { button }, answer => { onCancel?.Invoke(); return true; })
         {
-            IsProgress = progress;
         }
-
-        public bool IsProgress { get; }
 
         public int PercentComplete
         {
@@ -53,8 +49,6 @@ namespace Acr.UserDialogs
 
     public class UserDialogs : IUserDialogs
     {
-        private ProgressDialog _loading;
-
         public static IUserDialogs Instance { get; set; } = new UserDialogs();
 
         public static void Init(object activity)
@@ -62,26 +56,20 @@ namespace Acr.UserDialogs
         }
 
         public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null)
-            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show, false);
+            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show);
 
         public IProgressDialog Progress(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null)
-            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show, true);
+            => Create(title, onCancel, onCancel == null ? null : cancelText ?? "Cancel", show);
 
-        private static ProgressDialog Create(string title, Action onCancel, string button, bool show, bool progress)
+        private static ProgressDialog Create(string title, Action onCancel, string button, bool show)
         {
-            var dialog = new ProgressDialog(title, onCancel, button, progress);
+            var dialog = new ProgressDialog(title, onCancel, button);
             if (show)
                 Dialogs.Show(dialog);
             return dialog;
         }
 
-        public void ShowLoading(string title = null, MaskType? maskType = null)
-        {
-            _loading?.Dispose();
-            _loading = Create(title, null, null, true, false);
-        }
-
         public IDisposable Alert(string message, string title = null, string okText = null)
-            => Create(string.IsNullOrEmpty(title) ? message : title + ": " + message, null, okText ?? "OK", true, false);
+            => Create(string.IsNullOrEmpty(title) ? message : title + ": " + message, null, okText ?? "OK", true);
     }
 }

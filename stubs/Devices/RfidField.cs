@@ -15,9 +15,6 @@ namespace StandIn.Devices
     {
         private static List<FieldTag> _tags = new List<FieldTag>();
 
-        /// <summary>Raised when the person changes what is in the field.</summary>
-        public static event System.Action Changed;
-
         public static IReadOnlyList<FieldTag> Tags
         {
             get { lock (_tags) return _tags.ToList(); }
@@ -28,7 +25,6 @@ namespace StandIn.Devices
         {
             lock (_tags)
                 _tags = tags.ToList();
-            Changed?.Invoke();
         }
     }
 }

@@ -328,10 +328,11 @@ namespace Android.App
         public Android.Views.WindowManager WindowManager { get; } = new Android.Views.WindowManager();
         public Android.Content.Context BaseContext => this;
         public Application Application { get; } = (Application)Application.Context;
-        public int ThemeResId { get; private set; }
         public bool IsFinishing { get; private set; }
 
-        public void SetTheme(int resId) => ThemeResId = resId;
+        public void SetTheme(int resId)
+        {
+        }
 
         public void Finish() => IsFinishing = true;
 

@@ -12,7 +12,6 @@ namespace Plugin.SimpleAudioPlayer
     {
         public double Volume { get; set; }
         public string Loaded { get; private set; }
-        public int Played { get; private set; }
 
         public bool Load(string fileName)
         {
@@ -20,7 +19,9 @@ namespace Plugin.SimpleAudioPlayer
             return true;
         }
 
-        public void Play() => Played++;
+        public void Play()
+        {
+        }
     }
 
     public static class CrossSimpleAudioPlayer

@@ -56,17 +56,8 @@ namespace Rg.Plugins.Popup.Pages
         public ScaleAnimation Animation { get; set; }
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
         public bool HasKeyboardOffset { get; set; }
-        public bool HasSystemPadding { get; set; }
 
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-        /// <summary>A tap outside the popup's content.</summary>
-        public async Task SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (OnBackgroundClicked() && Services.PopupNavigation.Instance.PopupStack.Contains(this))
-                await Services.PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 

@@ -81,14 +81,6 @@ app.MapGet("/Api/V2/HHT/General/CheckApkVersion", () => Results.Json(new { succe
 app.MapGet("/Api/V2/File/Apk/{file}", (string file) =>
     file == store.CurrentApk().File ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes("APK " + store.CurrentApk().Version), "application/vnd.android.package-archive") : Results.NotFound());
 
-// Orders of the warehouse with a line that has fewer tags paired than ordered.
-app.MapGet("/Api/V2/Data/GetPendingOrderCount", (int warehouseId) => Results.Json(new
-{
-    success = true,
-    pendingPairingCount = store.Orders.Count(o => o.WarehouseId == warehouseId && o.Lines.Any(l => store.Tags.Count(t => t.DetailId == l.DetailId) < l.OrderQty)),
-    pendingReceivingCount = store.Orders.Count(o => o.WarehouseId == warehouseId && store.Tags.Any(t => t.OrderId == o.OrderId && !t.IsReceived))
-}));
-
 app.MapGet("/Api/V2/Data/GetSerialDetails", (string serialNo) =>
 {
     var tag = store.FindTag(serialNo);

@@ -92,8 +92,6 @@ namespace ZXing.Net.Mobile.Forms
 
     public class ZXingDefaultOverlay : Grid
     {
-        public string TopText { get; set; }
         public string BottomText { get; set; }
-        public bool ShowFlashButton { get; set; }
     }
 }

@@ -143,20 +143,17 @@ namespace Com.Zebra.Rfid.Api3
         private string _locate;
         private bool _triggerPressed;
 
-        internal RFIDReader(string hostName)
+        internal RFIDReader()
         {
-            HostName = hostName;
             Actions = new Actions(this);
         }
 
         /// <summary>The sled in use, whose trigger the person pulls.</summary>
         public static RFIDReader Active { get; private set; }
 
-        public string HostName { get; }
         public bool IsConnected { get; private set; }
         public Config Config { get; } = new Config();
         public Actions Actions { get; }
-        public bool IsReading => _rounds != null;
 
         public void Connect()
         {
@@ -256,7 +253,7 @@ namespace Com.Zebra.Rfid.Api3
         {
             Name = name;
             Serial = serial;
-            RFIDReader = new RFIDReader(name);
+            RFIDReader = new RFIDReader();
         }
 
         public string Name { get; }

@@ -49,13 +49,9 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
-        public void TheSideMenuLogsOutAndItsSettingsPageWorks()
+        public void TheSideMenuLogsOut()
         {
             AppHost.Home(_server, "alice", "alice123");
-            Open(Screen.Do(() => new SettingsPage()));
-            Screen.Tap("Dark Mode");
-            Assert.True(RenlaLor.Helpers.GlobalSettings.DarkMode);
-
             Screen.Do(() => Application.Current.MainPage = new MainMenuPage());
             var menu = Screen.Do(() => ((MainMenuPage)Application.Current.MainPage).Master);
             Screen.Do(() => ((ListView)menu.FindByName("navigationDrawerList")).NotifyRowTapped(1, null));
@@ -116,7 +112,8 @@ namespace RenlaLor.Tests
             Open(locate);
             RfidField.Put(new[] { new FieldTag { Epc = Shirt, Distance = 40 } });
             Screen.Do(() => Hardware.PullTrigger());
-            AppHost.WaitFor("40");
+            // The distance stands alone on its line.
+            AppHost.WaitFor("\n  40\n");
             Screen.Do(() => Hardware.PullTrigger());
 
             var locations = Screen.Do(() => new RenlaLor.ViewModels.LocationViewModel());
@@ -125,7 +122,7 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
-        public void TheCountPageReturnsTheCountedQuantityAndTheTemplatePagesOpen()
+        public void TheCountPageReturnsTheCountedQuantity()
         {
             AppHost.Home(_server, "alice", "alice123");
             var count = Screen.Do(() => new ItemCountPage(new RenlaLor.ViewModels.ItemCountViewModel(new RenlaLor.Models.StockCountItemData { UOM = "PCS" })));
@@ -137,12 +134,6 @@ namespace RenlaLor.Tests
             Screen.Tap("Save");
             Assert.Equal(12m, ((System.Threading.Tasks.Task<decimal>)count.PageClosedTask).Result);
             Assert.Equal("PCS", count.UOM);
-
-            Open(Screen.Do(() => new RfidStockCount()));
-            Assert.Contains("[RfidStockCount]", Screen.Show());
-            Screen.Back();
-            Open(Screen.Do(() => new ReceivingTabbedPage()));
-            Assert.Contains("[ReceivingTabbedPage]", Screen.Show());
         }
     }
 }

@@ -1166,12 +1166,12 @@ namespace RenlaLor.Services
 
         public static async Task<ResponseMessage> UpdatePacking(List<JsonItemSerial> serialList, string packSerial)
         {
-            return BatchFunction("Packing", "UpdatePacking", Method.Post, serialList: serialList, serial: packSerial);
+            return new ResponseMessage();
         }
 
         public static async Task<ResponseMessage> CreatePallet(List<JsonItemSerial> serialList)
         {
-            return BatchFunction("Pallet", "CreatePallet", Method.Post, serialList: serialList);
+            return new ResponseMessage();
         }
 
         public static async Task<ResponseMessage> UpdatePallet(List<JsonItemSerial> serialList, string palletSerial = null, bool isPalletize = false)

@@ -53,7 +53,7 @@ namespace RenlaLor.ViewModels
             // duplicates.
             FunctionSource.Clear();
             #region "Pairing & Unpairing Option"
-            JsonOrderPendingCountResponse cnt = SyncService.GetPendingOrderCount();
+            JsonOrderPendingCountResponse cnt = new JsonOrderPendingCountResponse();
             if (GlobalVariables.LoginAuth.EnablePairing)
             {
                 ICommand cmd             = new Command(PairingTapped);

@@ -28,28 +28,7 @@ namespace RenlaLor.ViewModels
             ScannedSerials = new List<JsonItemSerial>();
             TempTags = new ObservableCollection<TagItem>();
             OrderNos = orderNos;
-        }
-
-        public override void TagReadEvent(TagData[] aryTags)
-        {
-            foreach (var tag in aryTags)
-                Device.BeginInvokeOnMainThread(() => SearchSerial(tag.TagID));
-        }
-
-        public override void TagReadEvent(TagDataC72[] aryTags)
-        {
-            foreach (var tag in aryTags)
-                Device.BeginInvokeOnMainThread(() => SearchSerial(tag.EPC));
-        }
-
-        public override void HHTriggerEvent(bool pressed)
-        {
-            if (DeviceModel == DeviceModel.ZebraTC20)
-            {
-                if (pressed) rfidModel.PerformInventory(); else rfidModel.StopInventory();
-            }
-            else if (pressed) rfidModelC.PerformInventory();
-            else rfidModelC.StopInventory();
+            SearchRead = SearchSerial;
         }
 
         /// <summary>

@@ -27,6 +27,7 @@ namespace RenlaLor.ViewModels
             BinCode = binCode;
             Type = type;
             Load(serialList);
+            SearchRead = SearchSerial;
         }
 
         public string BinCode { get; }
@@ -99,23 +100,6 @@ namespace RenlaLor.ViewModels
             var resp = await SyncService.GetAllSerialsByBin(Type, BinCode);
             Load(resp.Success ? resp.SerialNos : new List<JsonItemSerial>());
             return AllSerials.Count > 0;
-        }
-
-        public override void TagReadEvent(TagData[] aryTags)
-        {
-            Device.BeginInvokeOnMainThread(() =>
-            {
-                foreach (var tag in aryTags)
-                    SearchSerial(tag.TagID);
-            });
-        }
-
-        public override void HHTriggerEvent(bool pressed)
-        {
-            if (pressed)
-                rfidModel.PerformInventory();
-            else
-                rfidModel.StopInventory();
         }
     }
 }

@@ -1,7 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Com.Zebra.Rfid.Api3;
 using RenlaLor.Data;
 using RenlaLor.Models;
+using Xamarin.Forms;
 
 namespace RenlaLor.ViewModels
 {
@@ -68,16 +72,39 @@ namespace RenlaLor.ViewModels
             rfidModel.TriggerEvent -= HHTriggerEvent;
         }
 
+        /// <summary>
+        /// Set by a page model whose tag reads go one by one to its serial search on the main
+        /// thread, and whose trigger starts and stops inventory on the handheld's reader.
+        /// </summary>
+        protected Action<string> SearchRead;
+
         public virtual void TagReadEvent(TagData[] aryTags)
         {
+            Search(aryTags.Select(x => x.TagID));
         }
 
         public virtual void TagReadEvent(TagDataC72[] aryTags)
         {
+            Search(aryTags.Select(x => x.EPC));
+        }
+
+        private void Search(IEnumerable<string> tags)
+        {
+            if (SearchRead != null)
+                foreach (var tag in tags)
+                    Device.BeginInvokeOnMainThread(() => SearchRead(tag));
         }
 
         public virtual void HHTriggerEvent(bool pressed)
         {
+            if (SearchRead == null)
+                return;
+            if (DeviceModel == DeviceModel.ZebraTC20)
+            {
+                if (pressed) rfidModel.PerformInventory(); else rfidModel.StopInventory();
+            }
+            else if (pressed) rfidModelC.PerformInventory();
+            else rfidModelC.StopInventory();
         }
 
         public virtual void ReaderConnectionEvent(bool connection)

@@ -9,8 +9,8 @@ namespace RenlaLor.Views
     public partial class SettingsPage : ContentPage
     {
         /// <summary>
-        /// The layout and any bindings come from the compiled XAML; this class adds no behaviour of
-        /// its own.
+        /// InitializeComponent builds the layout; its switches bind to the SettingsViewModel set
+        /// here.
         /// </summary>
         public SettingsPage()
         {
