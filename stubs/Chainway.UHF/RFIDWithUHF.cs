@@ -59,19 +59,19 @@ namespace Com.Rscja.Deviceapi
             return true;
         }
 
-        /// <summary>The next read as {TID, UII, RSSI}, or null after a short wait when nothing was read.</summary>
+        /// <summary>The next read as {TID, UII, RSSI}; at the end of each pass over the field, null after a short wait.</summary>
         public string[] ReadTagFromBuffer()
         {
             lock (_buffer)
             {
-                if (_inventory && _buffer.Count == 0)
-                    foreach (var tag in RfidField.Tags)
-                        _buffer.Enqueue(tag);
                 if (_inventory && _buffer.Count > 0)
                 {
                     var tag = _buffer.Dequeue();
                     return new[] { "", "3000" + tag.Epc, (-30 - (100 - tag.Distance) / 2).ToString() };
                 }
+                if (_inventory)
+                    foreach (var tag in RfidField.Tags)
+                        _buffer.Enqueue(tag);
             }
             Thread.Sleep(50);
             return null;

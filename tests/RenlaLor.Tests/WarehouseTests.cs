@@ -19,12 +19,18 @@ namespace RenlaLor.Tests
             _server = server;
         }
 
-        /// <summary>A server on its own copy of the seed, signed in with the sled connected, on the home screen.</summary>
-        private ServerFixture OwnServerWithReader()
+        /// <summary>A server on its own copy of the seed.</summary>
+        private ServerFixture OwnServer()
         {
             var data = System.IO.Path.GetTempFileName();
             System.IO.File.Copy(_server.Seed, data, true);
-            var server = _server.On(data);
+            return _server.On(data);
+        }
+
+        /// <summary>A server on its own copy of the seed, signed in with the sled connected, on the home screen.</summary>
+        private ServerFixture OwnServerWithReader()
+        {
+            var server = OwnServer();
             AppHost.QuantityCheck(server, reader: true);
             Screen.Back();
             Screen.Tap("Yes");
@@ -72,6 +78,36 @@ namespace RenlaLor.Tests
             Screen.Answer("OK");
             AppHost.Until(() => Screen.Do(() => putaway.AllSerials != before));
             Assert.Equal("F80100000010000000000002", Screen.Do(() => putaway.AllSerials.Single().SerialNo));
+        }
+
+        [Fact]
+        public void OnAC72TheScanKeyReadsTheFieldOnlyWhileItIsHeld()
+        {
+            System.Environment.SetEnvironmentVariable("HANDHELD_MANUFACTURER", "Chainway");
+            System.Environment.SetEnvironmentVariable("HANDHELD_MODEL", "C72");
+            using var server = OwnServer();
+            try
+            {
+                AppHost.Home(server, "alice", "alice123");
+                GlobalVariables.OpMode = OperationMode.ReceivingPutaway;
+                var orders = new System.Collections.Generic.List<JsonDataClass.JsonItemOrder> { new JsonDataClass.JsonItemOrder { OrderId = 5002, OrderNo = "GR-5002" } };
+                var serials = RenlaLor.Services.SyncService.GetMultiReceivingOrderSerials(new System.Collections.Generic.List<string> { "5002" }).Result.SerialNos;
+                Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage(serials, orders), false));
+                AppHost.WaitFor("[PutawayPage]");
+                var putaway = Screen.Do(() => (RenlaLor.ViewModels.PutawayViewModel)Screen.Front().BindingContext);
+
+                AppHost.Read("F80100000010000000000001");
+                AppHost.Until(() => Screen.Do(() => putaway.ScannedSerials.Count) == 1);
+                StandIn.Devices.RfidField.Put(new[] { new StandIn.Devices.FieldTag { Epc = "F80100000010000000000002", Distance = 100 } });
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal("F80100000010000000000001", Screen.Do(() => putaway.ScannedSerials.Single().SerialNo));
+            }
+            finally
+            {
+                StandIn.Devices.RfidField.Put(new StandIn.Devices.FieldTag[0]);
+                System.Environment.SetEnvironmentVariable("HANDHELD_MANUFACTURER", null);
+                System.Environment.SetEnvironmentVariable("HANDHELD_MODEL", null);
+            }
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Com.Rscja.Deviceapi;
+using RenlaLor.Services;
 
 
 namespace RenlaLor.Models
@@ -92,6 +93,8 @@ namespace RenlaLor.Models
         public C72Model()
         {
             ConnectReader(0);
+            // The C72's scan key reaches the app as MainActivity's keyboard messages.
+            MessagingCenter.Subscribe<IKeyboardListener, string>(this, "KeyboardListener", (sender, args) => TriggerEvent?.Invoke(args == "TRUE"));
         }
         /// <summary>
         /// Static, so the handle is shared by every C72Model and is null again after Disconnect.
@@ -314,19 +317,19 @@ namespace RenlaLor.Models
         }
 
         /// <summary>
-        /// The read thread is stopped before the SDK; loopFlag is cleared last and is left set if
-        /// an earlier step throws.
+        /// loopFlag is cleared and the SDK stopped before the read thread is aborted, so where
+        /// Abort is not supported the thread still ends by its own flag.
         /// </summary>
         internal void StopInventory()
         {
             try
             {
+                loopFlag = false;
+                uhfAPI.StopInventory();
                 if (ContReadThread != null && ContReadThread.IsAlive)
                 {
                     ContReadThread.Abort();
                 }
-                uhfAPI.StopInventory();
-                loopFlag = false;
             }
             catch { }
         }
