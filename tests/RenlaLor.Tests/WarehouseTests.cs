@@ -37,6 +37,17 @@ namespace RenlaLor.Tests
             return server;
         }
 
+        /// <summary>Opens the putaway of receiving order GR-5002's serials, as its caller does, and returns its model.</summary>
+        private static RenlaLor.ViewModels.PutawayViewModel OpenReceivingPutaway()
+        {
+            GlobalVariables.OpMode = OperationMode.ReceivingPutaway;
+            var orders = new System.Collections.Generic.List<JsonDataClass.JsonItemOrder> { new JsonDataClass.JsonItemOrder { OrderId = 5002, OrderNo = "GR-5002" } };
+            var serials = RenlaLor.Services.SyncService.GetMultiReceivingOrderSerials(orders.Select(x => x.OrderId.ToString()).ToList()).Result.SerialNos;
+            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage(serials, orders), false));
+            AppHost.WaitFor("[PutawayPage]");
+            return Screen.Do(() => (RenlaLor.ViewModels.PutawayViewModel)Screen.Front().BindingContext);
+        }
+
         [Fact]
         public void ReadSerialsArePutAwayToTheBin()
         {
@@ -59,14 +70,9 @@ namespace RenlaLor.Tests
         public void ReadSerialsOfAReceivingOrderArePutAwayToAScannedBin()
         {
             using var server = OwnServerWithReader();
-            GlobalVariables.OpMode = OperationMode.ReceivingPutaway;
-            var orders = new System.Collections.Generic.List<JsonDataClass.JsonItemOrder> { new JsonDataClass.JsonItemOrder { OrderId = 5002, OrderNo = "GR-5002" } };
-            var serials = RenlaLor.Services.SyncService.GetMultiReceivingOrderSerials(orders.Select(x => x.OrderId.ToString()).ToList()).Result.SerialNos;
-            Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage(serials, orders), false));
-            AppHost.WaitFor("[PutawayPage]");
+            var putaway = OpenReceivingPutaway();
 
             AppHost.Read("F80100000010000000000001");
-            var putaway = Screen.Do(() => (RenlaLor.ViewModels.PutawayViewModel)Screen.Front().BindingContext);
             var before = putaway.AllSerials;
             AppHost.Until(() => Screen.Do(() => putaway.ScannedSerials.Count) == 1);
             Screen.Tap("Confirm_Btn");
@@ -89,12 +95,7 @@ namespace RenlaLor.Tests
             try
             {
                 AppHost.Home(server, "alice", "alice123");
-                GlobalVariables.OpMode = OperationMode.ReceivingPutaway;
-                var orders = new System.Collections.Generic.List<JsonDataClass.JsonItemOrder> { new JsonDataClass.JsonItemOrder { OrderId = 5002, OrderNo = "GR-5002" } };
-                var serials = RenlaLor.Services.SyncService.GetMultiReceivingOrderSerials(new System.Collections.Generic.List<string> { "5002" }).Result.SerialNos;
-                Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage(serials, orders), false));
-                AppHost.WaitFor("[PutawayPage]");
-                var putaway = Screen.Do(() => (RenlaLor.ViewModels.PutawayViewModel)Screen.Front().BindingContext);
+                var putaway = OpenReceivingPutaway();
 
                 AppHost.Read("F80100000010000000000001");
                 AppHost.Until(() => Screen.Do(() => putaway.ScannedSerials.Count) == 1);
