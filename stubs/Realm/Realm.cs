@@ -45,6 +45,8 @@ namespace Realms
             _before = null;
         }
 
+        public void Rollback() => Dispose();
+
         /// <summary>Rolls the store back when the transaction was not committed.</summary>
         public void Dispose()
         {

@@ -94,7 +94,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -131,7 +131,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -151,7 +151,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -173,7 +173,7 @@ namespace RenlaLor.Data
                 DeliveryOrders = new ObservableCollection<DeliveryOrderModel>(GlobalVariables.DBConn.database.GetAllWithChildren<DeliveryOrderModel>());
                 Items = new ObservableCollection<ItemData>(GlobalVariables.DBConn.database.Table<ItemData>());
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
         }
 
     }

@@ -82,13 +82,14 @@ namespace RenlaLor.Data
                     Grns = new ObservableCollection<GrnModel>(SQLiteNetExtensions.Extensions.ReadOperations.GetAllWithChildren<GrnModel>(GlobalVariables.DBConn.database));
                     Items = new ObservableCollection<ItemData>(GlobalVariables.DBConn.database.Table<ItemData>());
 
-                    // OrderId is set only when the insert and reload succeed; any exception is
-                    // swallowed and the caller is not told.
+                    // OrderId is set only when the insert and reload succeed; any exception goes on
+                    // to the caller.
                     OrderId = so.OrderId;
                 }
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -125,7 +126,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -146,7 +147,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -174,7 +175,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

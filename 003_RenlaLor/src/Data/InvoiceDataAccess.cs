@@ -81,6 +81,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -114,7 +115,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -135,7 +136,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -158,7 +159,7 @@ namespace RenlaLor.Data
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

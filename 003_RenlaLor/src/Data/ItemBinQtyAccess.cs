@@ -58,7 +58,7 @@ namespace RenlaLor.Data
         }
         public decimal GetItemBinCount(int itemId, int locationId, string uom)
         {
-            return GlobalVariables.DBConn.database.Table<ItemBinQty>().FirstOrDefault(i => i.ItemId == itemId && i.BinId == locationId && i.CompanyId == GlobalVariables.LoginAuth.CompanyId && i.UOM == uom).Qty;
+            return GlobalVariables.DBConn.database.Table<ItemBinQty>().FirstOrDefault(i => i.ItemId == itemId && i.BinId == locationId && i.CompanyId == GlobalVariables.LoginAuth.CompanyId && i.UOM == uom)?.Qty ?? 0;
         }
         public ItemBinQty GetItemBinQty(int id)
         {

@@ -31,9 +31,7 @@ namespace RenlaLor.Data
         {
             lock (collisionLock)
             {
-                // The raw SQL filters on a column named ItemBrand, not ItemBrandName, so it
-                // depends on that column existing in the table.
-                return GlobalVariables.DBConn.database.Query<ItemBrand>("SELECT * FROM ItemBrand WHERE ItemBrand = ?", itemBrandName);
+                return GlobalVariables.DBConn.database.Query<ItemBrand>("SELECT * FROM ItemBrand WHERE ItemBrandName = ?", itemBrandName);
             }
         }
 

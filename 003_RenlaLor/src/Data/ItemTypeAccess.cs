@@ -44,7 +44,7 @@ namespace RenlaLor.Data
             {
                 // Yields an empty sequence when nothing matches. Only the query runs inside the
                 // lock.
-                return GlobalVariables.DBConn.database.Query<ItemType>("SELECT * FROM ItemType WHERE ItemType = ? AND CompanyId = ?",
+                return GlobalVariables.DBConn.database.Query<ItemType>("SELECT * FROM ItemType WHERE ItemTypeName = ? AND CompanyId = ?",
                     itemTypeName, GlobalVariables.LoginAuth.CompanyId).AsEnumerable();
             }
         }

@@ -90,7 +90,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -125,7 +125,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -144,7 +144,7 @@ namespace RenlaLor.Data
                 }
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
         }
 
@@ -165,7 +165,7 @@ namespace RenlaLor.Data
                 SalesOrders = new ObservableCollection<SalesOrderModel>(GlobalVariables.DBConn.database.GetAllWithChildren<SalesOrderModel>());
                 Items = new ObservableCollection<ItemData>(GlobalVariables.DBConn.database.Table<ItemData>());
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
         }
 
     }

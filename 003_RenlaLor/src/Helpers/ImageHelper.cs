@@ -15,8 +15,8 @@ namespace RenlaLor.Helpers
             string output = "";
             try
             {
-                FileStream fileOnDisk = new FileStream(imgPath, FileMode.Open, FileAccess.Read);
-                BinaryReader binaryReader = new BinaryReader(fileOnDisk);
+                using FileStream fileOnDisk = new FileStream(imgPath, FileMode.Open, FileAccess.Read);
+                using BinaryReader binaryReader = new BinaryReader(fileOnDisk);
                 byte[] imgContent;
                 long totalBytes = new System.IO.FileInfo(imgPath).Length;
                 // Reads the whole file in one call. The length is cast to Int32.

@@ -109,10 +109,10 @@ namespace RenlaLor.Helpers
             finally
             {
                 // Reached only when an exception came after BeginWrite. In that case whatever was
-                // added before the exception is still committed, and the method returns false.
+                // added before the exception is rolled back, and the method returns false.
                 if (transaction != null)
                 {
-                    transaction.Commit();
+                    transaction.Rollback();
                     transaction.Dispose();
                 }
             }
@@ -517,7 +517,7 @@ namespace RenlaLor.Helpers
                     IsRfid = Convert.ToBoolean(x.IsRfid),
                     IsActive = true,
                     Description=x.Description,
-                    IsFA = x.IsFA.Value
+                    IsFA = x.IsFA ?? false
                 }).ToList();
                 realm.Add(itemMasters, true);
             }

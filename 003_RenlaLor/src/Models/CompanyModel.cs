@@ -76,7 +76,7 @@ namespace RenlaLor.Models
 
 		//Model to Model relationship
 		[ForeignKey(typeof(Customer))]
-		public Guid CustId { get; set; }
+		public int CustId { get; set; }
 
 		public int CompanyId { get; set; }
 

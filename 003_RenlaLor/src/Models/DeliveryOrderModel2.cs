@@ -10,9 +10,7 @@ namespace RenlaLor.Models
     {
         [PrimaryKey, AutoIncrement]
         public int DeliveryOrderNumber { get; set; }
-        /// <summary>
-        /// SalesOrder has no relation attribute, so SQLite-net cannot store it as a plain column.
-        /// </summary>
+        [Ignore]
         public SalesOrderModel SalesOrder {get;set;}
         public DateTime DeliveryDate { get; set; } = DateTime.Now;
 

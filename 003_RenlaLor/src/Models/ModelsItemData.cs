@@ -496,9 +496,7 @@ namespace RenlaLor.Models
         public ImageSource ImageBinSource
         {
             get { return imageBinSource; }
-            // Unlike the base properties, this setter raises no change notification, so a bound
-            // image does not refresh when it is replaced.
-            set { imageBinSource = value; }
+            set { imageBinSource = value; OnPropertyChanged(nameof(ImageBinSource)); }
 
         }
 

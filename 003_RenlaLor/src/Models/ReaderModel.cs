@@ -192,8 +192,6 @@ namespace RenlaLor.Models
             if (uhfAPI != null)
             {
                 // Up to three Init attempts, with Free after the first two if they fail.
-                // IsConnected is set only by the third; an early success breaks out without
-                // setting it.
                 for (int i = 1; i <= 3; i++)
                 {
                     if (i != 3)
@@ -201,7 +199,10 @@ namespace RenlaLor.Models
                         if (!uhfAPI.Init())
                             uhfAPI.Free();
                         else
+                        {
+                            IsConnected = true;
                             break;
+                        }
                     }
                     else if (uhfAPI.Init())
                     {
@@ -294,8 +295,7 @@ namespace RenlaLor.Models
 
         bool loopFlag;
         /// <summary>
-        /// Returns false if a scan is already running or the SDK throws. It returns true even when
-        /// StartInventoryTag fails, but then starts no thread.
+        /// Returns false if a scan is already running, StartInventoryTag fails or the SDK throws.
         /// </summary>
         internal bool PerformInventory()
         {
@@ -309,8 +309,8 @@ namespace RenlaLor.Models
                 {
                     loopFlag = true;
                     ContinuousRead();
+                    return true;
                 }
-                return true;
             }
             catch { }
             return false;

@@ -7,7 +7,7 @@ namespace RenlaLor.Models
     /// Scan result used by the UI. It is not mapped to a table, because it has no SQLite
     /// attributes.
     /// </summary>
-    public class ScannedItems
+    public class ScannedItems : INotifyPropertyChanged
     {
         /// <summary>
         /// Strings start empty, so a new scan row binds without null checks.

@@ -109,14 +109,10 @@ namespace RenlaLor.Models
             set { isRfid = value; OnPropertyChanged("IsRfid"); }
         }
 
-        /// <summary>
-        /// This setter raises the notification under "serialNo", so a binding on EpcNo does not
-        /// refresh when only EpcNo changes.
-        /// </summary>
         public string EpcNo
         {
             get => epcNo;
-            set { epcNo = value; OnPropertyChanged("serialNo"); }
+            set { epcNo = value; OnPropertyChanged("EpcNo"); }
         }
 
 
@@ -145,13 +141,10 @@ namespace RenlaLor.Models
             set { aisleBinCode = value; OnPropertyChanged("AisleBinCode"); }
         }
 
-        /// <summary>
-        /// The notification is raised as "desc", which does not match the property name Desc.
-        /// </summary>
         public string Desc
         {
             get => desc;
-            set { desc = value; OnPropertyChanged("desc"); }
+            set { desc = value; OnPropertyChanged("Desc"); }
         }
 
 
@@ -189,20 +182,16 @@ namespace RenlaLor.Models
         }
 
 
-        /// <summary>
-        /// Qty and CountedQty notify under the lowercase names "qty" and "countedQty", so bindings
-        /// on Qty or CountedQty do not refresh from these setters.
-        /// </summary>
         public decimal Qty
         {
             get => qty;
-            set { qty = value; OnPropertyChanged("qty"); }
+            set { qty = value; OnPropertyChanged("Qty"); }
         }
 
         public decimal CountedQty
         {
             get => countedQty;
-            set { countedQty = value; OnPropertyChanged("countedQty"); }
+            set { countedQty = value; OnPropertyChanged("CountedQty"); }
         }
 
         /// <summary>

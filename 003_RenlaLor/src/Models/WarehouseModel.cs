@@ -277,6 +277,8 @@ namespace RenlaLor.Models
             get { return caseId; }
             set { caseId = value; OnPropertyChanged("CaseId"); }
         }
+        [SQLiteNetExtensions.Attributes.ForeignKey(typeof(TransactionModel))]
+        public int TransactionId { get; set; }
         public int CompanyId
         {
             get { return companyId; }
