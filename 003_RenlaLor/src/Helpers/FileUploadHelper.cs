@@ -28,6 +28,7 @@ namespace RenlaLor.Helpers
         /// </summary>
         public async void UploadFile()
         {
+            _keepUploading = true;
             // Cancelling only clears the flag. The chunk already being sent still finishes, and
             // the loop stops after it.
             using (var progress = _Dialogs.Progress("Uploading", () => { _keepUploading = false; }))

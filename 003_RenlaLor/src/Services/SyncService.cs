@@ -99,7 +99,7 @@ namespace RenlaLor.Services
                         // effect by signing in again, which builds a fresh client.
                         restOptions = new RestClientOptions(apiHhtBase)
                         {
-                            ThrowOnAnyError = true,
+                            ThrowOnAnyError = false,
                             MaxTimeout = 60000,
                             ThrowOnDeserializationError = true,
                             Authenticator = new JwtAuthenticator(GlobalSettings.Token)

@@ -113,7 +113,7 @@ namespace RenlaLor.Services
 
                     // The raw command is sent after media type and sense mode are set, so it runs
                     // with label and gap settings in place.
-                    connection.Write(Encoding.UTF8.GetBytes("~jc ^ xa ^ jus ^ xz"));
+                    connection.Write(Encoding.UTF8.GetBytes("~jc^xa^jus^xz"));
                 }
                 catch (Exception ex)
                 {

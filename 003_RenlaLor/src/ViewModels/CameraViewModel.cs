@@ -103,15 +103,13 @@ namespace RenlaLor.ViewModels
             IsCamera = false;
         }
 
-        /// <summary>
-        /// Only the displayed images are cleared. ImageStr and ImageCount keep their previous
-        /// values.
-        /// </summary>
         private void Clear_Tapped(object sender)
         {
             IsNotTaken = true;
             IsTaken = false;
             Images.Clear();
+            ImageStr.Clear();
+            ImageCount = Images.Count;
         }
 
         public ICommand TappedCommand { get; set; }

@@ -298,7 +298,7 @@ namespace RenlaLor.ViewModels
                 {
                     Console.WriteLine("Tag ID " + aryTags[i].EPC);
                     var result = aryTags[i].EPC;
-                    SearchItem(result);
+                    SearchSerial(result);
                 }
             }
         }
@@ -525,7 +525,7 @@ namespace RenlaLor.ViewModels
                 else
                 {
                     IsWrong = true;
-                    WrongSerials.Add(firstFetch);
+                    WrongSerials.Add(new JsonItemSerial { SerialNo = tag });
                 }
             }
             catch (Exception)
@@ -572,8 +572,7 @@ namespace RenlaLor.ViewModels
             }
             catch (Exception)
             {
-                response.Success = resp.Success;
-                response.Message = resp.Message;
+                throw;
             }
             return response;
         }

@@ -21,8 +21,8 @@ namespace RenlaLor.ViewModels
         public IssuanceInfoViewModel(List<JsonItemOrder> orderList)
         {
             OrderList = orderList;
-            // Both flags still hold their default false here, so ShowBtn starts false. ShowBtn is
-            // only assigned here and through its own setter.
+            // Both flags still hold their default false here, so ShowBtn starts false; their
+            // setters recompute it.
             ShowBtn = IsExport || IsLocal; 
         }
         /// <summary>
@@ -80,6 +80,7 @@ namespace RenlaLor.ViewModels
             {
                 _isExport = value;
                 OnPropertyChanged("IsExport");
+                ShowBtn = IsExport || IsLocal;
             }
         }
         public bool IsLocal    
@@ -89,6 +90,7 @@ namespace RenlaLor.ViewModels
             {
                 _isLocal = value;
                 OnPropertyChanged("IsLocal");
+                ShowBtn = IsExport || IsLocal;
             }
         }
 

@@ -405,7 +405,7 @@ namespace RenlaLor.ViewModels
                     // This sets the flag only. Nothing in this class clears it, so it stays true
                     // once any read has missed.
                     IsWrong = true;
-                    WrongSerials.Add(objSerial);
+                    WrongSerials.Add(new JsonItemSerial { SerialNo = tag });
                 }
             }
             catch (Exception ex)

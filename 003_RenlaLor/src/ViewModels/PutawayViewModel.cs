@@ -153,10 +153,6 @@ namespace RenlaLor.ViewModels
             }
         }
 
-        /// <summary>
-        /// This reader overload sends every EPC to SearchItem whatever the operation mode. The
-        /// TagData overload sends plain Putaway reads to AddTags instead.
-        /// </summary>
         public override void TagReadEvent(TagDataC72[] aryTags)
         {
             if(ScanBarcode)
@@ -168,7 +164,7 @@ namespace RenlaLor.ViewModels
                 {
                     Console.WriteLine("Tag ID " + aryTags[ctr].EPC);
                     String data = aryTags[ctr].EPC;
-                    SearchItem(data);
+                    SearchSerial(data);
                 }
             }
         }
@@ -354,7 +350,7 @@ namespace RenlaLor.ViewModels
                     else
                     {
                         IsWrong = true;
-                        WrongSerials.Add(einv);
+                        WrongSerials.Add(new JsonItemSerial { SerialNo = tag });
                     }
 
                 }

@@ -210,7 +210,10 @@ namespace RenlaLor.ViewModels
             ScannedEpcList.Clear();
             SkuDetailList.Clear();
             EpcQueryList.Clear();
-            EpcQueryQueue.Clear();
+            lock (_queueLock)
+            {
+                EpcQueryQueue.Clear();
+            }
             DetailListVisible = false;
             EmptyDetailListVisible = true;
             ClearOfflineScan();
@@ -465,8 +468,11 @@ namespace RenlaLor.ViewModels
                         }
                         else
                         {
-                            foreach (var item in epcList)
-                                ScannedEpcList.Remove(item);
+                            lock (_tagreadlock)
+                            {
+                                foreach (var item in epcList)
+                                    ScannedEpcList.Remove(item);
+                            }
                             EpcQueryQueue.Dequeue();
                         }
                     }

@@ -591,9 +591,13 @@ namespace RenlaLor.ViewModels
                         }
                         else
                         {
-                            foreach (var item in epcList)
+                            // The reader callback adds to ScannedEpcList under _tagreadlock.
+                            lock (_tagreadlock)
                             {
-                                ScannedEpcList.RemoveAll(x => x == item);
+                                foreach (var item in epcList)
+                                {
+                                    ScannedEpcList.RemoveAll(x => x == item);
+                                }
                             }
                             EpcQueryQueue.Dequeue();
                         }
