@@ -176,6 +176,7 @@ namespace RenlaLor.Views
                 // result is taken only after that second has passed.
                 if (sw.Elapsed.TotalMilliseconds > 1000)
                 {
+                    scanPage.IsScanning = false;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await Navigation.PopAsync(false);

@@ -81,10 +81,11 @@ namespace RenlaLor.Views
                 return;
             }
 
+            IsEnabled = false;
             await Navigation.PopAsync();
             // The awaited pop raises OnDisappearing first; with photos taken that guard is
-            // skipped, so this SetResult is the only completion and is not a second call.
-            tcs.SetResult(true);
+            // skipped, so this is the only completion.
+            tcs.TrySetResult(true);
         }
 
         protected override async void OnDisappearing()

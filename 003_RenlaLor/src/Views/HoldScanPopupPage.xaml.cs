@@ -15,13 +15,15 @@ namespace RenlaLor.Views
             AnimateIcon();
         }
 
+        private bool _closed;
+
         /// <summary>
-        /// Fire-and-forget loop: the constructor cannot await it, and nothing ever stops it, so the
-        /// pulse continues for as long as the page object lives.
+        /// Fire-and-forget loop: the constructor cannot await it. It ends after the popup has
+        /// closed; each hold scan opens a new popup.
         /// </summary>
         private async void AnimateIcon()
         {
-            while (true)
+            while (!_closed)
             {
                 // One cycle shrinks to 75% over 900 ms, then returns to full size over 300 ms.
                 await HoldScanIcon.ScaleTo(0.75, 900);
@@ -36,6 +38,7 @@ namespace RenlaLor.Views
 
         protected override void OnDisappearing()
         {
+            _closed = true;
             base.OnDisappearing();
         }
     }

@@ -21,26 +21,20 @@ namespace RenlaLor.Views
             InitializeComponent();
             BindingContext = viewModel = new ItemCountViewModel(null);
             tcs = new TaskCompletionSource<Decimal>();
-            // The XAML already creates ValidationLabel and binds it into the layout; assigning a
-            // new Label here replaces the field with one that is not on screen, so messages set in
-            // BtnOK_ClickedAsync stay invisible.
-            ValidationLabel = new Label();
         }
         public ItemCountPage(ItemCountViewModel viewModel)
         {
             InitializeComponent();
             BindingContext = this.viewModel = viewModel;
             tcs = new TaskCompletionSource<Decimal>();
-            ValidationLabel = new Label();
         }
 
         public async static Task<decimal> GetQty(INavigation navigation, ItemCountViewModel viewModel)
         {
             var page = new ItemCountPage(viewModel);
             await navigation.PushAsync(page);
-            // Returns as soon as the page is pushed, before the user saves, so this is the view
-            // model's quantity at push time.
-            return viewModel.Quantity;
+            // Waits for the user to save, and returns the quantity saved.
+            return await page.tcs.Task;
         }
 
         protected override void OnDisappearing()
@@ -96,11 +90,12 @@ namespace RenlaLor.Views
             {
                 if(Quantity > 0)
                 {
+                    IsEnabled = false;
                     await Navigation.PopAsync();
                     // The awaited result of PageClosedTask is set only after the page is popped
                     // and only for a quantity above zero, so callers awaiting it never resume on
                     // invalid input.
-                    tcs.SetResult(Quantity);
+                    tcs.TrySetResult(Quantity);
                 }
                 else
                 {

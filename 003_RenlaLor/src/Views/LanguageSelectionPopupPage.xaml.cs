@@ -49,7 +49,6 @@ namespace RenlaLor.Views
             // too.
             Application.Current.Resources.MergedDictionaries.Clear();
             ChangeTheme();
-            IsEnabled = true;
             //Pop the Popup, after the selection is made
             SetPopupResult(true);
             await PopupNavigation.Instance.PopAsync(true);
@@ -62,7 +61,6 @@ namespace RenlaLor.Views
             GlobalSettings.Language = "Mandarin";
             Application.Current.Resources.MergedDictionaries.Clear();
             ChangeTheme();
-            IsEnabled = true;
             SetPopupResult(true);
             await PopupNavigation.Instance.PopAsync(true);
         }

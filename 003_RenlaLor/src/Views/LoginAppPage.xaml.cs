@@ -208,7 +208,7 @@ namespace RenlaLor.Views
             popupView.DidClose += delegate (string serverIp, string serverPort)
             {
                 GlobalSettings.ServerHost = serverIp;
-                GlobalSettings.ServerPort = !string.IsNullOrEmpty(serverPort) ? Int32.Parse(serverPort) : 0;
+                GlobalSettings.ServerPort = Int32.TryParse(serverPort, out var port) ? port : 0;
             };
             await PopupNavigation.Instance.PushAsync(popupView, true);
             this.IsEnabled = true;

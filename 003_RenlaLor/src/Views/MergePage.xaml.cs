@@ -263,8 +263,7 @@ namespace RenlaLor.Views
                 //subscribe for scanner
                 var scannerService = FreshMvvm.FreshIOC.Container.Resolve<IScanner>();
                 scannerService.Enable();
-                // Handlers are added on every appearance. Only OnDisappearing removes them, so if
-                // the two are not paired, scans reach ScannedDataCollected more than once.
+                // Handlers are added on every appearance and removed by OnDisappearing.
                 scannerService.OnScanDataCollected += ScannedDataCollected;
                 scannerService.OnStatusChanged += ScannedStatusChanged;
 
@@ -280,10 +279,8 @@ namespace RenlaLor.Views
 
         protected override void OnDisappearing()
         {
-            // Opening and closing do not test the same condition. In Receiving mode without RFID,
-            // OnAppearing enables the scanner and subscribes, but this branch calls UpdateOut and
-            // never unsubscribes.
-            if (GlobalVariables.LoginAuth.IsRFID || GlobalVariables.OpMode == OperationMode.Receiving)
+            // Tests the same condition as OnAppearing, so the scanner it enabled is released.
+            if (GlobalVariables.LoginAuth.IsRFID)
             {
                 _viewModel.UpdateOut();
             }

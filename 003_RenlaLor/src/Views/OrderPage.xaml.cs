@@ -90,6 +90,7 @@ namespace RenlaLor.Views
                 // As on the home screen, what the camera sees in its first second is dropped.
                 if (sw.Elapsed.TotalMilliseconds > 1000)
                 {
+                    scanPage.IsScanning = false;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await Navigation.PopAsync(false);

@@ -75,6 +75,7 @@ namespace RenlaLor.Views
                 // results close the page and are used.
                 if (sw.Elapsed.TotalMilliseconds > 1000)
                 {
+                    scanPage.IsScanning = false;
                     // OnScanResult is raised off the UI thread; popping the scanner page and
                     // updating the view model must run on the main thread.
                     Device.BeginInvokeOnMainThread(async () =>
@@ -105,6 +106,7 @@ namespace RenlaLor.Views
             {
                 if (sw.Elapsed.TotalMilliseconds > 1000)
                 {
+                    scanPage.IsScanning = false;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await Navigation.PopAsync(false);
@@ -223,6 +225,7 @@ namespace RenlaLor.Views
             {
                 if (sw.Elapsed.TotalMilliseconds > 1000)
                 {
+                    scanPage.IsScanning = false;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await Navigation.PopAsync(false);

@@ -210,9 +210,7 @@ namespace RenlaLor.Views
 
         protected override void OnDisappearing()
         {
-            // Teardown differs from OnAppearing: in Receiving mode UpdateOut runs even without
-            // RFID, and the barcode scanner handlers are left attached.
-            if (GlobalVariables.LoginAuth.IsRFID || GlobalVariables.OpMode == OperationMode.Receiving)
+            if (GlobalVariables.LoginAuth.IsRFID)
                 _viewModel.UpdateOut();
             else
             {

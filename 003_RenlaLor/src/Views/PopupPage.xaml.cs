@@ -54,9 +54,9 @@ namespace RenlaLor.Popups
 
         async void CloseAllPopup(bool decision)
         {
-            // SetResult throws if called twice, so a second button press before closing would
-            // fault.
-            taskCompletionSource.SetResult(decision);
+            // A second button press before closing finds the result set and pops nothing more.
+            if (!taskCompletionSource.TrySetResult(decision))
+                return;
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
     }

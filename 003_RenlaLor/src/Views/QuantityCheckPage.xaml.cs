@@ -252,7 +252,7 @@ namespace RenlaLor.Views
             if (!_viewModel.IsScanning)
             {
                 // Closing all popups also closes the hold scan popup opened in HoldScanTapped.
-                PopupNavigation.Instance.PopAllAsync(true);
+                Device.BeginInvokeOnMainThread(async () => await PopupNavigation.Instance.PopAllAsync(true));
                 holdScanTimer.Stop();
 
                 _viewModel.HHTriggerEvent(false);

@@ -188,9 +188,9 @@ namespace RenlaLor.Views
 			{
 				var itemSelected = result;
 
-				// Matching is by item code alone, so when two lines share a code but differ in
-				// batch, the first line is always chosen.
-				_viewModel.SelectedOrderDetail = _viewModel.OrderDetailList.FirstOrDefault(x => x.ItemMasterCode == itemSelected.Primary);
+				// Matching is by item code and the batch and description shown, so of two lines
+				// sharing a code the one picked is chosen.
+				_viewModel.SelectedOrderDetail = _viewModel.OrderDetailList.FirstOrDefault(x => x.ItemMasterCode == itemSelected.Primary && (string.IsNullOrEmpty(x.Batch) ? x.ItemMasterDesc : (x.Batch + " – " + x.ItemMasterDesc)) == itemSelected.Secondary);
 
 				_viewModel.SelectedItemMasterId = _viewModel.SelectedOrderDetail.ItemMasterId;
 				_viewModel.SelectedItemMasterCode = _viewModel.SelectedOrderDetail.ItemMasterCode;

@@ -45,6 +45,9 @@ namespace RenlaLor.Views {
         }
 
         async void ItemTapped(object sender, ItemTappedEventArgs args) {
+            // A second tap while the popup closes finds the result already set.
+            if (taskCompletionSource.Task.IsCompleted)
+                return;
             Detail = args.Item as JsonDetail;
             if (DidClose != null)
                 DidClose(Detail);

@@ -154,10 +154,13 @@ namespace RenlaLor.Views
             Application.Current.Resources.TryGetValue("ScannedText", out var scannedText);
             Application.Current.Resources.TryGetValue("FromInvalidText", out var fromInvalidText);
 
-            // Blank or whitespace-only text restores the full list. The filter label and
-            // SerialCount are left as they are.
-            if (string.IsNullOrWhiteSpace(e.NewTextValue))
+            // Blank or whitespace-only text with no filter restores the full list and its count;
+            // under a filter the blank query matches every serial of that filter below.
+            if (string.IsNullOrWhiteSpace(e.NewTextValue) && ViewModeFilter.Text == noFilterText.ToString())
+            {
                 SerialList.ItemsSource = Serial;
+                SerialCount.Text = Serial.Count().ToString();
+            }
             else
             {
                 // The query is trimmed and upper-cased, and string.Contains is case-sensitive. So

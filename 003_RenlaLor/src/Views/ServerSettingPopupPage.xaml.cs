@@ -166,9 +166,18 @@ namespace RenlaLor.Views
 
         async Task CloseAllPopup(bool decision)
         {
-            // SetResult throws if called a second time, so this must run at most once per page.
-            taskCompletionSource.SetResult(decision);
+            // A second Save or Cancel before the popup is gone finds the result set and pops
+            // nothing more.
+            if (!taskCompletionSource.TrySetResult(decision))
+                return;
             await PopupNavigation.Instance.PopAsync(true);
+        }
+
+        protected override void OnDisappearing()
+        {
+            // Closed by a background tap: the callers awaiting PopupClosedTask go on.
+            taskCompletionSource.TrySetResult(false);
+            base.OnDisappearing();
         }
 
 

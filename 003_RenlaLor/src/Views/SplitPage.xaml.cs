@@ -121,10 +121,12 @@ namespace RenlaLor.Views
 				ZXingScannerPage scanPage = new ZXingScannerPage();
 				await Navigation.PushAsync(scanPage);
 
-				// The handler is attached after the push; each scan pops the scanner page on the
-				// main thread before searching, since the result arrives off the UI thread.
+				// The handler is attached after the push; the first scan stops the scanner and pops
+				// its page on the main thread before searching, since the result arrives off the UI
+				// thread.
 				scanPage.OnScanResult += (result) =>
 				{
+					scanPage.IsScanning = false;
 					Device.BeginInvokeOnMainThread(async () =>
 					{
 						await Navigation.PopAsync();

@@ -109,10 +109,10 @@ namespace RenlaLor.Views
             }
             else
             {
-                // On leaving the Entry the scanner is re-armed with the same setup as OnAppearing;
-                // subscribing again here relies on the focus branch having unsubscribed first,
-                // otherwise each scan would be handled twice.
-                if (!GlobalVariables.LoginAuth.IsRFID)
+                // On leaving the Entry the scanner is re-armed with the same setup and condition as
+                // OnAppearing; subscribing again here relies on the focus branch having
+                // unsubscribed first, otherwise each scan would be handled twice.
+                if (!GlobalVariables.LoginAuth.IsRFID && GlobalVariables.OpMode != OperationMode.Receiving)
                 {
                     IScanner scanner = FreshIOC.Container.Resolve<IScanner>();
                     scanner.Enable();

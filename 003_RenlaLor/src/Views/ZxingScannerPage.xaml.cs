@@ -38,10 +38,10 @@ namespace RenlaLor.Views
             // show through.
             TagIds = _viewModel.TagIds;
 
+            IsEnabled = false;
             await Navigation.PopAsync();
-            // The caller awaiting PageClosedTask reads TagIds only after the pop finishes;
-            // SetResult throws if Done runs twice on the same page.
-            tcs.SetResult(true);
+            // The caller awaiting PageClosedTask reads TagIds only after the pop finishes.
+            tcs.TrySetResult(true);
         }
 
         private async void Clear_Clicked(object sender, EventArgs e)
@@ -51,6 +51,13 @@ namespace RenlaLor.Views
             _viewModel.TagIds.Clear();
             _viewModel.TagCount= 0;
             
+        }
+
+        protected override void OnDisappearing()
+        {
+            // Left by the back button: the caller goes on with no tags.
+            tcs.TrySetResult(false);
+            base.OnDisappearing();
         }
 
 
