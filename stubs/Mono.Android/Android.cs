@@ -207,6 +207,20 @@ namespace Android.Content
             Type = type;
             return this;
         }
+
+        public ActivityFlags Flags { get; private set; }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        GrantReadUriPermission = 1
     }
 
     public class IntentFilter

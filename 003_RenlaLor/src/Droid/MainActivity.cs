@@ -256,10 +256,11 @@ namespace RenlaLor.Droid
         #region AppUpdate
         public void DownloadFile(Context context, string m_uri, string m_filePath)
         {
-            m_uri = $"http://beta.garbevio.example/Uploads/ANTZRetailsv182.apk";
             var webClient = new WebClient();
             webClient.DownloadFileCompleted += (s, e) =>
             {
+                if (e.Error != null || e.Cancelled)
+                    return;
                 var p = Android.OS.Environment.ExternalStorageDirectory + "/download/";
 
 
@@ -273,7 +274,7 @@ namespace RenlaLor.Droid
                 Java.IO.File imagePath = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory + "/download/" + "FileName.apk");
 
                 var uri = FileProvider.GetUriForFile(context, "com.garbevio.ANTZRetails.fileprovider", imagePath);
-                Intent promptInstall = new Intent(Intent.ActionInstallPackage).SetDataAndType(uri, "application/vnd.android.package-archive");
+                Intent promptInstall = new Intent(Intent.ActionInstallPackage).SetDataAndType(uri, "application/vnd.android.package-archive").AddFlags(ActivityFlags.GrantReadUriPermission);
                 StartActivity(promptInstall);
 
 

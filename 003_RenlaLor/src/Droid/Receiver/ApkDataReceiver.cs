@@ -14,7 +14,7 @@ namespace RenlaLor.Droid.Receiver
         {
             var apk = new Java.IO.File(intent.GetStringExtra(ApkExtra));
             var uri = FileProvider.GetUriForFile(context, "com.garbevio.ANTZRetails.fileprovider", apk);
-            context.StartActivity(new Intent(Intent.ActionInstallPackage).SetDataAndType(uri, "application/vnd.android.package-archive"));
+            context.StartActivity(new Intent(Intent.ActionInstallPackage).SetDataAndType(uri, "application/vnd.android.package-archive").AddFlags(ActivityFlags.GrantReadUriPermission));
         }
     }
 }
