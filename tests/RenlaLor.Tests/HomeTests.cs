@@ -64,8 +64,16 @@ namespace RenlaLor.Tests
             Screen.Tap("qrcode_icon.png");
             AppHost.WaitFor("[ZXingScannerPage]");
             System.Threading.Thread.Sleep(1100);
-            Camera.See("F80100000010000000000002");
+            // The camera sees the code twice before the scanner page closes: one pop, one search.
+            Screen.Do(() =>
+            {
+                Camera.See("F80100000010000000000002");
+                System.Threading.Thread.Sleep(300);
+                Camera.See("F80100000010000000000002");
+                System.Threading.Thread.Sleep(300);
+            });
             var shown = AppHost.WaitFor("Status_Label: : Paired");
+            Assert.Contains("[AboutPage]", shown);
             Assert.Contains("SKU_Label: : SKU-CAP", shown);
 
             Screen.Tap("no_image_icon.png");

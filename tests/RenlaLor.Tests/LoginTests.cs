@@ -19,6 +19,9 @@ namespace RenlaLor.Tests
         public void ServerSettingIsKeptAfterRestart()
         {
             AppHost.Start();
+            var crashes = AndroidHost.Crashes.Count;
+            AppHost.SetServer("http://127.0.0.1:port");
+            Assert.Equal(crashes, AndroidHost.Crashes.Count);
             AppHost.SetServer(_server.Url);
             AppHost.Restart();
             AppHost.SignIn("alice", "alice123");

@@ -39,7 +39,7 @@ namespace RenlaLor.Tests
             Screen.Answer("Yes");
             AppHost.Until(() => Dialogs.Open.Any(d => d.Message == "Wish to calibrate the printer?"));
             Screen.Answer("Yes");
-            AppHost.Until(() => File.ReadAllText(output).Contains("~jc"));
+            AppHost.Until(() => File.ReadAllText(output).Contains("~jc^xa^jus^xz"));
 
             Open(Screen.Do(() => new PrintPage()));
             Screen.Type("Serial_Entry", Shirt);
@@ -130,10 +130,16 @@ namespace RenlaLor.Tests
             Screen.Type("weightEntry", "0");
             Screen.Tap("Save");
             Assert.False(count.PageClosedTask.IsCompleted);
+            Assert.Contains("ValidationLabel: Value must be numeric greater than 0!", Screen.Show());
             Screen.Type("weightEntry", "12");
             Screen.Tap("Save");
             Assert.Equal(12m, ((System.Threading.Tasks.Task<decimal>)count.PageClosedTask).Result);
             Assert.Equal("PCS", count.UOM);
+
+            var saved = Screen.Do(() => ItemCountPage.GetQty(Application.Current.MainPage.Navigation, new RenlaLor.ViewModels.ItemCountViewModel(new RenlaLor.Models.StockCountItemData { UOM = "PCS" })));
+            Screen.Type("weightEntry", "7");
+            Screen.Tap("Save");
+            Assert.Equal(7m, saved.Result);
         }
     }
 }

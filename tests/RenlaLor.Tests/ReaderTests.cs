@@ -41,6 +41,22 @@ namespace RenlaLor.Tests
         }
 
         [Fact]
+        public void AnOfflineQueryWithTheServerGoneSaysSoAndKeepsTheReads()
+        {
+            var data = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(_server.Seed, data, true);
+            var server = _server.On(data);
+            AppHost.QuantityCheck(server, reader: true);
+            AppHost.Read(Shirt);
+            server.Dispose();
+
+            Screen.Tap("QueryButton");
+            Assert.Contains("Operation timeout", AppHost.WaitFor("[ErrorPopupPage]"));
+            Screen.Tap("OK");
+            Assert.Contains("OfflineScanCount: 1", Screen.Show());
+        }
+
+        [Fact]
         public void WithoutAReaderTheBarcodeScannerAndKeyInAddTags()
         {
             Assert.Contains("ScanModeLabel: Barcode", AppHost.QuantityCheck(_server, reader: false));
