@@ -102,6 +102,12 @@ namespace RenlaLor.Tests
                 StandIn.Devices.RfidField.Put(new[] { new StandIn.Devices.FieldTag { Epc = "F80100000010000000000002", Distance = 100 } });
                 System.Threading.Thread.Sleep(1000);
                 Assert.Equal("F80100000010000000000001", Screen.Do(() => putaway.ScannedSerials.Single().SerialNo));
+
+                // A plain putaway gathers what the key reads for its server query.
+                GlobalVariables.OpMode = OperationMode.Putaway;
+                Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PutawayPage("R01-2"), false));
+                AppHost.Read("F801000000100000000000FF");
+                AppHost.WaitFor("1. F801000000100000000000FF");
             }
             finally
             {
