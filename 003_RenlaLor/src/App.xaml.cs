@@ -169,8 +169,8 @@ namespace RenlaLor
             InitializeComponent();
             SaveSignature = saveSignature;
             // The saved theme and language, merged as the language popup merges them.
-            Resources.MergedDictionaries.Add(GlobalSettings.DarkMode ? (ResourceDictionary)new Theme.DarkTheme() : new Theme.LightTheme());
-            Resources.MergedDictionaries.Add(GlobalSettings.Language == "Mandarin" ? (ResourceDictionary)new Language.Chinese() : new Language.English());
+            Resources.MergedDictionaries.Add(GlobalSettings.DarkMode ? new Theme.DarkTheme() : new Theme.LightTheme());
+            Resources.MergedDictionaries.Add(GlobalSettings.Language == "Mandarin" ? new Language.Chinese() : new Language.English());
             SyncService.BuildAuthClient();
 
             // The login page becomes the navigation root. PageStyle hides the navigation bar on

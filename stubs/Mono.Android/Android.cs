@@ -457,14 +457,19 @@ namespace Java.Util
 
 namespace Android.Bluetooth
 {
+    public enum DeviceClass
+    {
+        ImagingPrinter = 0x680
+    }
+
     public class BluetoothClass : Java.Lang.Object
     {
-        internal BluetoothClass(int deviceClass)
+        internal BluetoothClass(DeviceClass deviceClass)
         {
             DeviceClass = deviceClass;
         }
 
-        public int DeviceClass { get; }
+        public DeviceClass DeviceClass { get; }
     }
 
     public class BluetoothSocket : Java.Lang.Object
@@ -492,7 +497,7 @@ namespace Android.Bluetooth
         public const string ActionFound = "android.bluetooth.device.action.FOUND";
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
-        internal BluetoothDevice(string name, string address, int deviceClass)
+        internal BluetoothDevice(string name, string address, DeviceClass deviceClass)
         {
             Name = name;
             Address = address;
@@ -516,7 +521,7 @@ namespace Android.Bluetooth
         public ICollection<BluetoothDevice> BondedDevices { get; } = new List<BluetoothDevice>();
 
         /// <summary>A device comes into range; an imaging printer's class is 0x680 unless another is given.</summary>
-        public void Declare(string name, string address, int deviceClass = 0x680) => InRange.Add(new BluetoothDevice(name, address, deviceClass));
+        public void Declare(string name, string address, DeviceClass deviceClass = DeviceClass.ImagingPrinter) => InRange.Add(new BluetoothDevice(name, address, deviceClass));
 
         public bool StartDiscovery()
         {

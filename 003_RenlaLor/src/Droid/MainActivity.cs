@@ -381,10 +381,6 @@ namespace RenlaLor.Droid
 
         private static void DownloadProgressCallback(object sender, DownloadProgressChangedEventArgs e)
         {
-            int totalBytes = Convert.ToInt32(e.TotalBytesToReceive.ToString());
-            int bytesIn = Convert.ToInt32(e.BytesReceived.ToString());
-            int percentage = Convert.ToInt32(e.ProgressPercentage.ToString());
-           
         }
         #endregion
     }

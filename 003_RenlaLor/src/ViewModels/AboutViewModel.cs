@@ -437,7 +437,7 @@ namespace RenlaLor.ViewModels
             {
                 await Task.Run(async () =>
                 {
-                    resp = await SyncService.UpdateSkuImage((int)ItemSerial.ItemMasterId, ImageStr);
+                    resp = await SyncService.UpdateSkuImage(ItemSerial.ItemMasterId, ImageStr);
                 });
             }
 

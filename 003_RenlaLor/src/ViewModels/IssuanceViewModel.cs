@@ -415,7 +415,6 @@ namespace RenlaLor.ViewModels
 
         private async Task SearchItemLive(List<string> tags)
         {
-            JsonItemSerialResponse resp = new JsonItemSerialResponse();
         }
 
         public async Task<PrinterResponse> Print()

@@ -131,7 +131,7 @@ namespace RenlaLor.ViewModels
                     // On 401 the user is sent to the login page only once the error popup
                     // completes with true. The token flag is cleared before the login page
                     // replaces the current page.
-                    if ((int)resp.StatusCode == 401)
+                    if (resp.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         if (await popupView.PagePopupTask)
                         {
@@ -247,7 +247,7 @@ namespace RenlaLor.ViewModels
                         ScannedSerials.Clear();
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popupView);
 
-                        if ((int)resp.StatusCode == 401)
+                        if (resp.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
                             if (await popupView.PagePopupTask)
                             {
@@ -399,9 +399,8 @@ namespace RenlaLor.ViewModels
                 await Task.Run(async () =>
                 {
                     // ItemMasterId comes from the last successful tag lookup, so ItemSerial has to
-                    // be set before a photo can be uploaded. The id is cast to int for this call.
-                    ResponseMessage res = await SyncService.UpdateSkuImage((int)ItemSerial.ItemMasterId, ImageStr);
-                    resp = res;
+                    // be set before a photo can be uploaded.
+                    resp = await SyncService.UpdateSkuImage(ItemSerial.ItemMasterId, ImageStr);
                 });
             }
 

@@ -66,8 +66,6 @@ namespace RenlaLor.Views
 
         private void SwipePicture(object sender, SwipedEventArgs e)
         {
-            int a = i + 1;
-            int b = Images.Count;
         }
 
         async void Confirm_Clicked(object sender, EventArgs e)

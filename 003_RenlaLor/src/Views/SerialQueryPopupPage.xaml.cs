@@ -320,7 +320,7 @@ namespace RenlaLor.Views
 
                         serialTransactionList.ItemsSource = new FasterObservableCollection<JsonSerialTran>(detailResult.TranDetail);
                     }
-                    else if (!detailResult.Success && (int)detailResult.StatusCode == 401)
+                    else if (!detailResult.Success && detailResult.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         ErrorPopupPage popupView = new ErrorPopupPage(detailResult.Message, true);
                         await PopupNavigation.Instance.PushAsync(popupView);
@@ -447,7 +447,7 @@ namespace RenlaLor.Views
 
                         serialTransactionList.ItemsSource = new FasterObservableCollection<JsonSerialTran>(detailResult.TranDetail);
                     }
-                    else if (!detailResult.Success && (int)detailResult.StatusCode == 401)
+                    else if (!detailResult.Success && detailResult.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         ErrorPopupPage popupView = new ErrorPopupPage(detailResult.Message, true);
                         await PopupNavigation.Instance.PushAsync(popupView);

@@ -166,7 +166,7 @@ namespace RenlaLor.Views
 
 		bool IsNumeric(string input)
 		{
-			return int.TryParse(input, out int num);
+			return int.TryParse(input, out _);
 		}
 
 		protected override void OnAppearing()

@@ -150,8 +150,6 @@ namespace RenlaLor.Views
 
         private void Entry_Completed(object sender, EventArgs e)
         {
-            var entry = sender as Entry;
-            var itemData = (StockCountSNItemData)entry.BindingContext;
         }
 
         private async void ScanBarcode(string barcode) //scanner

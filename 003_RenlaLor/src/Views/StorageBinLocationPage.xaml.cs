@@ -44,7 +44,6 @@ namespace RenlaLor.Views
 		protected IUserDialogs Dialogs { get; }
 		async void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
 		{
-			var viewcell = args.SelectedItem;		
 			GroupsListView.SelectedItem = null;
 		}
 

@@ -37,9 +37,9 @@ namespace RenlaLor.Droid.Receiver
 
         private static bool isAPrinter(BluetoothDevice device)
         {
-            int imageCapture = 1664;
+            int imagingPrinter = (int)DeviceClass.ImagingPrinter;
             // A device passes only when every bit of the mask is set in the class value.
-            var isAPrinter = (device.BluetoothClass.DeviceClass.GetHashCode() & imageCapture) == imageCapture;
+            var isAPrinter = (device.BluetoothClass.DeviceClass.GetHashCode() & imagingPrinter) == imagingPrinter;
             return isAPrinter;
         }
     }
