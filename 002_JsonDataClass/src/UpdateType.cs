@@ -5,9 +5,9 @@ using System.Runtime.Serialization;
 namespace JsonDataClass
 {
     /// <summary>
-    /// Update actions. StringEnumConverter on a field is ignored by Newtonsoft.Json, because it
-    /// applies only to a property, class or parameter. EnumMember sets the string form when a
-    /// converter is applied to the enum.
+    /// Update actions. Newtonsoft.Json does not read a JsonConverter set on an enum member, only
+    /// one on the property, field, class or parameter that holds the value. EnumMember sets the
+    /// string form when a converter is applied to the enum.
     /// </summary>
     public enum UpdateType
     {
