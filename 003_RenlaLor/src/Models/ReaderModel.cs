@@ -1,391 +1,141 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
-using Xamarin.Forms;
-using Com.Rscja.Deviceapi;
-using RenlaLor.Services;
-
+using System.Threading.Tasks;
+using Com.Zebra.Rfid.Api3;
+using RenlaLor.Data;
+using RenlaLor.Helpers;
 
 namespace RenlaLor.Models
 {
     /// <summary>
-    /// One entry in a list of readers; setters raise PropertyChanged so the list row updates.
+    /// The Zebra RFID sled shared by every RFID page: connects a reader, runs inventory and locate,
+    /// applies the power of the current operation and the beeper setting, and passes the reader's
+    /// reads, trigger and connection changes on to the page in front.
     /// </summary>
-    public class ReaderItem : INotifyPropertyChanged
+    public class ReaderModel : IRfidEventsListener
     {
-        private string _deviceNumber;
-        /// <summary>
-        /// Plain field, not a property, so a change to it raises no notification.
-        /// </summary>
-        internal int Index;
-        private string _deviceModel;
-        private string _deviceSerialNumber;
-        private bool _isSelected;
-        private Color _backgroundColor;
+        public static readonly ReaderModel readerModel = new ReaderModel();
 
+        private readonly Readers readers = new Readers(null, ENUM_TRANSPORT.ServiceSerial);
+        public RFIDReader rfidReader;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
-        public string DeviceNumber
-        {
-            get { return _deviceNumber; }
-            set
-            {
-                _deviceNumber = value;
-                OnPropertyChanged("DeviceNumber");
-            }
-        }
-
-        public string DeviceModel
-        {
-            get { return _deviceModel; }
-            set
-            {
-                _deviceModel = value;
-                OnPropertyChanged("DeviceModel");
-            }
-        }
-
-        public string DeviceSerialNumber
-        {
-            get { return _deviceSerialNumber; }
-            set
-            {
-                _deviceSerialNumber = value;
-                OnPropertyChanged("DeviceSerialNumber");
-            }
-        }
-
-        public bool IsSelected
-        {
-            get { return _isSelected; }
-            set
-            {
-                _isSelected = value;
-                OnPropertyChanged("IsSelected");
-            }
-        }
-
-        public Color BackgroundColor
-        {
-            get { return _backgroundColor; }
-            set
-            {
-                _backgroundColor = value;
-                OnPropertyChanged("BackgroundColor");
-            }
-        }
-    }
-
-    /// <summary>
-    /// Reader wrapper used as one shared instance through ReaderModel; creating it starts a connect
-    /// attempt straight away.
-    /// </summary>
-    public class C72Model : Java.Lang.Object
-    {
-        private static C72Model _C72Model;
-        public C72Model()
-        {
-            ConnectReader(0);
-            // The C72's scan key reaches the app as MainActivity's keyboard messages.
-            MessagingCenter.Subscribe<IKeyboardListener, string>(this, "KeyboardListener", (sender, args) => TriggerEvent?.Invoke(args == "TRUE"));
-        }
-        /// <summary>
-        /// Static, so the handle is shared by every C72Model and is null again after Disconnect.
-        /// </summary>
-        public static RFIDWithUHF uhfAPI;
-        internal delegate void TagReadHandler(TagDataC72[] tags);
+        internal delegate void TagReadHandler(TagData[] tags);
         internal event TagReadHandler TagRead;
         internal delegate void TriggerHandler(bool pressed);
         internal event TriggerHandler TriggerEvent;
         internal delegate void ConnectionHandler(bool connected);
         internal event ConnectionHandler ReaderConnectionEvent;
-        internal delegate void ReaderAppearanceHandler(bool appeared);
-        internal event ReaderAppearanceHandler ReaderAppearanceEvent;
-        /// <summary>
-        /// Set only when the third Init attempt succeeds; isConnected reads the power state from
-        /// the reader itself.
-        /// </summary>
-        public bool IsConnected { get; set; }
-        public bool isConnected
-        {
-            get { return uhfAPI is object && uhfAPI.IsPowerOn; }
-      }
 
-      /// <summary>
-      /// Lazy instance with no lock; two threads reaching it at once may each build one and each
-      /// connect.
-      /// </summary>
-      public static C72Model ReaderModel
-        {
-          get
-          {
-            if (_C72Model == null)
-            {
-                _C72Model = new C72Model();
-            }
+        public bool isConnected => rfidReader != null && rfidReader.IsConnected;
 
-            return _C72Model;
-          }
+        public IList<ReaderDevice> GetAvailableReaders() => readers.GetAvailableRFIDReaderList();
+
+        public string GetTransport() => readers.Transport.ToString();
+
+        public void Connect(ReaderDevice device)
+        {
+            Disconnect();
+            rfidReader = device.RFIDReader;
+            rfidReader.Connect();
+            rfidReader.AddEventsListener(this);
+            ConfigureReaderPower();
+            SetBeep();
+            ReaderConnectionEvent?.Invoke(true);
         }
 
-        /// <summary>
-        /// Saved reader index; it falls back to 0 when the key has never been stored.
-        /// </summary>
-        private int LastConnectedReaderIndex
-        {
-            get
-            {
-                int returnValue = 0;
-                try
-                {
-                    returnValue = (int)Application.Current.Properties["ReaderIndex"];
-                } catch (System.Collections.Generic.KeyNotFoundException)
-                {
-                    // ignored
-                }
-                return returnValue;
-            }
-            set
-            {
-                Application.Current.Properties["ReaderIndex"] = value;
-                // The save is not awaited, so a caller may return before it finishes.
-                Application.Current.SavePropertiesAsync();
-            }
-        }
-
-        /// <summary>
-        /// Gets the SDK instance only on the first call; any error there leaves uhfAPI null, and
-        /// then ConnectReaderSync does nothing.
-        /// </summary>
-        public void ConnectReader(int index)
-        {
-            Console.WriteLine("ConnectReader" + index);
-            if (uhfAPI == null)
-            {
-                try
-                {
-                    uhfAPI = RFIDWithUHF.Instance;
-                    // Stops any scan still running before Init is tried.
-                    uhfAPI.StopInventory();
-                }
-
-                catch (Exception)
-                {
-                }
-            }
-            ConnectReaderSync(index);
-        }
-
-        /// <summary>
-        /// Synchronized locks on this instance, so two connect calls cannot overlap.
-        /// </summary>
-        [MethodImplAttribute(MethodImplOptions.Synchronized)]
-        public void ConnectReaderSync(int index)
-        {
-            if (uhfAPI != null)
-            {
-                // Up to three Init attempts, with Free after the first two if they fail.
-                for (int i = 1; i <= 3; i++)
-                {
-                    if (i != 3)
-                    {
-                        if (!uhfAPI.Init())
-                            uhfAPI.Free();
-                        else
-                        {
-                            IsConnected = true;
-                            break;
-                        }
-                    }
-                    else if (uhfAPI.Init())
-                    {
-                        IsConnected = true;
-                        break;
-                    }
-                }            
-            }
-        }
-
-        [MethodImplAttribute(MethodImplOptions.Synchronized)]
-        public void ConfigureReader()
-        {
-        }
-
-      /// <summary>
-      /// Power comes from GlobalSettings; the default true uses the stock-count power. It does
-      /// nothing when the reader is off, and SDK errors are ignored.
-      /// </summary>
-      [MethodImplAttribute(MethodImplOptions.Synchronized)]
-      public void ConfigureReaderPower(bool maxPower = true)
-      {
-          if (isConnected)
-          {
-              try
-              {
-                  if (maxPower)
-                      uhfAPI.SetPower(Helpers.GlobalSettings.StockCountPower);
-                  else
-                      uhfAPI.SetPower(Helpers.GlobalSettings.OperationPower);
-              }
-              catch
-              {
-              }
-          }
-      }
-
-        /// <summary>
-        /// Reads at most one tag from the buffer per call, whatever count is. Index 1 of the buffer
-        /// holds the UII, which is turned into an EPC, and index 2 holds the RSSI.
-        /// </summary>
-        public void EventReadNotify(int count)
-        {
-            List<TagDataC72> myTags = new List<TagDataC72>();
-            var datas = uhfAPI.ReadTagFromBuffer();
-            if (datas != null)
-            {
-                TagDataC72 td = new TagDataC72();
-                td.EPC = uhfAPI.ConvertUiiToEPC(datas[1]);
-                td.RSSI = datas[2];
-                td.Count = 1;
-                myTags.Add(td);
-            }
-            if (myTags != null)
-                System.Threading.ThreadPool.QueueUserWorkItem(o => { TagRead?.Invoke(myTags.ToArray()); });
-        }
-        private System.Threading.Thread ContReadThread;
-        /// <summary>
-        /// Polls the buffer nonstop while loopFlag is set; each pass queues a call even if no tag
-        /// was read, so listeners may get empty arrays.
-        /// </summary>
-        private void ContinuousRead()
-        {
-            if (ContReadThread != null && ContReadThread.IsAlive)
-            {
-                ContReadThread.Abort();
-            }
-
-            ContReadThread = new System.Threading.Thread(() =>
-            {
-                while (loopFlag)
-                {
-                    List<TagDataC72> myTags = new List<TagDataC72>();
-                    var datas = uhfAPI.ReadTagFromBuffer();
-                    if (datas != null)
-                    {
-                        TagDataC72 td = new TagDataC72();
-                        td.EPC = uhfAPI.ConvertUiiToEPC(datas[1]);
-                        td.RSSI = datas[2];
-                        td.Count = 1;
-                        myTags.Add(td);
-                    }
-                    if (myTags != null)
-                        System.Threading.ThreadPool.QueueUserWorkItem(o => { TagRead?.Invoke(myTags.ToArray()); });
-                }
-            }
-            );
-            ContReadThread.Start();
-        }
-
-        bool loopFlag;
-        /// <summary>
-        /// Returns false if a scan is already running, StartInventoryTag fails or the SDK throws.
-        /// </summary>
-        internal bool PerformInventory()
-        {
-            try
-            {
-                if (loopFlag)
-                {
-                    return false;
-                }
-                if (uhfAPI.StartInventoryTag(0, 0))
-                {
-                    loopFlag = true;
-                    ContinuousRead();
-                    return true;
-                }
-            }
-            catch { }
-            return false;
-        }
-
-        /// <summary>
-        /// loopFlag is cleared and the SDK stopped before the read thread is aborted, so where
-        /// Abort is not supported the thread still ends by its own flag.
-        /// </summary>
-        internal void StopInventory()
-        {
-            try
-            {
-                loopFlag = false;
-                uhfAPI.StopInventory();
-                if (ContReadThread != null && ContReadThread.IsAlive)
-                {
-                    ContReadThread.Abort();
-                }
-            }
-            catch { }
-        }
-
-        [MethodImplAttribute(MethodImplOptions.Synchronized)]
         public void Disconnect()
         {
-            Console.WriteLine("Disconnect" + uhfAPI?.IsPowerOn);
-            if (uhfAPI != null)
-            {
-                try
-                {
-                    if (ContReadThread != null && ContReadThread.IsAlive)
-                    {
-                        ContReadThread.Abort();
-                    }
-                    // Order matters: stop the scan, free the SDK, then dispose it. The listener is
-                    // told before uhfAPI is cleared.
-                    uhfAPI.StopInventory();
-                    uhfAPI.Free();
-                    uhfAPI.Dispose();
-                    if (ReaderConnectionEvent is object)
-                        ReaderConnectionEvent(connected: false);
-                    uhfAPI = null;
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex.Message);
-                }
-            }
+            if (rfidReader == null)
+                return;
+            rfidReader.RemoveEventsListener(this);
+            rfidReader.Disconnect();
+            rfidReader = null;
+            ReaderConnectionEvent?.Invoke(false);
+        }
+
+        public void PerformInventory()
+        {
+            if (isConnected)
+                rfidReader.Actions.Inventory.Perform();
+        }
+
+        public void StopInventory()
+        {
+            if (isConnected)
+                rfidReader.Actions.Inventory.Stop();
         }
 
         /// <summary>
-        /// Unlike Disconnect, this keeps uhfAPI set, has no try/catch and sends no connection
-        /// event.
+        /// Pressed starts locating the tag whose EPC is tagPattern, released stops it.
         /// </summary>
-        public void DeInit()
+        public void Locate(bool start, string tagPattern, string tagMask)
         {
-            if (ContReadThread != null && ContReadThread.IsAlive)
-            {
-                ContReadThread.Abort();
-            }
-            uhfAPI.StopInventory();
-            uhfAPI.Free();
-            uhfAPI.Dispose();
+            if (!isConnected)
+                return;
+            if (start)
+                rfidReader.Actions.TagLocationing.Perform(tagPattern, tagMask, null);
+            else
+                rfidReader.Actions.TagLocationing.Stop();
         }
-    }
 
-    /// <summary>
-    /// One read tag; Count is 1 for each read, and Tid is not filled in here.
-    /// </summary>
-    public class TagDataC72
-    {
-        public string Tid { get; set; }
-        public string EPC { get; set; }
-        public int Count { get; set; }
-        public string RSSI { get; set; }
+        /// <summary>
+        /// Sets the antenna to the power saved for the current operation, grouped as the
+        /// in-operation settings popup groups the modes; without maxPower, to the general
+        /// operation power.
+        /// </summary>
+        public void ConfigureReaderPower(bool maxPower = true)
+        {
+            if (!isConnected)
+                return;
+            var config = rfidReader.Config.Antennas.GetAntennaRfConfig(1);
+            switch (maxPower ? GlobalVariables.OpMode : OperationMode.Default)
+            {
+                case OperationMode.Receiving: case OperationMode.TransferReceiving: case OperationMode.Pairing:
+                case OperationMode.TransferPairing: case OperationMode.FactoryReceiving: case OperationMode.ReturnReceiving:
+                case OperationMode.OutletDoReceiving: case OperationMode.OutletPoReceiving: case OperationMode.OutletGiReceiving:
+                case OperationMode.ReceivingAmend: case OperationMode.RfidPairing: case OperationMode.RfidUnPair:
+                    config.TransmitPower = GlobalSettings.ReceivingPower;
+                    break;
+                case OperationMode.Putaway: case OperationMode.ReceivingPutaway: case OperationMode.TransferPutaway:
+                case OperationMode.DiscrepancyPutaway:
+                    config.TransmitPower = GlobalSettings.PutawayPower;
+                    break;
+                case OperationMode.Picking:
+                    config.TransmitPower = GlobalSettings.PickingPower;
+                    break;
+                case OperationMode.Issuance: case OperationMode.TransferOutbound: case OperationMode.EcommerceOutbound:
+                case OperationMode.STOCartonAmend: case OperationMode.ECOMMOrderAmend: case OperationMode.GICartonAmend:
+                case OperationMode.GIOrderAmend: case OperationMode.RPOOrderAmend: case OperationMode.RDOOutbound:
+                case OperationMode.RPOCartonAmend:
+                    config.TransmitPower = GlobalSettings.IssuancePower;
+                    break;
+                case OperationMode.StockTake:
+                    config.TransmitPower = GlobalSettings.StockCountPower;
+                    break;
+                default:
+                    config.TransmitPower = GlobalSettings.OperationPower;
+                    break;
+            }
+            rfidReader.Config.Antennas.SetAntennaRfConfig(1, config);
+        }
+
+        public Task ConfigurePowerAsync() => Task.Run(() => ConfigureReaderPower());
+
+        public void SetBeep()
+        {
+            if (isConnected)
+                rfidReader.Config.BeeperVolume = GlobalSettings.ScanSound ? BEEPER_VOLUME.HIGH_BEEP : BEEPER_VOLUME.QUIET_BEEP;
+        }
+
+        public void EventReadNotify(RfidReadEvents e)
+        {
+            var tags = rfidReader?.Actions.GetReadTags(100);
+            if (tags != null && tags.Length > 0)
+                TagRead?.Invoke(tags);
+        }
+
+        public void EventStatusNotify(RfidStatusEvents rfidStatusEvents)
+        {
+            TriggerEvent?.Invoke(rfidStatusEvents.HandheldTriggerEvent == HANDHELD_TRIGGER_EVENT_TYPE.HANDHELD_TRIGGER_PRESSED);
+        }
     }
 }
