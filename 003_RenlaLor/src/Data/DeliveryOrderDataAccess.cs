@@ -43,11 +43,11 @@ namespace RenlaLor.Data
         /// Filters by the logged-in company, so an order id that belongs to another company returns
         /// null.
         /// </summary>
-        public DeliveryOrderModel GetSalesOrder(int soId)
+        public DeliveryOrderModel GetDeliveryOrder(int orderId)
         {
             try
             {
-                return DeliveryOrders.FirstOrDefault(x => x.OrderId.Equals(soId) && x.CompanyId == GlobalVariables.LoginAuth.CompanyId);
+                return DeliveryOrders.FirstOrDefault(x => x.OrderId.Equals(orderId) && x.CompanyId == GlobalVariables.LoginAuth.CompanyId);
             }
             catch
             {
@@ -71,17 +71,17 @@ namespace RenlaLor.Data
             }
         }
 
-        public void SaveSalesOrder(DeliveryOrderModel so)
+        public void SaveDeliveryOrder(DeliveryOrderModel order)
         {
             try
             {
                 lock (collisionLock)
                 {
                     // The recursive insert writes the order and its child items together.
-                    GlobalVariables.DBConn.database.InsertWithChildren(so, true);
+                    GlobalVariables.DBConn.database.InsertWithChildren(order, true);
                     // A second pass over the same order after the insert updates its relationship
                     // data.
-                    GlobalVariables.DBConn.database.UpdateWithChildren(so);
+                    GlobalVariables.DBConn.database.UpdateWithChildren(order);
 
                     // New collections replace the old ones, so anything holding the previous
                     // collection does not see this change.
@@ -90,7 +90,7 @@ namespace RenlaLor.Data
                     Items = new ObservableCollection<ItemData>(GlobalVariables.DBConn.database.Table<ItemData>());
 
                     // Remembers the id that SQLite set on the order during the insert.
-                    OrderId = so.OrderId;
+                    OrderId = order.OrderId;
                 }
 
             }
@@ -115,7 +115,7 @@ namespace RenlaLor.Data
 
         }
 
-        public void UpdateSalesOrder(DeliveryOrderModel so)
+        public void UpdateDeliveryOrder(DeliveryOrderModel order)
         {
             try
             {
@@ -123,7 +123,7 @@ namespace RenlaLor.Data
                 {
                     // Inserts or replaces the order and its children by primary key, so it can
                     // also add a new order.
-                    GlobalVariables.DBConn.database.InsertOrReplaceWithChildren(so, true);
+                    GlobalVariables.DBConn.database.InsertOrReplaceWithChildren(order, true);
 
                     DeliveryOrders = null; Items = null;
                     DeliveryOrders = new ObservableCollection<DeliveryOrderModel>(GlobalVariables.DBConn.database.GetAllWithChildren<DeliveryOrderModel>());
@@ -135,7 +135,7 @@ namespace RenlaLor.Data
 
         }
 
-        public void DeleteSalesOrder(DeliveryOrderModel so)
+        public void DeleteDeliveryOrder(DeliveryOrderModel order)
         {
             try
             {
@@ -143,7 +143,7 @@ namespace RenlaLor.Data
                 {
                     // The second argument makes the delete recursive, so the order's child items
                     // are removed with it.
-                    GlobalVariables.DBConn.database.Delete(so, true);
+                    GlobalVariables.DBConn.database.Delete(order, true);
 
                     DeliveryOrders = null; Items = null;
                     DeliveryOrders = new ObservableCollection<DeliveryOrderModel>(GlobalVariables.DBConn.database.GetAllWithChildren<DeliveryOrderModel>());

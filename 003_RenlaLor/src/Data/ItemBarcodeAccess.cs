@@ -15,10 +15,10 @@ namespace RenlaLor.Data
            // Creates the table only if it is missing; existing rows are kept.
            GlobalVariables.DBConn.database.CreateTable<ItemBarcode>();
             if (GlobalVariables.DBConn.database.Table<ItemBarcode>().Any() == false)
-                AddNewStockGroups();
+                AddNewItemBarcodes();
 
         }
-        public void AddNewStockGroups()
+        public void AddNewItemBarcodes()
         {
         }
         /// <summary>

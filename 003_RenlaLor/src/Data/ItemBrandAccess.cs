@@ -27,7 +27,7 @@ namespace RenlaLor.Data
             return GlobalVariables.DBConn.database.Table<ItemBrand>().Where(cust => cust.ItemBrandName == itemBrandName).AsEnumerable();
         }
 
-        public IEnumerable<ItemBrand> GetFilteredItemTypesSQL(string itemBrandName)
+        public IEnumerable<ItemBrand> GetFilteredItemBrandsSQL(string itemBrandName)
         {
             lock (collisionLock)
             {

@@ -82,7 +82,7 @@ namespace RenlaLor.Data
             }
         }
 
-        public void SaveAllItemTypess()
+        public void SaveAllItemTypes()
         {
             lock (collisionLock)
             {
