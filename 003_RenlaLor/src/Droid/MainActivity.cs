@@ -26,7 +26,6 @@ using RenlaLor.Views;
 
 using Plugin.CurrentActivity;
 using Plugin.Toasts;
-using System.Threading.Tasks;
 using RenlaLor.AppUpdater;
 using FFImageLoading.Forms.Platform;
 using Android.Util;
@@ -35,7 +34,6 @@ using Android.Net;
 
 using XLabs.Ioc;
 
-using XLabs.Ioc;
 using XLabs.Platform.Device;
 using XLabs.Platform.Services.Geolocation;
 using System.ComponentModel;

@@ -260,7 +260,7 @@ namespace RenlaLor.Views
             GroupsListView.SetBinding(ListView.IsRefreshingProperty, "IsBusy");
 
             var itemTemplate = new DataTemplate();
-            var templateLoader = new gf
+            var templateLoader = new LocationItemTemplate
             {
                 parentValues = new object[] { itemTemplate, GroupsListView, rootLayout, this },
                 root = this
@@ -309,7 +309,7 @@ namespace RenlaLor.Views
         /// Row of the location list: the location's description and entity on a card; a tap goes to
         /// the page's OnItemTapped with the card as sender.
         /// </summary>
-        private sealed class gf
+        private sealed class LocationItemTemplate
         {
             internal object[] parentValues;
             internal LocationCodePage root;
