@@ -118,7 +118,7 @@ namespace RenlaLor
 
         public Realms.RealmObject SelectedData { get; set; }
         public string SelectedItemHeader { get; set; }
-        public string SelectedGoodInwarDetailDocument { get; set; }
+        public string SelectedGoodInwardDetailDocument { get; set; }
 
 
         public string ScannedGoods { get; set; }

@@ -18,7 +18,7 @@ namespace RenlaLor.Helpers
             return false;
         }
 
-        public static async Task<bool> IsServerAvaiable (string host, int port)
+        public static async Task<bool> IsServerAvailable (string host, int port)
         {
             // Timeout in milliseconds (5 seconds).
             var result = await CrossConnectivity.Current.IsRemoteReachable(host, port, 5000);

@@ -215,7 +215,7 @@ namespace RenlaLor.Helpers
         /// IsActive also defaults to false, so a call that passes only the list deactivates those
         /// serials. After that they no longer match here or in either read method.
         /// </summary>
-        public bool UpdateSerialStatus(List<JsonItemSerial> serials,int binId=0,bool isActive=false, bool isReceived = false, bool isDiposalTransit = false, bool isPicked = false, bool isIssued = false, bool isTransferTransit = false, bool isReserved = false, bool isLoanTransit = false)
+        public bool UpdateSerialStatus(List<JsonItemSerial> serials,int binId=0,bool isActive=false, bool isReceived = false, bool isDisposalTransit = false, bool isPicked = false, bool isIssued = false, bool isTransferTransit = false, bool isReserved = false, bool isLoanTransit = false)
         {
             var bRet = true;
             Transaction transaction = null;
@@ -232,7 +232,7 @@ namespace RenlaLor.Helpers
                     {
                         objEPC.IsActive = isActive;
                         objEPC.IsReceived = isReceived;
-                        objEPC.IsDisposalTransit = isDiposalTransit;
+                        objEPC.IsDisposalTransit = isDisposalTransit;
                         objEPC.IsPicked = isPicked;
                         objEPC.IsIssued = isIssued;
                         objEPC.IsTransferTransit = isTransferTransit;

@@ -189,9 +189,9 @@ namespace RenlaLor.ViewModels
         /// Confirm path for an existing order. The serials passed in are the ones still to be
         /// found, and orderNo is what UpdateDisposalOrder posts against.
         /// </summary>
-        public DisposalViewModel(INavigation navigation, string orderNo, List<JsonItemSerial> seriaList)
+        public DisposalViewModel(INavigation navigation, string orderNo, List<JsonItemSerial> serialList)
         {
-            AllSerials = new ObservableCollection<JsonItemSerial>(seriaList);
+            AllSerials = new ObservableCollection<JsonItemSerial>(serialList);
             ScannedSerials = new List<JsonItemSerial>();
             WrongSerials = new List<JsonItemSerial>();
             TempTags = new ObservableCollection<TagItem>();

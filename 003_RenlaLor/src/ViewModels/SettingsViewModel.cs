@@ -91,13 +91,13 @@ namespace RenlaLor.ViewModels
         }
 
 
-        bool darkMound = false;
+        bool darkMode = false;
         public bool DarkMode
         {
-            get { return darkMound; }
+            get { return darkMode; }
             set
             {
-                darkMound = value;
+                darkMode = value;
                 OnPropertyChanged("DarkMode");
             }
         }

@@ -10,8 +10,8 @@ namespace RenlaLor.Popups
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PopupPage : Rg.Plugins.Popup.Pages.PopupPage
     {
-        public delegate void CustomDelegte(string unitQty, string labelQty);
-        public event CustomDelegte DidClose;
+        public delegate void CustomDelegate(string unitQty, string labelQty);
+        public event CustomDelegate DidClose;
         TaskCompletionSource<bool> taskCompletionSource;
         /// <summary>
         /// Completes only once, on Confirm or Cancel; awaiting code gets true for Confirm, false

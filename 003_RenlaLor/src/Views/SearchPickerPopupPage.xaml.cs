@@ -20,8 +20,8 @@ namespace RenlaLor.Views {
         TaskCompletionSource<bool> taskCompletionSource;
         public Task<bool> PopupClosedTask => taskCompletionSource.Task;
 
-        public event CustomDelegte DidClose;
-        public delegate void CustomDelegte(JsonDetail detail);
+        public event CustomDelegate DidClose;
+        public delegate void CustomDelegate(JsonDetail detail);
 
         List<JsonDetail> Details;
         JsonDetail Detail;

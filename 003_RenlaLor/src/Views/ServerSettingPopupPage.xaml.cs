@@ -17,8 +17,8 @@ namespace RenlaLor.Views
         /// Callback signature for DidClose: receives the host (scheme plus address) and the port of
         /// whichever server is selected when Save succeeds.
         /// </summary>
-        public delegate void CustomDelegte(string serverIP, string serverPort);
-        public event CustomDelegte DidClose;
+        public delegate void CustomDelegate(string serverIP, string serverPort);
+        public event CustomDelegate DidClose;
         TaskCompletionSource<bool> taskCompletionSource;
         /// <summary>
         /// Completes with true after a successful Save and false on Cancel; awaiting callers resume
